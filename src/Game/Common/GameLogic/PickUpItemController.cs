@@ -1,0 +1,48 @@
+using UnityEngine;
+using System.Collections;
+
+namespace Assets.Scripts.Game.Common.GameLogic
+{
+    public class PickUpItemController: IKTriggerController
+    {
+        public RootMotion.FinalIK.InteractionObject pickUpItem;
+        public float pickUpRadius = 0.3f;
+
+        #region private method
+        IEnumerator PreIKProcess(GameObject player)
+        {
+            Vector3 deltaPos = transform.position - player.transform.position;
+            Vector3 destDir = deltaPos.normalized;
+            Vector3 destPos = Vector3.zero;
+            if (deltaPos.magnitude > pickUpRadius)
+            {
+                destPos = transform.position - destDir * pickUpRadius;
+            }
+            else
+            {
+                destPos = player.transform.position;
+            }
+            yield  return StartCoroutine(TeleportPlayerPosition(player, destPos, destDir));
+
+            var interactSystem = player.GetComponent<RootMotion.FinalIK.InteractionSystem>();
+            interactSystem.StartInteraction(RootMotion.FinalIK.FullBodyBipedEffector.LeftHand, pickUpItem, true);
+
+        }        override public void StartIKProcess()
+        {
+            if(gamePlayer)
+            {
+                StartCoroutine(PreIKProcess(gamePlayer));
+            }
+        }
+
+        void OnPickUp(Transform t)
+        {
+            TOSSystem.IKInteractionEvent ev = new TOSSystem.IKInteractionEvent();
+            ev.isStart = false;
+            TOSSystem.EventManager.GetInstance().SendEvent(ev);
+            gamePlayer = null;
+        }
+
+        #endregion
+    } 
+}

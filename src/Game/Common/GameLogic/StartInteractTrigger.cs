@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Game.Common.GameLogic
+{
+    public class StartInteractTrigger : InteractEventTrigger
+    {
+        #region Behaviour Functions
+        private StartInteractTrigger()
+        {
+            eventTypeName = "OnStartInteract";
+            eventType = TriggerEventType.OnStartInteract;
+        }
+        #endregion
+    }
+}

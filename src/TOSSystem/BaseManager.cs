@@ -1,0 +1,25 @@
+using UnityEngine;
+
+namespace TOSSystem
+{
+    public class BaseManager : MonoBehaviour
+    {
+        // Use this for initialization
+        void Awake()
+        {
+
+        }
+
+        // Use this for initialization
+        void Start()
+        {
+
+        }
+
+        // Update is called once per frame
+        void Update()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TSecondInteractObjDispatcher : MonoBehaviour
+{
+    public virtual void OnClicked(GameObject gameObject)
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// ワープ機能
+/// </summary>
+public class TransferTeleportGate : BaseTransferGate
+{
+    public TransferTeleportGate teleportObj;
+    public AxisType axisType;
+    public bool toShadow = false;
+}
