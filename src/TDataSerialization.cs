@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Newtonsoft.Json;
-using Assets.Scripts.GameSystem;
 
 public class TDataSerialization<T> : Singleton<TDataSerialization<T>>
 {

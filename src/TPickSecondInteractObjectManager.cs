@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Assets.Scripts.Game.Common.GameLogic;
 using System.Text;
 using Assets.Scripts.Common;
 

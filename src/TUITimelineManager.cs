@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Common;
-using Assets.Scripts.UI;
 using Assets.Scripts.Game;
 using UnityEngine.Playables;
 using DG.Tweening;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts.Game.Common.GameLogic;
 
 /// <summary>
 /// 現界と影界を切り替えるゲート制御

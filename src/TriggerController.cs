@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts.Game.Common.GameLogic;
 
 /// <summary>
 /// 各種トリガー動作基底クラス

@@ -322,7 +322,7 @@ namespace Assets.Scripts.Common
                 }
                 float gammaStep = (gammaMax - gammaMin) / gammaLevelCount;
                 gammaChgEvent.gammaVal = gammaMin + gammaStep * level;
-                TMonoSingleton<TEventManager>.instance.SendEvent<ChangeGammaValueEvent>(gammaChgEvent);
+                TMonoSingleton<TEventManager>.instance.SendEvent(gammaChgEvent);
                 return true;
             }
             return false;
@@ -332,7 +332,7 @@ namespace Assets.Scripts.Common
             if (forceUpdate || m_CurrentData.enableObjectHints != m_LoadData.enableObjectHints)
             {
                 TMonoSingleton<TUIManager>.instance.showInterectHints = m_CurrentData.enableObjectHints;
-                TMonoSingleton<TEventManager>.instance.SendEvent<ShowInterestHintsEvent>(showHintEvent);
+                TMonoSingleton<TEventManager>.instance.SendEvent(showHintEvent);
                 return true;
             }
             return false;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Assets.Scripts.App.Config;
 
 
 namespace Assets.Scripts.Common

@@ -109,7 +109,7 @@ namespace Assets.Scripts.Common
 
 			var uiBagManager = TUIManager.instance.uibagManager;
 			
-			if (uiBagManager.BagState == TUIBagManager.State.Open &&
+			if (uiBagManager.BagState == TBagOpenState.Open &&
 			    !uiBagManager.IsItemMoving &&
 			    uiBagManager.uiToggleItemManager.itemIndex == int.MaxValue &&
 				CurrentFirstInterGameObject == null
@@ -153,7 +153,7 @@ namespace Assets.Scripts.Common
 			
 			var uiBagManager = TUIManager.instance.uibagManager;
 			
-			if (uiBagManager.BagState == TUIBagManager.State.Open &&
+			if (uiBagManager.BagState == TBagOpenState.Open &&
 			    !uiBagManager.IsItemMoving &&
 			    uiBagManager.uiToggleItemManager.itemIndex == int.MaxValue &&
 				CurrentFirstInterGameObject == null
@@ -179,7 +179,7 @@ namespace Assets.Scripts.Common
 				if (TUIManager.instance.uibagManager.isJoystickMoving && 
 				    currentSecondInteractObjectManager.isActive && 
 				    currentSecondInteractObjectManager.isBagInteractState && 
-				    TUIManager.instance.uibagManager.BagState == TUIBagManager.State.Open && 
+				    TUIManager.instance.uibagManager.BagState == TBagOpenState.Open && 
 				    playerMoveCommonController != null && playerMoveCommonController.isInteractState &&
 				    currentSecondInteractObjectManager.PickBagInteractObject(uIDelayJoystickAxisEvent.horizontal, uIDelayJoystickAxisEvent.vertical, out isLeft))
 				{
@@ -245,7 +245,7 @@ namespace Assets.Scripts.Common
 
 		private void OpenBagAndToggleOn()
 		{
-			if (TUIManager.instance.uibagManager.BagState == TUIBagManager.State.Close && !TUIManager.instance.uibagManager.IsItemMoving && !m_InteractLock)
+			if (TUIManager.instance.uibagManager.BagState == TBagOpenState.Close && !TUIManager.instance.uibagManager.IsItemMoving && !m_InteractLock)
 			{
 				m_InteractLock = true;
 				TUIManager.instance.uibagManager.SetToggleOn();
@@ -574,7 +574,7 @@ namespace Assets.Scripts.Common
 				return;
 			}
 
-			if (TUIManager.instance.uibagManager.BagState == TUIBagManager.State.Open && !TUIManager.instance.uibagManager.IsItemMoving)
+			if (TUIManager.instance.uibagManager.BagState == TBagOpenState.Open && !TUIManager.instance.uibagManager.IsItemMoving)
 			{
 				TUIManager.instance.uibagManager.CloseBagAction();
 			}
@@ -614,13 +614,13 @@ namespace Assets.Scripts.Common
 				if(!TUIManager.instance.uibackManager.isActive)
 					TUIManager.instance.uibagManager.CloseBagAction();	
 				else
-				if (TUIManager.instance.uibagManager.BagState == TUIBagManager.State.Open)
+				if (TUIManager.instance.uibagManager.BagState == TBagOpenState.Open)
 					TUIManager.instance.uibagManager.SecondReturnAction();
 				
 			}
 			else
 			{
-				if(TUIManager.instance.uibagManager.BagState == TUIBagManager.State.Open)
+				if(TUIManager.instance.uibagManager.BagState == TBagOpenState.Open)
 					TUIManager.instance.uibagManager.SecondReturnAction();
 			}
 		}

@@ -77,6 +77,11 @@ namespace Assets.Scripts.Common
             Debug.Log("need implement in child");
         }
 
+        public void SetLevelActive(bool isActive)
+        {
+            SetLevelActive(isActive, false);
+        }
+
         protected void UIInteractAction(TGameObjEvent param)
         {
             if (!TMonoSingleton<TUIManager>.instance.menuManager.menuEnabled)

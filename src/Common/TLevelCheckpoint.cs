@@ -411,7 +411,7 @@ namespace Assets.Scripts.Common
             Transform back = gameObject.transform.Find("Back");
             if (back!=null)
             {
-                back.gameObject.SetActive(inputControllerChangedEvent.inputCtrlFlag != TInputManager.InputType.Joystick);
+                back.gameObject.SetActive(inputControllerChangedEvent.inputCtrlFlag != 1 << (int)TInputManager.InputType.Joystick);
             }
             
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Assets.Scripts.MapSystem;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.Common

@@ -1,4 +1,3 @@
-using Assets.Scripts.MapSystem;
 using UnityEngine;
 
 namespace Assets.Scripts.Common

@@ -8,25 +8,12 @@ using UnityEngine.AI;
 
 using Assets.Scripts.Common;
 using Assets.Scripts.Common.Components;
-using Assets.Scripts.Common.Sound;
-using Assets.Scripts.Common.Sound.SoundUtility;
-using Assets.Scripts.Common.Components.Player;
-using Assets.Scripts.Game.Common.NPC;
 using Assets.Scripts.Game.Common.GameLogic;
 
-using PlayMaker;
 using HutongGames.PlayMaker;
-using HutongGames.PlayMaker.Actions;
 using DG.Tweening;
-using HedgehogTeam.EasyTouch;
 using UnityEngine.UI;
 using System;
-using Assets.Scripts.Common.UI;
-using Assets.Scripts.Common.Plot;
-using BehaviorDesigner.Runtime;
-using BehaviorDesigner.Runtime.Tasks;
-using Unity;
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityInput;
 
 
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Assets.Scripts.UI;
 using UnityEngine.Events;
 using Assets.Scripts.Common;
 

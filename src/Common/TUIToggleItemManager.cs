@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using TMonoSingletonSpace;
-using TGameObjectSingletonSpace;
-using TPrefabSingletonSpace;
 
 using Assets.Scripts.Sound;
 using Assets.Scripts.Game.Common.GameLogic;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Video;
-using TMonoSingletonSpace;
 
 namespace Assets.Scripts.Common
 {

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-using TMonoSingletonSpace;
-using TGameObjectSingletonSpace;
 using Assets.Scripts.Sound;
 
 namespace Assets.Scripts.Common

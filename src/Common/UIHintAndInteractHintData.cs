@@ -1,7 +1,4 @@
 using Assets.Scripts.Game.Common.GameLogic;
-using TGameObjectSingletonSpace;
-using TMonoSingletonSpace;
-using TPrefabSingletonSpace;
 using UnityEngine;
 using UnityEngine.UI;
 

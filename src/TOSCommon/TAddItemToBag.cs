@@ -44,7 +44,7 @@ namespace Assets.Scripts.TOSCommon
             }
 
 
-            m_EndTime = TUIManager.instance.uibagManager.BagState == TUIBagManager.bagState.close ? TUIManager.instance.uibagManager.bagOpenTime + TUIManager.instance.uibagManager.addItemDuraction : TUIManager.instance.uibagManager.addItemDuraction;
+            m_EndTime = TUIManager.instance.uibagManager.BagState == TBagOpenState.Close ? TUIManager.instance.uibagManager.bagOpenTime + TUIManager.instance.uibagManager.addItemDuraction : TUIManager.instance.uibagManager.addItemDuraction;
 
             DoAction();
             m_StartTime = 0;

@@ -133,9 +133,9 @@ namespace TOSSystem
         private void Awake()
         {
             base.Awake();
-            if (TMonoSingleton<EventManager>.GetInstance() != null)
+            if (TMonoSingleton<TEventManager>.GetInstance() != null)
             {
-                TMonoSingleton<EventManager>.GetInstance().RegisterEventListener(GameObjEventType.EventType_GroundClick, new GameObjEventHandler(OnGroundClick));
+                TMonoSingleton<TEventManager>.GetInstance().RegisterEventListener(TGameObjEventType.EventType_GroundClick, new GameObjEventHandler(OnGroundClick));
             }
 
             m_BackPlayMakerFSM = null;
@@ -175,7 +175,7 @@ namespace TOSSystem
             activeBackButton = true;
         }
 
-        private void OnGroundClick(GameObjEvent eventData)
+        private void OnGroundClick(TGameObjEvent eventData)
         {
             if(!isLockAutoClose)
             {
@@ -816,7 +816,7 @@ namespace TOSSystem
 
         private IEnumerator DelayOpen(float delay)
         {
-            InputManager.GetInstance().SetUIOperateMode(true);
+            TInputManager.GetInstance().uiOperateMode = true;
             m_BagMask.SetActive(true);
             //播放打开动画
             m_ToolbarSwitch.GetComponent<Spine.Unity.SkeletonGraphic>().AnimationState.SetAnimation(0, "open", false);
@@ -835,7 +835,7 @@ namespace TOSSystem
         {
             if (m_IsOpened)
             {
-                InputManager.GetInstance().SetUIOperateMode(false);
+                TInputManager.GetInstance().uiOperateMode = false;
                 var openCurePos = -750f;
 
                 m_ToolbarSwitch.GetComponent<Spine.Unity.SkeletonGraphic>().AnimationState.SetAnimation(0, "close", false);

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Assets.Scripts.Common.GameLogic {
+namespace Assets.Scripts.Game.Common.GameLogic {
         [RequireComponent(typeof(HighlightableObject))]
         public class HighlightController : MonoBehaviour {
 		public bool highlight { get; set; }

@@ -1,10 +1,7 @@
 using System;
 using UnityEngine;
 using RootMotion.FinalIK;
-using Assets.Scripts.Game.TaskSystem;
 using Assets.Scripts.Common;
-using Assets.Scripts.Game.UI;
-using Assets.Scripts.Game.NormalCharacter;
 
 namespace Assets.Scripts.Game.Common.GameLogic
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using RootMotion.FinalIK;
-using Assets.Scripts.Game.TaskSystem;
 using Assets.Scripts.Common;
-using Assets.Scripts.Game.NormalCharacter;
 
 namespace Assets.Scripts.Game.Common.GameLogic
 {

@@ -310,7 +310,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
         /// fade out process, will call Stop() automatically
         /// </summary>
         /// <param name="delayTime">delay time.</param>
-        public void FadeOut(float delayTime)
+        public void FadeOut(float delayTime = 0.0f)
         {
             StartCoroutine(FadeProcess(delayTime, fadeOutTime, false));
         } 

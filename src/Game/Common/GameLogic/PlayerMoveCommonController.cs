@@ -5,9 +5,7 @@ using Assets.Scripts;
 using Assets.Scripts.Common;
 using Assets.Scripts.Game;
 using Assets.Scripts.Game.Common;
-using Assets.Scripts.Game.Common.CommonTrigger;
 using Assets.Scripts.TOSWwise.AnimationEvent;
-using Assets.Scripts.UI;
 using UnityEngine;
 using UnityEngine.AI;
 

@@ -4,6 +4,7 @@ namespace Assets.Scripts.Game.Common.GameLogic {
     using UnityEngine;
     using UnityEngine.PostProcessing;
     public class ShadowTransGate : MonoBehaviour {
+        public enum ShadowTransMode { Player, BlackCat, Sequence = Player, Gate = Player }
         private static List<ShadowTransGate> transGates = new List<ShadowTransGate>();
         public static List<ShadowTransGate> GetShadowTransGateList() {
             return transGates;

@@ -2,10 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Assets.Scripts.Common;
-using Assets.Scripts.Explosion;
-using Assets.Scripts.Prototype;
-using Assets.Scripts.Level;
-using Assets.Scripts.Common.UIElements;
 using Assets.Scripts.Sound;
 
 namespace Assets.Scripts.Game.Common.GameLogic
@@ -58,10 +54,10 @@ namespace Assets.Scripts.Game.Common.GameLogic
                 return;
 
             // 如果处于JOYSTICK控制状态，强制改为键鼠控制
-            if (TMonoSingleton<TUIManager>.instance.gameOptionSet.inputType == (int)InputType.Joystick
+            if (TMonoSingleton<TUIManager>.instance.gameOptionSet.inputType == (int)TInputManager.InputType.Joystick
                 && !tmpEvent.joystickConnected)
             {
-				TMonoSingleton<TUIManager>.instance.gameOptionSet.inputType = (int)InputType.Normal;
+				TMonoSingleton<TUIManager>.instance.gameOptionSet.inputType = (int)TInputManager.InputType.Mouse;
 				TMonoSingleton<TUIManager>.instance.gameOptionSet.ApplyInputType(false);
 				TMonoSingleton<TUIManager>.instance.gameOptionSet.Save();
             }

@@ -4,7 +4,6 @@ using UnityEngine.Playables;
 using UnityEngine.Timeline;
 using Assets.Scripts.Sound;
 using Assets.Scripts.Common;
-using Assets.Scripts.Game.MainGame.GameLogic;
 
 namespace Assets.Scripts.Game.Common.PlayMaker
 {

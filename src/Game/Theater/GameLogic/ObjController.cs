@@ -2,7 +2,6 @@ using Assets.Scripts.Common;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Common.GLogic;
 using Assets.Scripts.Game.Common.GameLogic;
 
 namespace Assets.Scripts.Game.Theater.GameLogic

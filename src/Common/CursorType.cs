@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Common
+{
+    public enum CursorType
+    {
+        UI,
+        NormalInteractObj,
+        PuzzleInteractObj,
+        Footprint,
+    }
+}

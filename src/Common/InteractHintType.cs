@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Common
+{
+    public enum InteractHintType
+    {
+        None,
+        Bag,
+        Exchange,
+    }
+}

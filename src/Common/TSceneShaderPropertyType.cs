@@ -1,0 +1,11 @@
+namespace Assets.Scripts.Common
+{
+    public enum TSceneShaderPropertyType
+    {
+        Color,
+        Vector,
+        Float,
+        Range,
+        TexEnv,
+    }
+}

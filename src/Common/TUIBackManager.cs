@@ -1,0 +1,59 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Scripts.Common
+{
+    // 返回按钮：交互时显示，点击后让交互的FSM回到起始状态
+    public class TUIBackManager : MonoBehaviour
+    {
+        private const string kBackStateName = "TOS START";
+
+        private GameObject m_Back;
+        private PlayMakerFSM m_BackPlayMakerFSM;
+
+        // 是否允许返回（谜题过程中可临时禁止）
+        public bool activeBackButton { get; set; }
+
+        // 返回按钮是否处于显示状态
+        public bool isActive { get; private set; }
+
+        void Awake()
+        {
+            Transform back = transform.Find("Back");
+            m_Back = back != null ? back.gameObject : gameObject;
+
+            Button button = m_Back.GetComponent<Button>();
+            if (button != null)
+            {
+                button.onClick.AddListener(BackCallback);
+            }
+            activeBackButton = true;
+        }
+
+        public void ShowBack(PlayMakerFSM backPlayMakerFSM)
+        {
+            m_BackPlayMakerFSM = backPlayMakerFSM;
+            isActive = true;
+            m_Back.SetActive(true);
+        }
+
+        public void HideBack()
+        {
+            m_BackPlayMakerFSM = null;
+            isActive = false;
+            m_Back.SetActive(false);
+        }
+
+        public void BackCallback()
+        {
+            if (!activeBackButton || m_BackPlayMakerFSM == null)
+            {
+                return;
+            }
+
+            PlayMakerFSM fsm = m_BackPlayMakerFSM;
+            HideBack();
+            fsm.SetState(kBackStateName);
+        }
+    }
+}

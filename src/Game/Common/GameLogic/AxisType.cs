@@ -1,0 +1,7 @@
+public enum AxisType
+{
+    AxisX,
+    MinusAxisX,
+    AxisZ,
+    MinusAxisZ,
+}

@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Game.Common.GameLogic
+{
+    public enum JoystickItemChangeDir
+    {
+        Horizontal,
+        Vertical,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Assets.Scripts.Game.Common.GameLogic
+{
+    public enum LinkDirType
+    {
+        Left,
+        Right,
+        Up,
+        Down,
+        LinkDirTypeCnt,
+    }
+}

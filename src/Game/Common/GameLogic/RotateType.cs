@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Game.Common.GameLogic
+{
+    public enum RotateType
+    {
+        XAxis,
+        YAxis,
+        ZAxis,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Common.GameLogic
+{
+    public enum TriggerEventType
+    {
+        None,
+        OnStartInteract,
+        OnEnterInteractObject,
+        OnExitInteractObject,
+    }
+}

@@ -1,0 +1,79 @@
+// Stand-in for UnityEngine: Application, Screen, Display, Cursor, QualitySettings (settings of the host).
+using System;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, PS4 = 25, XboxOne = 27, Switch = 32 }
+
+    public static class Application
+    {
+        public static string persistentDataPath => Host.PersistentDataPath;
+        public static string streamingAssetsPath => Host.StreamingAssetsPath;
+        public static string dataPath => Host.DataPath;
+        public static bool isPlaying => true;
+        internal static bool s_Focused = true;
+        public static bool isFocused => s_Focused;
+        public static bool isMobilePlatform => false;
+        public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
+        public static string version => "1.0";
+        public static string productName => "Game";
+        public static string companyName => "";
+        public static string unityVersion => "2018.4";
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; }
+        public static void Quit()
+        {
+            if (Host.QuitRequested) return;
+            Host.QuitRequested = true;
+            foreach (MonoBehaviour mb in Engine.Behaviours()) Engine.Call(mb, "OnApplicationQuit");
+        }
+    }
+
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
+    }
+
+
+    public static class Screen
+    {
+        public static int width => Host.ScreenWidth;
+        public static int height => Host.ScreenHeight;
+        public static float dpi => 96f;
+        public static bool fullScreen { get; set; } = true;
+        static readonly int[,] s_Sizes = { { 1280, 720 }, { 1366, 768 }, { 1600, 900 }, { 1920, 1080 }, { 2560, 1440 } };
+        public static Resolution[] resolutions => Enumerable.Range(0, s_Sizes.GetLength(0)).Select(i => new Resolution { width = s_Sizes[i, 0], height = s_Sizes[i, 1], refreshRate = 60 }).ToArray();
+        public static Resolution currentResolution => new Resolution { width = Host.ScreenWidth, height = Host.ScreenHeight, refreshRate = 60 };
+        public static void SetResolution(int width, int height, bool fullscreen) { Host.ScreenWidth = width; Host.ScreenHeight = height; fullScreen = fullscreen; }
+        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) => SetResolution(width, height, fullscreen);
+    }
+
+    public class Display
+    {
+        public static Display main { get; } = new Display();
+        public static Display[] displays => new[] { main };
+        public int systemWidth => 1920;
+        public int systemHeight => 1080;
+        public int renderingWidth => Host.ScreenWidth;
+        public int renderingHeight => Host.ScreenHeight;
+        public void Activate() { }
+    }
+
+    public enum CursorMode { Auto, ForceSoftware }
+
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+        internal static Texture2D s_Texture;
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { s_Texture = texture; }
+    }
+
+    public static class QualitySettings
+    {
+        public static int vSyncCount { get; set; } = 1;
+    }
+}
