@@ -273,7 +273,7 @@ namespace Assets.Scripts.Common
                     Debug.Log("NewGame sceneName:" + levelData.sceneName);
 
                     TMonoSingleton<TEventManager>.instance.SendEvent(levelData);
-                    TGameObjectSingleton<TSoundRelationship>.instance.PlayForKey(TConstants.WwiseStopMusMenutKey);
+                    TGameObjectSingleton<Assets.Scripts.Sound.TSoundRelationship>.instance.PlayForKey(TConstants.WwiseStopMusMenutKey);
                     m_DoActionFinished = false;
                     break;
 

@@ -190,7 +190,7 @@ namespace Assets.Scripts.Common
             var childObj = TextItemList[itemIdx].GetComponent<RectTransform>().Find("Child");
             if (itemIdx == 0)    // 音量
             {
-                TGameObjectSingleton<TSoundRelationship>.instance.PlayForKey(TConstants.UIMenuSelectKey);
+                TGameObjectSingleton<Assets.Scripts.Sound.TSoundRelationship>.instance.PlayForKey(TConstants.UIMenuSelectKey);
                 if(record >= 0 && record <= 10)
                 {
                     m_DataRecord[itemIdx] = record;

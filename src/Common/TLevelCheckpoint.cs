@@ -1,7 +1,6 @@
 using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine;
-using DG.Tweening.Plugins.Options;
 using Assets.Scripts.Sound;
 
 namespace Assets.Scripts.Common

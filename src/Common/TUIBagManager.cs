@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using Assets.Scripts.Game.Common.GameLogic;
 using Assets.Scripts.Sound;
 using System;

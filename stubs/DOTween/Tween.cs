@@ -21,6 +21,12 @@ namespace DG.Tweening
         // Moves the tween to a time position (clamped to its duration) and applies it.
         internal abstract void Goto(float position);
 
+        // A time within a hair of the end counts as the end (frame steps don't sum exactly).
+        internal static float Settle(float position, float duration)
+        {
+            return position >= duration - 0.0001f ? duration : position;
+        }
+
         internal void Finish()
         {
             m_Complete = true;
@@ -138,7 +144,7 @@ namespace DG.Tweening
                     item.callback();
                     continue;
                 }
-                item.tween.Goto(m_Position - item.start);
+                item.tween.Goto(Settle(m_Position - item.start, item.tween.m_Duration));
                 if (item.tween.m_Position >= item.tween.m_Duration)
                 {
                     item.done = true;
@@ -166,6 +172,7 @@ namespace DG.Tweening
         internal static void Register()
         {
             Host.FrameEnd += Update;
+            Host.Resetting += s_Active.Clear;
         }
 
         // Runs after LateUpdate each frame: advances every playing top-level tween by the scaled frame time.
@@ -190,7 +197,7 @@ namespace DG.Tweening
                     s_Active.Remove(t);
                     continue;
                 }
-                t.Goto(t.m_Position + dt);
+                t.Goto(Tween.Settle(t.m_Position + dt, t.m_Duration));
                 if (!t.m_Killed && t.m_Position >= t.m_Duration)
                 {
                     s_Active.Remove(t);

@@ -7,7 +7,7 @@ namespace HutongGames.PlayMaker
     [Serializable]
     public class FsmVariables
     {
-        public static FsmVariables GlobalVariables { get; private set; } = new FsmVariables();
+        public static FsmVariables GlobalVariables { get; } = new FsmVariables();
 
         [SerializeField] private FsmFloat[] floatVariables = new FsmFloat[0];
         [SerializeField] private FsmInt[] intVariables = new FsmInt[0];
@@ -32,12 +32,6 @@ namespace HutongGames.PlayMaker
         public FsmInt FindFsmInt(string name) { return Find(intVariables, name); }
         public FsmBool FindFsmBool(string name) { return Find(boolVariables, name); }
         public FsmBool GetFsmBool(string name) { return Find(boolVariables, name) ?? Add(ref boolVariables, new FsmBool(name)); }
-
-        // The host clears the globals between runs (Host.Reset).
-        internal static void ResetGlobals()
-        {
-            GlobalVariables = new FsmVariables();
-        }
 
         private static T Find<T>(T[] variables, string name) where T : NamedVariable
         {

@@ -13,7 +13,7 @@ namespace Spine.Unity
         {
             get
             {
-                if (m_State == null || m_State.m_Owner != this)
+                if (m_State == null || !ReferenceEquals(m_State.m_Owner, this))
                 {
                     m_State = new Spine.AnimationState(this);
                     if (!string.IsNullOrEmpty(_animationName))
@@ -65,7 +65,7 @@ namespace Spine.Unity
         {
             get
             {
-                if (m_State == null || m_State.m_Owner != this)
+                if (m_State == null || !ReferenceEquals(m_State.m_Owner, this))
                 {
                     m_State = new Spine.AnimationState(this);
                 }

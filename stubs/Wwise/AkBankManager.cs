@@ -5,6 +5,12 @@ public static class AkBankManager
 {
     private static readonly Dictionary<string, int> s_Banks = new Dictionary<string, int>();
 
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Register()
+    {
+        UnityEngine.Host.Resetting += s_Banks.Clear;
+    }
+
     public static void LoadBank(string name, bool decodeBank, bool saveDecodedBank)
     {
         int count;

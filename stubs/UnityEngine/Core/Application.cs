@@ -17,9 +17,6 @@ namespace UnityEngine
         public static bool isMobilePlatform => false;
         public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
         public static string version => "1.0";
-        public static string productName => "Game";
-        public static string companyName => "";
-        public static string unityVersion => "2018.4";
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
         public static void Quit()

@@ -68,6 +68,7 @@ namespace UnityEngine
         internal static Component AddComponent(GameObject go, Type type, bool run)
         {
             if (go == null || go.m_Destroyed) return null;
+            if (type == typeof(RectTransform)) return go.MakeRect();
             if (typeof(Transform).IsAssignableFrom(type)) return go.GetComponent(type);
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })

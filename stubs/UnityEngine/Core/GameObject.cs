@@ -33,6 +33,19 @@ namespace UnityEngine
         }
 
         public Transform transform => m_Transform;
+        // Adding a RectTransform replaces the plain Transform, keeping its place in the hierarchy.
+        internal RectTransform MakeRect()
+        {
+            if (m_Transform is RectTransform r) return r;
+            Transform old = m_Transform;
+            r = new RectTransform { m_GameObject = this, m_LocalRotation = old.m_LocalRotation, m_LocalScale = old.m_LocalScale, m_Parent = old.m_Parent };
+            r.SetLocalPosition(old.m_LocalPosition);
+            if (old.m_Parent != null) old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = r;
+            foreach (Transform c in old.m_Children) { c.m_Parent = r; r.m_Children.Add(c); }
+            old.m_Children.Clear(); old.m_Parent = null; old.m_Destroyed = true;
+            m_Components[0] = r; m_Transform = r;
+            return r;
+        }
         public GameObject gameObject => this;
         public Scene scene => new Scene(m_Scene);
         public bool activeSelf => m_ActiveSelf;

@@ -17,6 +17,8 @@ namespace UnityEngine
 
         internal static event Action FrameEnd;
         internal static event Action FixedStep;
+        // Products with static state clear it here (called at the end of Reset).
+        internal static event Action Resetting;
         static float s_FixedAccumulator;
 
         public static void RegisterScene(string name, Action build)
@@ -68,6 +70,7 @@ namespace UnityEngine
             s_FixedAccumulator = 0f;
             QuitRequested = false;
             Application.s_Focused = true;
+            Resetting?.Invoke();
         }
 
         // The application gains/loses focus or is paused/resumed: OnApplicationFocus/OnApplicationPause(bool) on every active MonoBehaviour.

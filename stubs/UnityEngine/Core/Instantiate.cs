@@ -123,7 +123,9 @@ namespace UnityEngine
                 foreach (DictionaryEntry e in dict) n[CloneValue(e.Key, stub, map, null)] = CloneValue(e.Value, stub, map, null);
                 return n;
             }
-            if (!stub && !t.IsDefined(typeof(SerializableAttribute), false)) return fallback;
+            string an = t.Assembly.GetName().Name;
+            bool framework = t.Assembly == typeof(object).Assembly || an.StartsWith("System") || an.StartsWith("Microsoft") || an.StartsWith("Newtonsoft");
+            if (framework || (t.Assembly != s_Stubs && !t.IsDefined(typeof(SerializableAttribute), false))) return stub || t.IsValueType ? v : fallback;
             object c = t.IsValueType ? v : (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
                 ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t));
             if (!t.IsValueType) map[v] = c;

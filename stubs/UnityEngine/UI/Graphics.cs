@@ -9,6 +9,7 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UnityEngine.EventSystems.UIBehaviour
     {
         [SerializeField] protected Color m_Color = Color.white;
@@ -60,10 +61,12 @@ namespace UnityEngine.UI
         }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class Mask : UnityEngine.EventSystems.UIBehaviour
     {
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class RectMask2D : UnityEngine.EventSystems.UIBehaviour
     {
     }

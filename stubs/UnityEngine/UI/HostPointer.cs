@@ -18,6 +18,7 @@ namespace UnityEngine
             {
                 return new RaycastResult();
             }
+            Canvas.DriveRoot(go.transform);
             RectTransform rt = go.transform as RectTransform;
             Vector3 world = rt != null ? rt.TransformPoint(rt.rect.center) : go.transform.position;
             Canvas canvas = go.GetComponentInParent<Canvas>();

@@ -5,7 +5,6 @@ using Assets.Scripts.Common;
 using Assets.Scripts.Game.Common.GameLogic;
 using DG.Tweening;
 using System;
-using DG.Tweening.Core;
 using Spine.Unity;
 
 namespace Assets.Scripts.Game.Attric.GameLogic

@@ -37,9 +37,9 @@ namespace Assets.Scripts.Game.Common.GameLogic
 
         void OnPickUp(Transform t)
         {
-            TOSSystem.IKInteractionEvent ev = new TOSSystem.IKInteractionEvent();
+            Assets.Scripts.Common.IKInteractionEvent ev = new Assets.Scripts.Common.IKInteractionEvent();
             ev.isStart = false;
-            TOSSystem.EventManager.GetInstance().SendEvent(ev);
+            Assets.Scripts.Common.TEventManager.GetInstance().SendEvent(ev);
             gamePlayer = null;
         }
 

@@ -376,7 +376,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
                             InteractHintController interactHintController = interactGameObject.GetComponent<InteractHintController>();
                             if (interactHintController != null && (interactHintController.hintType == InteractHintType.Bag || interactHintController.hintType == InteractHintType.Exchange))
                             {
-                                if(TUIManager.instance.uibagManager.BagState == TUIBagManager.EBagState.Open)
+                                if(TUIManager.instance.uibagManager.BagState == TBagOpenState.Open)
                                 {
                                     secondInteractObject.BagUnselected();
                                 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using TOSSystem;
-using TreeDomain;
 
 namespace Assets.Scripts.Game.Common.GameLogic
 {
