@@ -74,6 +74,7 @@ namespace Assets.Scripts.Common
             }
             inLoadProcess = 0;
             navMeshGameObject = null;            
+            TEventManager.instance.UnRegisterEventListener(TGameObjEventType.EventType_LoadScene, LoadScene);
             TEventManager.instance.RegisterEventListener(TGameObjEventType.EventType_LoadScene, LoadScene);
 
             debugMode = false;
