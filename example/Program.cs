@@ -56,13 +56,21 @@ namespace Example
                     Host.Step();
                     return true;
                 case "click":   // click Name: a UI object by name
-                    var go = Host.FindUI(string.Join(" ", w.Skip(1)));
+                    var go = UI(w);
                     if (go == null)
                     {
                         Console.WriteLine("no active UI object named " + string.Join(" ", w.Skip(1)));
                         return true;
                     }
                     Host.Click(go);
+                    Host.Step();
+                    return true;
+                case "hover":   // hover Name: the pointer onto a UI object by name (enter events)
+                    Host.PointerEnter(UI(w));
+                    Host.Step();
+                    return true;
+                case "pad":     // pad [Name]: a gamepad plugged in (with a name) or unplugged (none)
+                    Host.SetJoystickNames(w.Skip(1).ToArray());
                     Host.Step();
                     return true;
                 case "clickat": // clickat x y: a screen point with the left mouse button
@@ -79,6 +87,13 @@ namespace Example
                     return true;
             }
             return false;
+        }
+
+        // The named UI object's part that takes pointer events (a raycast hits the graphic drawn over the named object).
+        static GameObject UI(string[] w)
+        {
+            var go = Host.FindUI(string.Join(" ", w.Skip(1)));
+            return go == null ? null : go.GetComponentsInChildren<MonoBehaviour>().FirstOrDefault(m => m is UnityEngine.EventSystems.IEventSystemHandler)?.gameObject ?? go;
         }
 
         static bool Press(string[] w, Action<bool> set)

@@ -33,7 +33,7 @@ namespace Assets.Scripts.Common
 
 		private IEnumerator ProjModeBlendProcess(bool orthoMode, float blendTime)
 		{
-			_isBlending = false;
+			_isBlending = true;
 
             Matrix4x4 resultMat = Matrix4x4.identity;
             Matrix4x4 srcMat = mainCamera.projectionMatrix;
@@ -68,7 +68,7 @@ namespace Assets.Scripts.Common
 
 			mainCamera.ResetProjectionMatrix();
 
-			_isBlending = true;
+			_isBlending = false;
 		}
 	}
 }

@@ -9,6 +9,7 @@ namespace Assets.Scripts.Common
     {
         private void Awake()
         {
+            string sceneName = gameObject.scene.name;   // 首个场景的BootObj会移入DontDestroyOnLoad
             TUIManager uiManager = TMonoSingleton<TUIManager>.instance;
             if (uiManager.gameOptionSet == null)
             {
@@ -19,6 +20,7 @@ namespace Assets.Scripts.Common
                 }
                 uiManager.init();
                 uiManager.AddGameScenesManager();
+                TPrefabSingleton<TSceneDataManager>.instance.init();   // 存档加密设置先于读取选项文件
                 uiManager.AddGameOptionSetting();
                 uiManager.AddBlankScreenMask();
                 uiManager.AddSaving();
@@ -27,6 +29,17 @@ namespace Assets.Scripts.Common
                 uiManager.AddTimeline();
                 TPrefabSingleton<TInputManager>.GetInstance();
                 TMonoSingleton<TInteractManager>.instance.init();
+                Instantiate(Resources.Load("Common/UICursor") as GameObject, uiManager.canvas.transform);   // 自定义光标(TCursorManager)
+            }
+            else
+            {
+                // 菜单与加载遮罩属于场景：重新建立（TUIMenuManager.Awake 复位菜单，TLoadManager.Awake 淡入并恢复输入）
+                uiManager.menuManager.HideMenuAllChildLevel();
+                DestroyImmediate(uiManager.menuManager.gameObject);
+                DestroyImmediate(uiManager.loadManager.gameObject);
+                uiManager.AddLoad();
+                uiManager.AddMenu();
+                TPrefabSingleton<TInputManager>.instance.uiOperateMode = false;
             }
 
             uiManager.UpdateMainCamera();
@@ -35,7 +48,7 @@ namespace Assets.Scripts.Common
             TPrefabSingleton<TSceneDataManager>.instance.init();
 
             // 关卡场景：菜单监听、背包、返回、提示、按钮
-            if (System.Array.IndexOf(uiManager.gameScenes.activeSceneNames, gameObject.scene.name) >= 0)
+            if (System.Array.IndexOf(uiManager.gameScenes.activeSceneNames, sceneName) >= 0)
             {
                 uiManager.AddMenu(true);
                 uiManager.AddBag();

@@ -228,6 +228,9 @@ namespace Assets.Scripts.Common
             dst.fullScreen = src.fullScreen;
 
             dst.vSyncMode = src.vSyncMode;
+            dst.qualityLevel = src.qualityLevel;
+            dst.mouseSensitivity = src.mouseSensitivity;
+            dst.joystickVibration = src.joystickVibration;
 
             dst.brightness = src.brightness;
             dst.audioVolume = src.audioVolume;

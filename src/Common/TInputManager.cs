@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using Assets.Scripts.Game.Common.GameLogic;
 
 
 namespace Assets.Scripts.Common
@@ -274,9 +276,10 @@ namespace Assets.Scripts.Common
 				{
 					StickHandle();
 				}
-				else if (CheckInputControllerType(InputType.Keyboard))
+				else if (CheckInputControllerType(InputType.Keyboard) || CheckInputControllerType(InputType.Mouse))
 				{
 					KeyboardHandle();
+					MouseHandle();
 					TouchHandle();
 				}
 				
@@ -491,6 +494,54 @@ namespace Assets.Scripts.Common
 				}
             }
         }
+
+		/// <summary>
+		/// 鼠标模式：左键点击射线检测，发送点击地面、交互物体、影子门、影子墙与光标事件
+		/// </summary>
+		void MouseHandle()
+		{
+			if (!CheckInputControllerType(InputType.Mouse) || !Input.GetMouseButtonDown(0) || EventSystem.current.IsPointerOverGameObject())
+			{
+				return;
+			}
+			RaycastHit hit;
+			if (!Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, maxRaycastDistance, raycastLayerMask))
+			{
+				return;
+			}
+			GameObject hitObj = hit.collider.gameObject;
+			m_EvMouseLeftButtonClick.hitGameObject = hitObj;
+			TMonoSingleton<TEventManager>.GetInstance().SendEvent(m_EvMouseLeftButtonClick);
+			if (uiOperateMode)
+			{
+				return;
+			}
+			if (hitObj.CompareTag("InteractObject"))
+			{
+				m_EvInteractObjClick.interactObject = hitObj;
+				TMonoSingleton<TEventManager>.GetInstance().SendEvent(m_EvInteractObjClick);
+			}
+			else if (hitObj.CompareTag("ShadowTransGate"))
+			{
+				m_EvShadowTransGateClick.shadowTransGate = hitObj;
+				TMonoSingleton<TEventManager>.GetInstance().SendEvent(m_EvShadowTransGateClick);
+			}
+			else if (hitObj.CompareTag("ButtonController"))
+			{
+				TMonoSingleton<TEventManager>.GetInstance().SendEvent(m_EvButtonClick);
+			}
+			else if (hitObj.GetComponent<ShadowWallClickBoard>() != null)
+			{
+				m_EvShadowWallClick.shadowWallObject = hitObj;
+				m_EvShadowWallClick.sourcePosition = hit.point;
+				TMonoSingleton<TEventManager>.GetInstance().SendEvent(m_EvShadowWallClick);
+			}
+			else
+			{
+				m_EvGroundClick.sourcePosition = hit.point;
+				TMonoSingleton<TEventManager>.GetInstance().SendEvent(m_EvGroundClick);
+			}
+		}
 
         void TouchHandle()
         {

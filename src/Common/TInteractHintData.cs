@@ -74,7 +74,7 @@ namespace Assets.Scripts.Common
 		{
 			if (!string.IsNullOrEmpty(animStateName) && null != m_InteractAnimator)
 			{
-				if (!m_InteractAnimator.GetCurrentAnimatorStateInfo(0).IsName(animStateName))
+				if (m_InteractAnimator.HasState(0, Animator.StringToHash(animStateName)))
 				{
 					m_InteractAnimStateName = animStateName;
 					m_InteractAnimator.enabled = false;

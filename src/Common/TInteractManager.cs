@@ -464,6 +464,7 @@ namespace Assets.Scripts.Common
 			    !TUIManager.instance.uibagManager.isJoystickMoving)
 			{
 				var interactObject = playerMoveCommonController.currentInteractObject.GetComponent<InteractObjectEx>();
+				var activeInteractType = CurrentActiveInteractType;
 				if (interactObject != null)
 				{
 					TUIManager.GetInstance().uibackManager.BackCallback();
@@ -471,7 +472,7 @@ namespace Assets.Scripts.Common
 					CurrentActiveInteractType = InteractHintType.None;
 				}
 				
-				if (CurrentActiveInteractType == InteractHintType.Bag)
+				if (activeInteractType == InteractHintType.Bag)
 				{
 					HideHints();
 					TUIManager.instance.uibagManager.CloseBagAction();

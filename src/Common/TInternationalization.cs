@@ -101,7 +101,7 @@ namespace Assets.Scripts.Common
         public static readonly string[] LoadCheckpoint = { "Load Checkpoint", "载入检查点", "載入存檔點", "チェックポイントをロードする","체크포인트 로딩","ดาวน์โหลดเช็คพอยท์","Tải điểm đánh dấu","Dernier point de contrôle",
             "Последнее сохранение","Checkpoint laden","Carica checkpoint","Kaldığın Yerden Başla","Cargar punto de control","Carregar Checkpoint","Załaduj punkt kontrolny"
         };
-        public static readonly string[] RestartChapter = { "Restart Chapter", "重新开始关卡", "重新開始關卡", "ステージをやり直す","챕터 ","รีสตาร์ทด่าน","Bắt đầu lại chương","Recommencer le chapitre","Перезапуск главы","Kapitel erneut beginnen",
+        public static readonly string[] RestartChapter = { "Restart Chapter", "重新开始关卡", "重新開始關卡", "ステージをやり直す","챕터 재시작","รีสตาร์ทด่าน","Bắt đầu lại chương","Recommencer le chapitre","Перезапуск главы","Kapitel erneut beginnen",
             "Ricomincia capitolo","Bölüme Yeniden Başla","Reiniciar capitulo","Reiniciar Capítulo","Uruchom rozdział ponownie"
         };
         public static readonly string[] BackToMenu = { "Return to Main Menu", "返回标题画面", "返回標題畫面", "タイトル画面に戻る","메뉴로 돌아가기","กลับสู่เมนูหลัก","Quay lại menu chính","Menu principal","В главное меню","Zurück zum Hauptmenü","Torna al menù principale","Ana Menüye Dön","Volver al menú principal","Retornar ao Menu Principal","Powróć do głównego menu" };
@@ -125,7 +125,7 @@ namespace Assets.Scripts.Common
             "İlerlemeyi sil ve oyundan çık?","¿Descartar progreso y salir del juego?","Descartar progresso e sair do jogo?","Porzucić postęp i zamknąć grę?"
         };
 
-        public static readonly string[] Language = { "Language", "语言", "語言", "言語","음성 메세지","ภาษา","Ngôn ngữ","Langue","Язык","Sprache","Lingua","Dil","Idioma","Idioma","Język" };
+        public static readonly string[] Language = { "Language", "语言", "語言", "言語","언어","ภาษา","Ngôn ngữ","Langue","Язык","Sprache","Lingua","Dil","Idioma","Idioma","Język" };
         public static readonly string[] JoystickConnectionError = { "Controller disconnected. Please reconnect.", "与手柄的连接已断开，请重新连接。",
             "與手把的連線已斷開，請重新連線。","ゲームパットとの接続が切断されました、もう一度接続してください。","컨트롤러의 연결이 끊어졌습니다, 다시 연결해주세요.","ขาดการเชื่อมต่อกับจอยสติ๊ก กรุณาเชื่อมต่ออีกครั้ง",
             "Đã ngắt kết nối bộ điều khiển. Vui lòng kết nối lại.","Manette déconnectée. Veuillez la reconnecter.","Геймпад отключен. Подключите снова.","Eingabegerät getrennt. Bitte erneut verbinden.","Dispositivo di controllo disconnesso. Ricollegare.",
@@ -167,7 +167,7 @@ namespace Assets.Scripts.Common
 
         public static readonly string[] OK = { "OK", "是", "是", "はい","네","ใช่","OK","OK","ОК","OK","OK","Tamam","Ok","OK","OK" };
         public static readonly string[] SaveAlert = { "Do not quit the game when the progress is being saved and this icon is blinking.", "游戏存档时这个图标会在画面中闪烁，此时请勿退出游戏",
-            "戲存檔時這個圖示會在畫面中閃爍，此時請勿退出遊戲","ゲームセーブ中は画面内にこの絵が点滅します。このときはゲームを退出しないでください。","게임 상태 저장 시, 이 아이콘이 화면에서 깜박일 수 있으니, 이때 로그아웃 하지 마십시오.","กรุณาอย่าออกจากเกม เมื่อทำการบันทึกเกมแล้วปรากฎแสงที่ไอคอน",
+            "遊戲存檔時這個圖示會在畫面中閃爍，此時請勿退出遊戲","ゲームセーブ中は画面内にこの絵が点滅します。このときはゲームを退出しないでください。","게임 상태 저장 시, 이 아이콘이 화면에서 깜박일 수 있으니, 이때 로그아웃 하지 마십시오.","กรุณาอย่าออกจากเกม เมื่อทำการบันทึกเกมแล้วปรากฎแสงที่ไอคอน",
             "Đừng thoát trò chơi khi đang lưu tiến trình và biểu tượng này đang nhấp nháy.","Veuillez ne pas quitter la partie lorsque l'icône de sauvegarde clignote.",
             "Не выходите из игры когда мигает эта иконка и идет процесс сохранения.","Beende das Spiel nicht, während dein Spiel gespeichert wird und dieses Zeichen blinkt.","Non terminare il gioco mentre sta salvando il tuo progresso e questo simbolo sta lampeggiando.",
             "İlerleme kaydedilirken ve bu ikon yanıp sönerken oyundan çıkma.","No abandones el juego cuando el progreso se está guardando y este icono esté parpadeando.","Não saia do jogo enquanto o progresso estiver sendo salvo e este ícone estiver piscando.",

@@ -53,7 +53,7 @@ namespace Assets.Scripts.Common
                 m_BackGameObject.gameObject.SetActive(TPrefabSingleton<TInputManager>.instance.originInputType != TInputManager.InputType.Joystick);
                 m_BackGameObject.GetComponent<TMenuItem>().CanNormalFirstItem = true;
                 m_BackGameObject.GetComponent<TMenuItem>().exitChangeColor = true;
-                m_BackGameObject.GetComponent<TMenuItem>().triggerEvent.AddListener(TriggerAction);
+                m_BackGameObject.GetComponent<TMenuItem>().AddTriggerEvent(TriggerAction);
             }
         }
 
@@ -323,7 +323,7 @@ namespace Assets.Scripts.Common
                 // 未开放场景, 禁止进入.
                 if (m_CurrentIdx > UnlockIdx)
                 {
-                    Debug.Log("The scene is unlocked");
+                    Debug.Log("The scene is locked");
                     return;
                 }
                 if (TMonoSingleton<TUIManager>.instance.menuManager.isEntranceMenu)

@@ -72,6 +72,7 @@ namespace Assets.Scripts.Common
             if (isActive)
             {
                 RegisterLevelListener();
+                gameObject.SetActive(true);
                 RefreshInterface();
                 if (m_IsFirst)
                 {

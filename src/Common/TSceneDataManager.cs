@@ -208,10 +208,6 @@ namespace Assets.Scripts.Common
                 {
                     TUIManager.instance.loadManager.LoadNextScene(headerData.curSceneName, 3.0f, headerData.curKeyName);
                 }
-                else
-                {
-                    TUIManager.instance.loadManager.LoadNextScene(sceneName);
-                }
             }
             else
             {
@@ -287,7 +283,7 @@ namespace Assets.Scripts.Common
         private CinemachineSetting[] SetCinemachineBlendStyles(Cinemachine.CinemachineBlendDefinition.Style style)
         {
             int i, j;
-            CinemachineSetting[] cinemachineSets = null;
+            CinemachineSetting[] cinemachineSets = new CinemachineSetting[0];
             if (sceneData.drivenCameras.Length > 0)
             {
                 cinemachineSets = new CinemachineSetting[sceneData.drivenCameras.Length];

@@ -663,6 +663,14 @@ namespace Assets.Scripts.Common
             TMonoSingleton<TEventManager>.GetInstance().RegisterEventListener(TGameObjEventType.EventType_JoystickConnected, JoystickConnectedAction);
         }
 
+        void OnDestroy()
+        {
+            TMonoSingleton<TEventManager>.GetInstance().UnRegisterEventListener(TGameObjEventType.EventType_StartButtonDown, StartButtonAction);
+            TMonoSingleton<TEventManager>.GetInstance().UnRegisterEventListener(TGameObjEventType.EventType_UI_StartButton, UIStartButtonAction);
+            TMonoSingleton<TEventManager>.GetInstance().UnRegisterEventListener(TGameObjEventType.EventType_EscapeButtonDown, EscapeAction);
+            TMonoSingleton<TEventManager>.GetInstance().UnRegisterEventListener(TGameObjEventType.EventType_JoystickConnected, JoystickConnectedAction);
+        }
+
         private void ShowMenuHandle()
         {
             if (!TMonoSingleton<TUIManager>.instance.uiTimelineManager.isPlaying)

@@ -91,5 +91,11 @@ namespace DG.Tweening
             t.m_Playing = false;
             return t;
         }
+
+        // A killed tween stops where it is (a sequence killed from one of its own callbacks runs nothing further).
+        public static void Kill(this Tween t)
+        {
+            t.m_Killed = true;
+        }
     }
 }

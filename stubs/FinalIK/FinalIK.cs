@@ -39,6 +39,22 @@ namespace RootMotion.FinalIK
 
     public class InteractionObject : MonoBehaviour
     {
+        // An event at a time of the interaction sends its messages (function name to the recipient, with this object's transform).
+        [System.Serializable]
+        public class Message
+        {
+            public string function;
+            public GameObject recipient;
+        }
+
+        [System.Serializable]
+        public class InteractionEvent
+        {
+            public float time;
+            public Message[] messages = new Message[0];
+        }
+
+        public InteractionEvent[] events = new InteractionEvent[0];
     }
 
     public class InteractionSystem : MonoBehaviour
@@ -53,7 +69,36 @@ namespace RootMotion.FinalIK
                 return false;
             }
             m_Interactions[effectorType] = interactionObject;
+            m_Times[effectorType] = 0f;
             return true;
+        }
+
+        private readonly Dictionary<FullBodyBipedEffector, float> m_Times = new Dictionary<FullBodyBipedEffector, float>();
+
+        // Advances each running interaction and fires the events whose time has come; it ends after its last event.
+        internal override void EngineTick()
+        {
+            foreach (FullBodyBipedEffector effector in new List<FullBodyBipedEffector>(m_Interactions.Keys))
+            {
+                InteractionObject obj = m_Interactions[effector];
+                float from = m_Times[effector], to = from + Time.deltaTime, last = 0f;
+                m_Times[effector] = to;
+                foreach (InteractionObject.InteractionEvent e in obj.events)
+                {
+                    last = Mathf.Max(last, e.time);
+                    if (e.time >= from && e.time < to)
+                    {
+                        foreach (InteractionObject.Message m in e.messages)
+                        {
+                            Engine.SendMessageToAll(m.recipient != null ? m.recipient : obj.gameObject, m.function, obj.transform);
+                        }
+                    }
+                }
+                if (to > last)
+                {
+                    m_Interactions.Remove(effector);
+                }
+            }
         }
     }
 }

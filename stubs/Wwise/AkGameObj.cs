@@ -12,7 +12,9 @@ namespace AK.Wwise
     [System.Serializable]
     public class Event
     {
-        public int ID;
+        // The event's name as the inspector keeps it; its ID is the sound engine's hash of that name.
+        public string Name;
+        public int ID { get { return (int)AkSoundEngine.GetIDFromString(Name); } }
     }
 
     [System.Serializable]

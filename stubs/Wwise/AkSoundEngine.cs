@@ -9,6 +9,19 @@ public enum AKRESULT
 public static class AkSoundEngine
 {
     private static uint s_NextPlayingId = 1;
+    private static readonly System.Collections.Generic.Dictionary<uint, string> s_Names = new System.Collections.Generic.Dictionary<uint, string>();
+
+    // Wwise short ID: 32-bit FNV-1 hash of the lower-case name (remembered so a posted ID prints its name).
+    internal static uint GetIDFromString(string name)
+    {
+        uint hash = 2166136261;
+        foreach (char c in (name ?? "").ToLowerInvariant())
+        {
+            hash = unchecked(hash * 16777619) ^ c;
+        }
+        s_Names[hash] = name;
+        return hash;
+    }
 
     public static uint PostEvent(string eventName, GameObject gameObject)
     {
@@ -18,7 +31,7 @@ public static class AkSoundEngine
 
     public static uint PostEvent(uint eventId, GameObject gameObject)
     {
-        System.Console.Out.WriteLine("[Wwise] PostEvent #" + eventId + " on " + Describe(gameObject));
+        System.Console.Out.WriteLine("[Wwise] PostEvent " + (s_Names.TryGetValue(eventId, out string name) ? name : "#" + eventId) + " on " + Describe(gameObject));
         return s_NextPlayingId++;
     }
 

@@ -840,6 +840,7 @@ namespace Assets.Scripts.Common.Components
 	    /// <summary>
 	    /// main camera transform unit
 	    /// </summary>
+	    [JsonProperty]
 	    private TSceneDataTransformUnit unitTransform = new TSceneDataTransformUnit();
 
         /// <summary>

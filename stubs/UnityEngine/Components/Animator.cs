@@ -59,6 +59,7 @@ namespace UnityEngine
             public float length = 1f;
             public bool loop;
             public string next;
+            public string whenTrue;     // entered while this bool parameter is true (a transition condition)
         }
 
         private sealed class Parameter
@@ -75,6 +76,9 @@ namespace UnityEngine
         [SerializeField] private StateDefinition[] m_States = new StateDefinition[0];
         [SerializeField] private float m_Speed = 1f;
         [SerializeField] private bool m_ApplyRootMotion;
+        // Stand-in root motion: the clips move the body forward at m_RootMotionSpeed times this float parameter (none below 0).
+        [SerializeField] private string m_RootMotionParameter = "";
+        [SerializeField] private float m_RootMotionSpeed;
 
         private readonly Dictionary<int, Parameter> m_Params = new Dictionary<int, Parameter>();
         private readonly List<int> m_ParamOrder = new List<int>();
@@ -85,7 +89,19 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
         public bool applyRootMotion { get { return m_ApplyRootMotion; } set { m_ApplyRootMotion = value; } }
-        public Vector3 deltaPosition { get { return Vector3.zero; } }
+        public Vector3 deltaPosition
+        {
+            get { return string.IsNullOrEmpty(m_RootMotionParameter) ? Vector3.zero : transform.forward * (Mathf.Max(0f, GetFloat(m_RootMotionParameter)) * m_RootMotionSpeed * Time.deltaTime); }
+        }
+        public bool HasState(int layerIndex, int stateID)
+        {
+            foreach (StateDefinition d in m_States)
+            {
+                if (d != null && StringToHash(d.name) == stateID)
+                    return true;
+            }
+            return false;
+        }
         public Quaternion deltaRotation { get { return Quaternion.identity; } }
         public bool isInitialized { get { return m_Controller != null; } }
 
@@ -236,9 +252,17 @@ namespace UnityEngine
             StateDefinition def = Definition(m_StateHash);
             if (!def.loop && !string.IsNullOrEmpty(def.next) && m_StateTime >= def.length)
                 Play(StringToHash(def.next), -1, 0f);
+            foreach (StateDefinition d in m_States)
+            {
+                if (d != null && !string.IsNullOrEmpty(d.whenTrue) && GetBool(d.whenTrue) && StringToHash(d.name) != m_StateHash)
+                {
+                    Play(StringToHash(d.name), -1, 0f);
+                    break;
+                }
+            }
         }
 
-        // Root motion is not simulated (deltaPosition stays zero), but scripts handling it still get OnAnimatorMove each frame.
+        // Scripts handling root motion get OnAnimatorMove each frame (deltaPosition from the stand-in root motion settings).
         internal override void EngineTick()
         {
             Update(Time.deltaTime);

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine Camera: projection settings kept; world/screen/viewport conversions and rays computed from the transform,
-// the projection (perspective or orthographic, or a set matrix) and the screen size. Nothing is rendered.
+// the projection (perspective or orthographic, or a set matrix) and the screen size. Nothing is drawn; OnPreRender/OnPostRender reach the camera's scripts each frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -189,5 +189,14 @@ namespace UnityEngine
         }
 
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
+
+        // The frame's (unseen) draw: the enabled scripts on the camera's object get OnPreRender before it and OnPostRender after it.
+        internal override void EngineTick()
+        {
+            Component[] scripts = gameObject.m_Components.ToArray();
+            foreach (string message in new[] { "OnPreRender", "OnPostRender" })
+                foreach (Component c in scripts)
+                    if (c is MonoBehaviour && c.m_EnabledState && !c.m_Destroyed) Engine.Call(c, message);
+        }
     }
 }

@@ -231,9 +231,11 @@ namespace UnityEngine
                 if (tNear > tFar)
                     return false;
             }
+            // a ray that starts inside the box does not hit it (as in Unity)
+            if (axis < 0)
+                return false;
             Vector3 normal = Vector3.zero;
-            if (axis >= 0)
-                normal[axis] = sign;
+            normal[axis] = sign;
             hitInfo = new RaycastHit { m_Collider = this, m_Distance = tNear, m_Point = ray.GetPoint(tNear), m_Normal = normal };
             return true;
         }

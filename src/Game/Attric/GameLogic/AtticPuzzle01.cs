@@ -107,8 +107,10 @@ namespace Assets.Scripts.Game.Attric.GameLogic
             if (m_TrapNondeNames.Contains(m_CurrentNode.name))
             {
                 Debug.Log("DIE IN " + m_CurrentNode.name);
-                m_Sequence.Pause();
+                m_Sequence.Kill();
                 InitialStateOnGameObjects();
+                Switch(true);
+                m_Index = 0;
             }
             else if (passNode != null && passNode.name.Equals(m_CurrentNode.name))
             {

@@ -695,8 +695,8 @@ namespace Assets.Scripts.Game.Attric.GameLogic
 
         public void ResetData()
 	    {
+            section = 0;
 	        InitData();
-            section--;
             roleData[1].role.SetActive(true);
             roleData[0].role.transform.GetChild(1).GetComponent<SkeletonAnimation>().loop = true;
             roleData[1].role.transform.GetChild(1).GetComponent<SkeletonAnimation>().loop = true;

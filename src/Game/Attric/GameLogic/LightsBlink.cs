@@ -59,7 +59,7 @@ namespace Assets.Scripts.Game.Attric.GameLogic
             }
         }
 
-        private void StartBlink()
+        private void Awake()
         {
             lightList1 = new List<GameObject>();
             for (int i = 0; i < pathGroup1.Length; ++i)
@@ -78,7 +78,10 @@ namespace Assets.Scripts.Game.Attric.GameLogic
                     lightList2.Add(pathGroup2[i].transform.GetChild(j).GetChild(0).gameObject);
                 }
             }
+        }
 
+        private void StartBlink()
+        {
             StartCoroutine(WaveBlinking());
         }
 

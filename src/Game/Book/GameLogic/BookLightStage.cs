@@ -16,13 +16,13 @@ namespace Assets.Scripts.Game.Book.GameLogic
 			Vector3 offset = point - pos;
 			Vector3 halfSize = Vector3.Scale(hitArea.size, hitArea.transform.lossyScale) * 0.5f;
 
-			float dist = Vector3.Dot(offset, dragArea.transform.right);
+			float dist = Vector3.Dot(offset, hitArea.transform.right);
 			if(Mathf.Abs(dist) > halfSize.x)
 				return false;
-			dist = Vector3.Dot(offset, dragArea.transform.up);
+			dist = Vector3.Dot(offset, hitArea.transform.up);
 			if(Mathf.Abs(dist) > halfSize.y)
 				return false;
-			dist = Vector3.Dot(offset, dragArea.transform.forward);
+			dist = Vector3.Dot(offset, hitArea.transform.forward);
 			if(Mathf.Abs(dist) > halfSize.z)
 				return false;
 			return true;

@@ -469,7 +469,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
                 yield return null;
             }
 
-            dragItemCtrl.OnExitDragMode();
+            dragItem.OnExitDragMode();
 
             if (!delayBack || TPrefabSingleton<TInputManager>.GetInstance().CheckInputControllerType(TInputManager.InputType.Joystick)
                 && dragItem.GetBindDropZone() == dragItem.orgBindSlot && returnButton)

@@ -62,10 +62,6 @@ namespace Assets.Scripts.Game.Common.GameLogic {
 			}
 			float ikweight = 0.0f;
 			while(true) {
-				if (ikweight >= 1.0f) {
-					ikweight = 1.0f;
-					break;
-				}
 				if (ik.solver.leftHandEffector.target != null) {
 					ik.solver.leftHandEffector.positionWeight = ikweight;
 					ik.solver.leftHandEffector.rotationWeight = ikweight;
@@ -74,7 +70,10 @@ namespace Assets.Scripts.Game.Common.GameLogic {
 					ik.solver.rightHandEffector.positionWeight = ikweight;
 					ik.solver.rightHandEffector.rotationWeight = ikweight;
 				}
-				ikweight += transIKSpeedPerSecond * Time.deltaTime;
+				if (ikweight >= 1.0f) {
+					break;
+				}
+				ikweight = Mathf.Min(1.0f, ikweight + transIKSpeedPerSecond * Time.deltaTime);
 				yield return null;
 			}
 		}

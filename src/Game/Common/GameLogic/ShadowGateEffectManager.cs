@@ -63,7 +63,7 @@ namespace Assets.Scripts.Game.Common.GameLogic {
         }
         private ShadowGateEffectManager GetPairEffect() {
             ShadowGateEffectManager pairEffect = null;
-            if (transGate.transGateType == ShadowTransGateType.Base) {
+            if (transGate.transGateType != ShadowTransGateType.Teleport) {
                 ShadowGateEffectManager[] effectManagers = transGate.gameObject.GetComponentsInChildren<ShadowGateEffectManager>();
                 for (int i = 0; i < effectManagers.Length; i++) {
                     if (effectManagers[i].forShadowSide != forShadowSide) {

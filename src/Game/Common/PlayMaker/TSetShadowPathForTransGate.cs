@@ -28,9 +28,8 @@ namespace Assets.Scripts.Game.Common.PlayMaker
                     if(shadowPath != null && shadowPath.Value != null && shadowPath.Value.GetComponent<ShadowPathWayPoints>())
                         _shadowTransGateScript.activeShadowPath = shadowPath.Value;
                 }
-
-                Finish();
             }
+            Finish();
 		}
 	}
 }

@@ -28,9 +28,8 @@ namespace Assets.Scripts.Game.Common.PlayMaker
                     if(bindTeleportObj != null && bindTeleportObj.Value != null)
                         _teleportTransGateScript.teleportTransObj = bindTeleportObj.Value.GetComponent<TeleportShadowTransGate>();
                 }
-
-                Finish();
             }
+            Finish();
 		}
 	}
 }

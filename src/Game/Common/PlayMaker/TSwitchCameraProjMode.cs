@@ -28,7 +28,7 @@ namespace Assets.Scripts.Game.Common.PlayMaker
 
         public override void OnUpdate()
         {
-            if (projModeSwitcher && !projModeSwitcher.isBlending)
+            if (!projModeSwitcher || !projModeSwitcher.isBlending)
             {
                 Finish();
             }

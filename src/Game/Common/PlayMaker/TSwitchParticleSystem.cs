@@ -45,10 +45,14 @@ namespace Assets.Scripts.Game.Common.PlayMaker
                     go.GetComponent<ParticleSystem>().Stop();
                 }
 
-                if(!sync.Value)
+                if(!sync.Value || playOrStop.Value)
                 { 
                     Finish();
                 }
+            }
+            else
+            {
+                Finish();
             }
         }
 

@@ -82,7 +82,7 @@ namespace Assets.Scripts.Game.Entrance.GameLogic
 
             if(circle != null)
             {
-                circle.transform.Rotate( m_zDir * m_StartBtnRotateSpeed * Time.deltaTime, Space.Self);
+                circle.transform.Rotate( m_zDir * m_CircleRotateSpeed * Time.deltaTime, Space.Self);
             }
 
             if (m_IsStartPlay && m_PlayableDirector.state == PlayState.Paused)
@@ -126,6 +126,7 @@ namespace Assets.Scripts.Game.Entrance.GameLogic
             m_SceneMovieController.StopPlayVideo();
             TGameObjectSingleton<TSoundRelationship>.instance.PlayForKey("Menu");
             TGameObjectSingleton<TSoundRelationship>.instance.PlayForKey("Theme_Stop");
+            m_RecordTime = System.DateTime.Now;
             StartCoroutine(recordUpdate());
         }
 

@@ -1,0 +1,240 @@
+using System;
+using System.IO;
+using Assets.Scripts.Common;
+using Assets.Scripts.Game.Common.GameLogic;
+using Assets.Scripts.TOSCommon;
+using RootMotion.FinalIK;
+using TOSSystem;
+using UnityEngine;
+using UnityEngine.Playables;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Interaction (jobs I4-I9): hints, buttons starting the nearest object, FSM-started interactions, bag, hint icons, cursor.
+    [Collection("Engine")]
+    public class InteractionTests
+    {
+        public InteractionTests()
+        {
+            TestScenes.Fresh();
+        }
+
+        static string Log(Action play)
+        {
+            TextWriter org = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(log);
+            try { play(); }
+            finally { Console.SetOut(org); }
+            return log.ToString();
+        }
+
+        static string Sprite(GameObject hint, string child)
+        {
+            return hint.transform.Find(child).GetComponent<Image>().sprite.name;
+        }
+
+        [Theory]
+        [InlineData(InteractHintType.None, false, "Interact")]
+        [InlineData(InteractHintType.None, true, "Reserve")]
+        [InlineData(InteractHintType.Bag, false, "Backpack")]
+        public void NearbyObjectShowsItsHintAndItsButtonStartsIt(InteractHintType type, bool joystickX, string button)
+        {
+            InteractObjectEx near = null, far = null;
+            PlayScene.Attic(() =>
+            {
+                PlayScene.Girl<PlayerMoveCommonController>(Vector3.zero);
+                near = PlayScene.Thing("Chest", new Vector3(0f, 0.5f, 0.6f), type, joystickX);
+                far = PlayScene.Thing("Shelf", new Vector3(1f, 0.5f, 3f), InteractHintType.None);
+                PlayableDirector director = new GameObject("Cut").AddComponent<PlayableDirector>();
+                CinemachineEvent play = near.gameObject.AddComponent<CinemachineEvent>();
+                play.playableDirector = director;
+                play.operatorType = OperatorType.Play;
+                StartInteractTrigger start = near.GetComponent<StartInteractTrigger>();
+                start.interactEvents = new InteractEvent[] { start.interactEvents[0], play };
+            }, TInputManager.InputType.Joystick);
+            Host.Run(0.2f);
+            GameObject hint = near.GetComponent<InteractHintController>().hintGameObj;
+            Assert.True(hint != null && hint.activeSelf);
+            Assert.True(far.GetComponent<UIHintController>().hintGameObj.activeSelf, "attention hint of the farther object");
+            Assert.Null(far.GetComponent<InteractHintController>().hintGameObj);
+
+            PlayScene.Press(button);
+            Assert.Equal("Use", near.GetComponent<PlayMakerFSM>().ActiveStateName);
+            Assert.Equal(PlayState.Playing, GameObject.Find("Cut").GetComponent<PlayableDirector>().state);
+            Assert.Same(near.gameObject, TInteractManager.instance.CurrentFirstInterGameObject);
+            Assert.Equal("", far.GetComponent<PlayMakerFSM>().ActiveStateName);
+        }
+
+        [Theory]
+        [InlineData(InteractHintType.None, false, TInputManager.InputType.Joystick, "Button_A", true)]
+        [InlineData(InteractHintType.None, true, TInputManager.InputType.Joystick, "Button_X", true)]
+        [InlineData(InteractHintType.Bag, false, TInputManager.InputType.Joystick, "Button_Y", true)]
+        [InlineData(InteractHintType.Bag, false, TInputManager.InputType.Keyboard, "Button_Y", false)]
+        public void HintIconFollowsItsObjectWithTheIconOfItsTypeAndDevice(InteractHintType type, bool joystickX, TInputManager.InputType input, string pad, bool padShown)
+        {
+            InteractObjectEx thing = null;
+            PlayScene.Attic(() =>
+            {
+                PlayScene.Girl<PlayerMoveCommonController>(Vector3.zero);
+                thing = PlayScene.Thing("Chest", new Vector3(0f, 0.5f, 0.6f), type, joystickX);
+            }, input);
+            Host.Run(0.2f);
+            GameObject hint = thing.GetComponent<InteractHintController>().hintGameObj;
+            Assert.Equal(pad, Sprite(hint, "Joystick"));
+            Assert.Equal(padShown, hint.transform.Find("Joystick").gameObject.activeSelf);
+            Assert.Equal(type == InteractHintType.Bag ? "Icon_Bag" : "Icon_Interact", Sprite(hint, "Interact"));
+
+            Vector3 before = hint.transform.localPosition;
+            thing.transform.position += new Vector3(0.3f, 0f, 0f);
+            Host.Step();
+            Assert.True(hint.transform.localPosition.x > before.x, before + " -> " + hint.transform.localPosition);
+        }
+
+        [Fact]
+        public void StartInteractHidesPlayerCutsCameraPlaysSoundShowsBackAndWalksHerIntoTheGrab()
+        {
+            PlayerMoveCommonController girl = null;
+            InteractObjectEx lever = null;
+            Animator cameras = null;
+            PlayScene.Attic(() =>
+            {
+                girl = PlayScene.Girl<PlayerMoveCommonController>(Vector3.zero);
+                girl.gameObject.AddComponent<FullBodyBipedIK>();
+                lever = PlayScene.Thing("Lever", new Vector3(0f, 0.5f, 0.6f), InteractHintType.None);
+                HandIKController hand = lever.gameObject.AddComponent<HandIKController>();
+                hand.destPoint = new GameObject("Dest").transform;
+                hand.destPoint.position = new Vector3(2f, 0f, 0f);
+                hand.leftHandIKLink = new GameObject("LeftGrip");
+                hand.moveSpeedPerSec = 4f;
+                cameras = new GameObject("CameraSwitch").AddComponent<Animator>();
+            }, TInputManager.InputType.Joystick);
+            Host.Run(0.2f);
+            PlayScene.Press("Interact");
+
+            string log = Log(() => PlayScene.StartInteract(lever.gameObject, a =>
+            {
+                a.hidePlayer = true;
+                a.cameraSwitch = cameras.gameObject;
+                a.parameter = "camera";
+                a.cameraIndex = 2;
+                a.wwiseKey = "Play_Lever";
+            }));
+            Assert.False(girl.GetComponentInChildren<MeshRenderer>().enabled);
+            Assert.Equal(2, cameras.GetInteger("camera"));
+            Assert.Contains("Play_Lever", log);
+            Assert.True(TUIManager.instance.uibackManager.isActive);
+            Assert.True(girl.isInteractState);
+            Assert.True((girl.transform.position - new Vector3(2f, 0f, 0f)).magnitude < 0.1f, "at " + girl.transform.position);
+            Assert.Equal(1f, girl.GetComponent<FullBodyBipedIK>().solver.leftHandEffector.positionWeight);
+
+            Host.Click(GameObject.Find("UIBack").transform.Find("Back").gameObject);
+            Assert.Equal("TOS START", lever.GetComponent<PlayMakerFSM>().ActiveStateName);
+        }
+
+        [Fact]
+        public void PickUpReachesThePlayerOnTheGameBus()
+        {
+            PlayerMoveCommonController girl = null;
+            PickUpItemController pick = null;
+            PlayScene.Attic(() =>
+            {
+                girl = PlayScene.Girl<PlayerMoveCommonController>(Vector3.zero);
+                girl.gameObject.AddComponent<InteractionSystem>();
+                GameObject item = new GameObject("Apple");
+                item.transform.position = new Vector3(0f, 0f, 2f);
+                pick = item.AddComponent<PickUpItemController>();
+                pick.pickUpItem = item.AddComponent<InteractionObject>();
+                pick.pickUpItem.events = new[] { new InteractionObject.InteractionEvent { time = 0.3f,
+                    messages = new[] { new InteractionObject.Message { function = "OnPickUp", recipient = item } } } };
+            }, TInputManager.InputType.Joystick);
+            var got = PlayScene.Listen(TGameObjEventType.EventType_IKInteraction);
+            girl.GetComponent<Animator>().SetBool("is idle for ik", true);
+            pick.SetPlayer(girl.gameObject);
+            pick.StartIKProcess();
+            Host.Run(2f);
+            Assert.False(((IKInteractionEvent)got[0]).isStart);
+            Assert.False(girl.GetComponent<Animator>().GetBool("is idle for ik"));
+            Assert.True((girl.transform.position - new Vector3(0f, 0f, 1.7f)).magnitude < 0.1f, "at " + girl.transform.position);
+        }
+
+        [Theory]
+        [InlineData("Key", "Unlock")]
+        [InlineData("Stone", "")]
+        public void ItemAddedToBagIsPlacedOnItsTargetByPadOrSentBack(string item, string expectedState)
+        {
+            InteractObjectEx door = null;
+            PlayScene.Attic(() =>
+            {
+                PlayScene.Girl<PlayerMoveCommonController>(Vector3.zero);
+                door = PlayScene.Thing("Door", new Vector3(0f, 0.5f, 0.6f), InteractHintType.Bag);
+                door.gameObject.SetActive(false);
+                door.gameObject.AddComponent<TUICommonHintController>();
+                TUIItemTarget target = door.gameObject.AddComponent<TUIItemTarget>();
+                target.playMakerFSM = door.GetComponent<PlayMakerFSM>();
+                target.targetNameAndStateNameList = new System.Collections.Generic.List<TUIItemTarget.TargetNameAndStateName>
+                    { new TUIItemTarget.TargetNameAndStateName { targetName = "Key", stateName = "Unlock" } };
+                door.gameObject.SetActive(true);
+            }, TInputManager.InputType.Joystick);
+            TUIBagManager bag = TUIManager.instance.uibagManager;
+
+            TAddItemToBag add = new TAddItemToBag { Fsm = door.GetComponent<PlayMakerFSM>().Fsm };
+            add.gameObject = new HutongGames.PlayMaker.FsmOwnerDefault();
+            add.itemName = item;
+            add.textureName = item.ToLower();
+            add.isSync = true;
+            add.OnEnter();
+            for (int i = 0; i < 300 && !add.Finished; i++) { Host.Step(); add.OnUpdate(); }
+            Assert.True(add.Finished);
+            Assert.NotNull(bag.bagContent.transform.Find(item));
+            PlayScene.Press("Return");
+            Host.Run(1f);
+            Assert.Equal(TBagOpenState.Close, bag.BagState);
+
+            Host.SetButton("Backpack", true);
+            Host.Step();
+            Host.SetButton("Backpack", false);
+            PlayScene.StartInteract(door.gameObject, a => a.activateItemName = item);
+            Host.Run(1.5f);
+            Assert.Equal(TBagOpenState.Open, bag.BagState);
+            PlayScene.Press("Interact");
+            Host.SetAxis("JHorizontal", -1f);
+            Host.Run(0.3f);
+            Host.SetAxis("JHorizontal", 0f);
+            Host.Step();
+            PlayScene.Press("Interact");
+            Host.Run(0.5f);
+            Assert.Equal(expectedState == "" ? "Use" : expectedState, door.GetComponent<PlayMakerFSM>().ActiveStateName);
+            Assert.Equal(expectedState == "", bag.bagContent.transform.Find(item) != null);
+        }
+
+        [Fact]
+        public void CursorChangesOverObjectsAndGroundAndPlaysItsSounds()
+        {
+            GameObject chest = null;
+            PlayScene.Attic(() =>
+            {
+                chest = PlayScene.Box("Chest", new Vector3(-2f, 0.5f, 3f), Vector3.one, "InteractObject", false);
+                chest.SetActive(false);
+                AudioEffectData sounds = chest.AddComponent<AudioEffectData>();
+                sounds.audios = new[] { new AudioConfigData { soundTypes = new[] { AudioEffectType.MouseEnter }, soundObject = chest, soundEventName = "Play_Hover" } };
+                chest.SetActive(true);
+            }, TInputManager.InputType.Mouse);
+            TCursorManager cursor = UnityEngine.Object.FindObjectOfType<TCursorManager>();
+            Animator arrow = cursor.target.GetComponent<Animator>();
+
+            Host.SetMousePosition(PlayScene.Screen(chest.transform.position));
+            string log = Log(() => Host.Step());
+            Assert.True(arrow.GetCurrentAnimatorStateInfo(0).IsName("cursor_hand"));
+            Assert.Contains("PostEvent Play_Hover", log);
+
+            Host.SetMousePosition(PlayScene.Screen(new Vector3(2f, 0f, 2f)));
+            Host.Step();
+            Assert.True(arrow.GetCurrentAnimatorStateInfo(0).IsName("cursor_normal"));
+            PlayScene.Click(PlayScene.Screen(new Vector3(2f, 0f, 2f)));
+            Assert.True(cursor.clickIconTarget.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("click_ground"));
+        }
+    }
+}

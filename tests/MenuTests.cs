@@ -1,0 +1,305 @@
+using Assets.Scripts.Common;
+using Example;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Menu pages (jobs M2-M5, M7, M8) driven as a player would: clicks on the page items, gamepad through Host buttons/axes.
+    [Collection("Engine")]
+    public class MenuTests
+    {
+        public MenuTests()
+        {
+            TestScenes.Fresh();
+            Object.DestroyImmediate(TMonoSingleton<TEventManager>.instance.gameObject);   // a bus made by OnDestroy calls during the reset
+            if (AppPauseUtil.CheckPauseState())
+            {
+                AppPauseUtil.PauseGame(false);   // static pause state left by an earlier test
+                Time.timeScale = 1f;
+            }
+        }
+
+        static TUIManager UI => TMonoSingleton<TUIManager>.instance;
+
+        // The title scene up to its menu (accepting the terms when they are shown, through the saving-icon notice).
+        internal static void Title()
+        {
+            TestScenes.Start();
+            GameObject accept = Host.FindUI("Accept");
+            if (accept != null)
+            {
+                Host.Click(accept.transform.Find("Text").gameObject);
+            }
+            Host.Run(8f);
+        }
+
+        internal static void Click(string name)
+        {
+            GameObject go = Host.FindUI(name);
+            Assert.True(go != null, "no active UI object " + name);
+            Host.Click(go);
+            Host.Step();
+        }
+
+        static void Press(string button)
+        {
+            Host.SetButton(button, true);
+            Host.Run(0.2f);
+            Host.SetButton(button, false);
+            Host.Run(0.2f);
+        }
+
+        static void Stick(string axis, float value)
+        {
+            Host.SetAxis(axis, value);
+            Host.Run(0.1f);
+            Host.SetAxis(axis, 0f);
+            Host.Run(0.3f);
+        }
+
+        static bool Shown(string page) => Host.FindUI(page) != null;
+
+        // A level scene with a gamepad plugged in and chosen in the options (so the Start button and stick drive the menu).
+        static void LevelWithGamepad()
+        {
+            Host.SetJoystickNames(new[] { "Pad" });
+            TestScenes.Level("Attic", () => { });
+            UI.gameOptionSet.inputType = 1;
+            UI.gameOptionSet.ApplyInputType(true);
+            Host.Run(1.2f);
+        }
+
+        [Fact]
+        public void NewGameWithoutSaveLoadsTheFirstSceneThroughTLoadingAndFadesIn()
+        {
+            bool visitedLoading = false;
+            SceneManager.sceneLoaded += (s, m) => visitedLoading |= s.name == "TLoading";
+            Host.RegisterScene("Attic", StartScenes.BuildCommon);
+            Title();
+
+            Click("New Game");
+            Host.Run(12f);
+
+            Assert.True(visitedLoading);
+            Assert.Equal("Attic", SceneManager.GetActiveScene().name);
+            Assert.False(UI.loadManager.backgroundImage.gameObject.activeSelf);
+            Assert.True(TPrefabSingleton<TInputManager>.instance.gameObject.activeSelf);
+            Assert.False(UI.menuManager.menu.activeSelf);
+            Assert.False(UI.menuManager.isEntranceMenu);
+        }
+
+        [Fact]
+        public void PauseMenuPausesAndResumeClosesIt()
+        {
+            TestScenes.Level("Attic", () => { });
+            Host.Run(1f);
+
+            Host.SetKey(KeyCode.Escape, true);
+            Host.Step();
+            Host.SetKey(KeyCode.Escape, false);
+            Host.Step();
+
+            Assert.True(Shown("LevelChapter"));
+            Assert.Equal(0f, Time.timeScale);
+
+            Click("Resume");
+
+            Assert.False(UI.menuManager.menu.activeSelf);
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
+        public void RestartChapterAsksThenReloadsTheLevel()
+        {
+            LevelWithGamepad();
+            Press("Start");
+            Assert.True(Shown("LevelChapter"));
+
+            Stick("JVertical", 1f);
+            Stick("JVertical", 1f);
+            Press("Interact");
+            Assert.True(Shown("LevelAlert"));
+
+            Stick("JHorizontal", 1f);
+            Press("Interact");
+
+            Assert.Equal("Attic", UI.nextSceneName);
+        }
+
+        [Fact]
+        public void AlertAnswersAgainAfterTheSceneChange()
+        {
+            Host.RegisterScene("Attic", StartScenes.BuildCommon);
+            TestScenes.Level("Passageway", () => { });
+            Host.Run(1f);
+            Host.SetKey(KeyCode.Escape, true);
+            Host.Step();
+            Host.SetKey(KeyCode.Escape, false);
+            Host.Step();
+            Click("RestartChapter");
+            Click("Yes");
+            Host.Run(12f);
+
+            Host.SetKey(KeyCode.Escape, true);
+            Host.Step();
+            Host.SetKey(KeyCode.Escape, false);
+            Host.Step();
+            Click("BackToMenu");
+            Click("Yes");
+
+            Assert.Equal("MainEntrance", UI.nextSceneName);
+        }
+
+        [Fact]
+        public void DisconnectedGamepadShowsTheDialogUntilReconnectedAndConfirmed()
+        {
+            LevelWithGamepad();
+
+            Host.SetJoystickNames(new string[0]);
+            Host.Run(1.2f);
+            Assert.True(Shown("LevelDialog"));
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Null(Host.FindUI("Yes"));
+
+            Host.SetJoystickNames(new[] { "Pad" });
+            Host.Run(1.2f);
+            Assert.NotNull(Host.FindUI("Yes"));
+            Press("Interact");
+
+            Assert.False(UI.menuManager.menu.activeSelf);
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
+        public void SettingsPagesApplyBrightnessVolumeAndLanguage()
+        {
+            Title();
+            Click("Settings");
+            Click("Video");
+            Click("Brightness");
+            Click("Brightness8");
+            Assert.Equal(8, UI.gameOptionSet.brightness);
+            Assert.Equal(0.8f + 0.04f * 8, Camera.main.GetComponent<GammaCorrectionEffect>().gamma, 3);
+            Click("VsyncOff");
+            Assert.False(UI.gameOptionSet.vSyncMode);
+            Click("Back");
+
+            Click("Audio");
+            Click("Volume");
+            Click("Volume3");
+            Assert.Equal(3, UI.gameOptionSet.audioVolume);
+            Click("Back");
+
+            Click("GamePlay");
+            Click("Language");
+            Click("LanguageRight");
+            Assert.Equal(1, UI.SystemLanguage);
+            Assert.Equal(TInternationalization.Back[1], Host.FindUI("Back").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void RestoreDefaultsAsksThenResets()
+        {
+            Title();
+            UI.gameOptionSet.brightness = 9;
+            Click("Settings");
+            Click("ResetToDefaults");
+            Assert.True(Shown("LevelAlert"));
+            Click("Yes");
+
+            Assert.Equal(5, UI.gameOptionSet.brightness);
+            Assert.True(Shown("LevelSettings"));
+        }
+
+        [Fact]
+        public void CreditsPlayTheVideoToTheEndThenReturn()
+        {
+            Title();
+            Click("Settings");
+            Click("Credits");
+            Host.Run(1f);
+            Assert.True(Host.FindUI("Video").GetComponent<UnityEngine.Video.VideoPlayer>().isPlaying);
+
+            Host.Run(3f);
+
+            Assert.True(Shown("LevelSettings"));
+        }
+
+        [Fact]
+        public void GamepadFallsBackToKeyboardOnTheTitleWhenUnplugged()
+        {
+            Host.SetJoystickNames(new[] { "Pad" });
+            Title();
+            Click("Settings");
+            Click("GamePlay");
+            Click("ControlDevice");
+            Click("Controller");
+            Click("Back");
+            Host.Run(0.5f);
+            Assert.Equal(TInputManager.InputType.Joystick, TPrefabSingleton<TInputManager>.instance.inputType);
+
+            Host.SetJoystickNames(new string[0]);
+            Host.Run(1.5f);
+
+            Assert.Equal(0, UI.gameOptionSet.inputType);
+            Assert.Equal(TInputManager.InputType.Keyboard, TPrefabSingleton<TInputManager>.instance.inputType);
+        }
+
+        [Fact]
+        public void ChapterSelectMovesByStickAndStartsTheChosenChapterAfterAsking()
+        {
+            Host.SetJoystickNames(new[] { "Pad" });
+            Host.RegisterScene("Attic", StartScenes.BuildCommon);
+            Title();
+            TPrefabSingleton<TSceneDataManager>.instance.SaveStartSceneName("Attic");
+            TPrefabSingleton<TSceneDataManager>.instance.SaveStartSceneName("Passageway");
+            UI.menuManager.SetLevelEntranceActive(true, true);
+            Host.Step();
+            Click("Select Chapter");
+            UI.gameOptionSet.inputType = 1;
+            UI.gameOptionSet.ApplyInputType(true);
+            Host.Run(0.5f);
+            Assert.True(Shown("Attic") && Shown("Passageway") && !Shown("Book"));
+
+            Stick("JHorizontal", 1f);
+            Press("Interact");
+            Assert.True(Shown("LevelAlert"));
+            Stick("JHorizontal", 1f);
+            Press("Interact");
+
+            Assert.Equal("Passageway", UI.nextSceneName);
+            Assert.Equal(1, UI.gameOptionSet.lastSelectChapter);
+        }
+
+        [Fact]
+        public void ChapterBackRunsOnceHoweverOftenThePageWasOpened()
+        {
+            Title();
+            TPrefabSingleton<TSceneDataManager>.instance.SaveStartSceneName("Attic");
+            for (int i = 0; i < 3; i++)
+            {
+                UI.menuManager.SetLevelCheckpointActive(true);
+                Host.Step();
+                UI.menuManager.SetLevelEntranceActive(true);
+            }
+            UI.menuManager.SetLevelCheckpointActive(true);
+            Host.Step();
+            var log = new System.IO.StringWriter();
+            var stdout = System.Console.Out;
+            System.Console.SetOut(log);
+            try
+            {
+                Click("Back");
+            }
+            finally
+            {
+                System.Console.SetOut(stdout);
+            }
+
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "BackToEntrance"));
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using System.IO;
+using System.Linq;
+using Assets.Scripts.Common;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // M1: the start as Unity runs it - bootstrap, terms of service, saving notice, title menu.
+    [Collection("Engine")]
+    public class StartTests
+    {
+        public StartTests()
+        {
+            TestScenes.Fresh();
+        }
+
+        static TUIManager UI => TMonoSingleton<TUIManager>.instance;
+
+        static bool Shown(string name) => Host.FindUI(name) != null;
+
+        static string[] Texts(string page) => Host.FindUI(page).GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
+
+        // Clicks a terms button where its label is drawn (the menu item under the named button).
+        static void ClickItem(string button)
+        {
+            Host.Click(Host.FindUI(button).GetComponentInChildren<TMenuItem>().gameObject);
+            Host.Step();
+        }
+
+        [Fact]
+        public void FirstRunAcceptsTermsThenTitleMenuAndNextRunSkipsTerms()
+        {
+            TestScenes.Start();
+            Assert.Contains("Terms of Service", Texts("LevelTermsService"));
+            Assert.False(UI.gameOptionSet.acceptTermsService);
+
+            ClickItem("Accept");
+            Assert.True(UI.gameOptionSet.acceptTermsService);
+            Assert.True(File.Exists(Path.Combine(Host.PersistentDataPath, "gameoption.dat")));
+            Assert.False(Shown("LevelTermsService"));
+            Assert.Contains(TInternationalization.SaveAlert[0], Texts("LevelSave"));
+
+            Host.Run(8);
+            Assert.False(Shown("LevelSave"));
+            Assert.Equal(new[] { "New Game", "Settings", "Quit Game" }, Texts("LevelEntrance"));
+
+            // a new run on the same save folder
+            string folder = Host.PersistentDataPath;
+            TestScenes.Fresh();
+            Host.PersistentDataPath = folder;
+            TestScenes.Start();
+            Assert.True(UI.gameOptionSet.acceptTermsService);
+            Assert.False(Shown("LevelTermsService"));
+            Assert.True(Shown("LevelSave"));
+        }
+
+        [Fact]
+        public void DeclineQuitsWithoutAccepting()
+        {
+            TestScenes.Start();
+            ClickItem("Decline");
+            Assert.True(Host.QuitRequested);
+            Assert.False(UI.gameOptionSet.acceptTermsService);
+        }
+
+        // TMainEntrance locks the input controller for 3 s: a gamepad press on the terms page is ignored until then.
+        [Fact]
+        public void GamepadInputIgnoredForThreeSeconds()
+        {
+            TestScenes.Start();
+            UI.gameOptionSet.inputType = 1;
+            UI.gameOptionSet.ApplyInputType(true);
+            Host.Run(0.5f);
+            PressInteract();
+            Assert.False(UI.gameOptionSet.acceptTermsService);
+
+            Host.Run(2.5f);
+            PressInteract();
+            Assert.True(UI.gameOptionSet.acceptTermsService);
+            Assert.True(Shown("LevelSave"));
+        }
+
+        static void PressInteract()
+        {
+            Host.SetButton("Interact", true);
+            Host.Step();
+            Host.SetButton("Interact", false);
+            Host.Step();
+        }
+
+        // A level scene (named as in GameScenes) boots with the play UI and no errors.
+        [Fact]
+        public void LevelSceneBootsWithPlayUI()
+        {
+            var log = new StringWriter();
+            var old = System.Console.Out;
+            System.Console.SetOut(log);
+            try
+            {
+                TestScenes.Level("Attic", () => { });
+                Host.Run(1);
+            }
+            finally
+            {
+                System.Console.SetOut(old);
+            }
+            Assert.DoesNotContain("[Error]", log.ToString());
+            Assert.NotNull(UI.uibagManager);
+            Assert.NotNull(UI.uibackManager);
+            Assert.NotNull(UI.uiHintsManager);
+        }
+    }
+}
