@@ -10,6 +10,8 @@ using HutongGames.PlayMaker;
 using Spine.Unity;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.PlayScene;
+using static Game.Tests.PuzzleFrameworkTests;
 using Input = Assets.Scripts.Common.TInputManager.InputType;
 
 namespace Game.Tests
@@ -27,22 +29,11 @@ namespace Game.Tests
 
         // ---- scene building (objects are made under an inactive root and woken together, as a scene load does) ----
 
-        static GameObject Go(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0)
-        {
-            var go = new GameObject(name);
-            if (parent != null)
-                go.transform.SetParent(parent.transform, false);
-            go.transform.localPosition = new Vector3(x, y, z);
-            return go;
-        }
-
         // Adds a component by class name (the panel classes are internal to the game).
         static Component Add(GameObject go, string type)
         {
             return go.AddComponent(typeof(AtticPuzzle01).Assembly.GetTypes().First(t => t.Name == type));
         }
-
-        static void Set(object o, string field, object value) { o.GetType().GetField(field, All).SetValue(o, value); }
 
         static T Get<T>(object o, string field) { return (T)o.GetType().GetField(field, All).GetValue(o); }
 
@@ -65,37 +56,19 @@ namespace Game.Tests
 
         // ---- input as the player gives it ----
 
-        static void UseInput(Input type)
-        {
-            TPrefabSingleton<TInputManager>.instance.inputType = type;
-            Host.Run(0.3f);
-        }
-
-        // Gamepad stick pushed for a moment: JVertical +1 is down.
+        // Gamepad stick pushed for a moment, then let go: JVertical +1 is down.
         static void Stick(string axis, float value)
         {
-            Host.SetAxis(axis, value);
-            Host.Run(0.1f);
-            Host.SetAxis(axis, 0f);
-            Host.Run(0.1f);
+            foreach (float v in new[] { value, 0f })
+            {
+                Host.SetAxis(axis, v);
+                Host.Run(0.1f);
+            }
         }
 
-        static void Interact()
-        {
-            Host.SetButton("Interact", true);
-            Host.Step();
-            Host.SetButton("Interact", false);
-            Host.Run(0.15f);
-        }
+        static void Interact() { PuzzleFrameworkTests.Press("Interact"); }
 
-        static void Click(GameObject target)
-        {
-            Host.SetMousePosition(Camera.main.WorldToScreenPoint(target.transform.position));
-            Host.SetMouseButton(0, true);
-            Host.Run(0.05f);
-            Host.SetMouseButton(0, false);
-            Host.Run(0.1f);
-        }
+        static void Click(GameObject target) { PlayScene.Click(Screen(target.transform.position)); }
 
         static PlayMakerFSM Fsm(GameObject go) { return go.GetComponent<PlayMakerFSM>(); }
 
@@ -546,24 +519,12 @@ namespace Game.Tests
             return p;
         }
 
-        // Runs a PlayMaker action as PlayMaker does: OnEnter, then OnUpdate each frame until it finishes.
-        static void Act(FsmStateAction action, PlayMakerFSM owner)
-        {
-            action.Fsm = owner.Fsm;
-            action.OnEnter();
-            while (!action.Finished)
-            {
-                Host.Step();
-                action.OnUpdate();
-            }
-        }
-
         // The stick FSMs: select stick `index` (TSwitchButton), then push it (TMoveRole), and let the move play out.
         static void MoveStick(Puzzle03 p, int index, float wait = 2.5f)
         {
             var owner = p.puzzle.playmaker;
-            Act(new TSwitchButton { puzzleObj = p.puzzle.gameObject, buttonIndex = index }, owner);
-            Act(new TMoveRole { puzzleObj = p.puzzle.gameObject }, owner);
+            PlayMakerActionTests.Act(new TSwitchButton { puzzleObj = p.puzzle.gameObject, buttonIndex = index }, owner);
+            PlayMakerActionTests.Act(new TMoveRole { puzzleObj = p.puzzle.gameObject }, owner);
             Host.Run(wait);
         }
 
@@ -675,7 +636,7 @@ namespace Game.Tests
 
         static void Style(LightsBlink b, int style)
         {
-            Act(new TLightsStyle { lightController = b.gameObject, style = style }, b.gameObject.AddComponent<PlayMakerFSM>());
+            PlayMakerActionTests.Act(new TLightsStyle { lightController = b.gameObject, style = style }, b.gameObject.AddComponent<PlayMakerFSM>());
         }
 
         [Fact]
@@ -694,10 +655,10 @@ namespace Game.Tests
             Assert.True(wave[0] > wave[1] && wave[1] > 0f && wave[1] < 1f && wave[2] == 1f && wave[5] == 1f);
 
             var toggle = new TToggleLightgroup { parentNode = lights.gameObject, group = 2, on = true };
-            Act(toggle, lights.GetComponent<PlayMakerFSM>());
+            PlayMakerActionTests.Act(toggle, lights.GetComponent<PlayMakerFSM>());
             Assert.Equal(new Color(0.7647059f, 0.5019608f, 0.02745098f), Bulb(lights, 1, 2).GetColor("_red"));
             Assert.Equal(Color.black, Bulb(lights, 0, 0).GetColor("_red"));
-            Act(new TToggleLightgroup { parentNode = lights.gameObject, group = 2, on = false }, lights.GetComponent<PlayMakerFSM>());
+            PlayMakerActionTests.Act(new TToggleLightgroup { parentNode = lights.gameObject, group = 2, on = false }, lights.GetComponent<PlayMakerFSM>());
             Assert.Equal(new Color(0.21176471f, 0.20784314f, 0.20392157f), Bulb(lights, 1, 0).GetColor("_red"));
         }
     }

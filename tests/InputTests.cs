@@ -323,6 +323,43 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StickWalksTheGirlAlongTheShadowPathOnly()
+        {
+            PlayerMoveCommonController girl = null;
+            PlayScene.Attic(() =>
+            {
+                GameObject path = new GameObject("ShadowPath");
+                path.SetActive(false);
+                ShadowPathWayPoints points = path.AddComponent<ShadowPathWayPoints>();
+                points.wayPoints = new[] { new GameObject("A").transform, new GameObject("B").transform };
+                points.wayPoints[0].position = new Vector3(-5f, 0f, 2f);
+                points.wayPoints[1].position = new Vector3(5f, 0f, 2f);
+                points.shadowWall = path.transform;
+                path.SetActive(true);
+                GameObject gate = new GameObject("Gate");
+                gate.SetActive(false);
+                gate.AddComponent<ShadowTransGate>().shadowPath = path;
+                gate.SetActive(true);
+                girl = PlayScene.Girl<PlayerMoveCommonController>(new Vector3(0f, 0f, 2f));
+                girl.bindShadowTransGate = gate.GetComponent<ShadowTransGate>();
+            }, TInputManager.InputType.Joystick);
+            girl.playerShadowState = true;    // in the shadow at her bound gate, as a checkpoint restores her
+            Host.SetAxis("JVertical", -1f);
+            Host.Run(1f);
+            Assert.Equal(new Vector3(0f, 0f, 2f), girl.transform.position);
+
+            Host.SetAxis("JVertical", 0f);
+            Host.SetAxis("JHorizontal", 1f);
+            Host.Run(1f);
+            Assert.True(girl.transform.position.x > 1f && Mathf.Abs(girl.transform.position.z - 2f) < 0.01f, "at " + girl.transform.position);
+            Assert.True(girl.transform.forward.x > 0.99f);
+            Host.SetAxis("JHorizontal", -1f);
+            Host.Run(2f);
+            Assert.True(girl.transform.position.x < 0f && Mathf.Abs(girl.transform.position.z - 2f) < 0.01f, "at " + girl.transform.position);
+            Assert.True(girl.transform.forward.x < -0.99f);
+        }
+
+        [Fact]
         public void ClickWalksTheGirlToGroundOrObjectStartsItAndRightClickBacksOut()
         {
             PlayerMoveMouseController girl = null;

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Assets.Scripts.Common;
 using Assets.Scripts.Game.Common.GameLogic;
+using Assets.Scripts.Game.Common.PlayMaker;
 using Assets.Scripts.TOSCommon;
 using RootMotion.FinalIK;
 using TOSSystem;
@@ -160,10 +162,8 @@ namespace Game.Tests
             Assert.True((girl.transform.position - new Vector3(0f, 0f, 1.7f)).magnitude < 0.1f, "at " + girl.transform.position);
         }
 
-        [Theory]
-        [InlineData("Key", "Unlock")]
-        [InlineData("Stone", "")]
-        public void ItemAddedToBagIsPlacedOnItsTargetByPadOrSentBack(string item, string expectedState)
+        // A door taking the "Key" (state "Unlock") by its common hint, and `item` put in the bag by the FSM action TAddItemToBag.
+        static InteractObjectEx BagDoor(string item, TInputManager.InputType input)
         {
             InteractObjectEx door = null;
             PlayScene.Attic(() =>
@@ -174,12 +174,10 @@ namespace Game.Tests
                 door.gameObject.AddComponent<TUICommonHintController>();
                 TUIItemTarget target = door.gameObject.AddComponent<TUIItemTarget>();
                 target.playMakerFSM = door.GetComponent<PlayMakerFSM>();
-                target.targetNameAndStateNameList = new System.Collections.Generic.List<TUIItemTarget.TargetNameAndStateName>
+                target.targetNameAndStateNameList = new List<TUIItemTarget.TargetNameAndStateName>
                     { new TUIItemTarget.TargetNameAndStateName { targetName = "Key", stateName = "Unlock" } };
                 door.gameObject.SetActive(true);
-            }, TInputManager.InputType.Joystick);
-            TUIBagManager bag = TUIManager.instance.uibagManager;
-
+            }, input);
             TAddItemToBag add = new TAddItemToBag { Fsm = door.GetComponent<PlayMakerFSM>().Fsm };
             add.gameObject = new HutongGames.PlayMaker.FsmOwnerDefault();
             add.itemName = item;
@@ -188,7 +186,17 @@ namespace Game.Tests
             add.OnEnter();
             for (int i = 0; i < 300 && !add.Finished; i++) { Host.Step(); add.OnUpdate(); }
             Assert.True(add.Finished);
-            Assert.NotNull(bag.bagContent.transform.Find(item));
+            Assert.NotNull(TUIManager.instance.uibagManager.bagContent.transform.Find(item));
+            return door;
+        }
+
+        [Theory]
+        [InlineData("Key", "Unlock")]
+        [InlineData("Stone", "")]
+        public void ItemAddedToBagIsPlacedOnItsTargetByPadOrSentBack(string item, string expectedState)
+        {
+            InteractObjectEx door = BagDoor(item, TInputManager.InputType.Joystick);
+            TUIBagManager bag = TUIManager.instance.uibagManager;
             PlayScene.Press("Return");
             Host.Run(1f);
             Assert.Equal(TBagOpenState.Close, bag.BagState);
@@ -208,6 +216,164 @@ namespace Game.Tests
             Host.Run(0.5f);
             Assert.Equal(expectedState == "" ? "Use" : expectedState, door.GetComponent<PlayMakerFSM>().ActiveStateName);
             Assert.Equal(expectedState == "", bag.bagContent.transform.Find(item) != null);
+        }
+
+        static Vector3 UiScreen(GameObject ui)
+        {
+            return RectTransformUtility.WorldToScreenPoint(TUIManager.instance.uiCamera, ui.transform.position);
+        }
+
+        [Theory]
+        [InlineData("Key", true, "Unlock")]
+        [InlineData("Stone", true, "Use")]
+        [InlineData("Key", false, "Use")]
+        public void ItemDraggedWithTheMouseOntoItsTargetSetsItsStateElseGoesBack(string item, bool overDoor, string expectedState)
+        {
+            InteractObjectEx door = BagDoor(item, TInputManager.InputType.Keyboard);
+            TUIBagManager bag = TUIManager.instance.uibagManager;
+            PlayScene.Click(new Vector3(10f, 10f, 0f), 1);
+            Host.Run(1f);
+            Assert.Equal(TBagOpenState.Close, bag.BagState);
+            Host.Click(door.GetComponent<InteractHintController>().hintGameObj);
+            PlayScene.StartInteract(door.gameObject, a => a.activateItemName = item);
+            Host.Run(1.5f);
+            Assert.Equal(TBagOpenState.Open, bag.BagState);
+
+            GameObject dragged = bag.bagContent.transform.Find(item).gameObject;
+            Vector3 from = UiScreen(dragged), to = overDoor ? UiScreen(door.GetComponent<TUICommonHintController>().hintGameObj) : new Vector3(10f, 10f, 0f);
+            Host.PointerEnter(dragged);
+            Host.SetMousePosition(from);
+            Host.SetMouseButton(0, true);
+            for (int i = 0; i <= 10; i++) { Host.Step(); Host.SetMousePosition(Vector3.Lerp(from, to, i / 10f)); }
+            Host.Run(0.2f);
+            Assert.NotEqual(from, UiScreen(dragged));
+            Host.SetMouseButton(0, false);
+            Host.Run(1f);
+            Assert.Equal(expectedState, door.GetComponent<PlayMakerFSM>().ActiveStateName);
+            Assert.Equal(expectedState == "Use", bag.bagContent.transform.Find(item) != null);
+            if (expectedState == "Use")
+                Assert.Equal(from, UiScreen(dragged));
+        }
+
+        // Second-level parts Left, Middle, Right of a shelf, each setting its own name as the shelf's FSM state when used.
+        static TSecondInteractObjectManager Shelf(InteractObjectEx shelf, bool middleActive, bool pickMap)
+        {
+            shelf.gameObject.SetActive(false);
+            TSecondInteractObjectManager parts = shelf.gameObject.AddComponent<TSecondInteractObjectManager>();
+            parts.secondInteractObjects = new List<TSecondInteractObject>();
+            foreach (string name in new[] { "Left", "Middle", "Right" })
+            {
+                GameObject go = new GameObject(name);
+                go.transform.SetParent(shelf.transform, false);
+                go.transform.localPosition = new Vector3(parts.secondInteractObjects.Count - 1f, 1f, 0f);
+                TSecondInteractObject part = go.AddComponent<TSecondInteractObject>();
+                part.isActive = name != "Middle" || middleActive;
+                PlayMakerFSMEvent setState = go.AddComponent<PlayMakerFSMEvent>();
+                setState.playMakerFSMObject = shelf.GetComponent<PlayMakerFSM>();
+                setState.stateName = name;
+                go.AddComponent<StartInteractTrigger>().interactEvents = new InteractEvent[] { setState };
+                parts.secondInteractObjects.Add(part);
+            }
+            if (pickMap)
+            {
+                TPickSecondInteractObjectManager map = shelf.gameObject.AddComponent<TPickSecondInteractObjectManager>();
+                map.bagSlot = new TPickSecondInteractObjectManager.SecondInteractObjectKeyEntity();
+                map.SecondInteractObjectList = new List<TPickSecondInteractObjectManager.SecondInteractObjectKeyEntity>
+                {
+                    new TPickSecondInteractObjectManager.SecondInteractObjectKeyEntity { DownkeyObjects = new List<TSecondInteractObject> { parts.secondInteractObjects[2] } },
+                    new TPickSecondInteractObjectManager.SecondInteractObjectKeyEntity(),
+                    new TPickSecondInteractObjectManager.SecondInteractObjectKeyEntity()
+                };
+            }
+            shelf.gameObject.SetActive(true);
+            return parts;
+        }
+
+        static bool Shown(GameObject hint) { return hint != null && hint.activeSelf; }
+
+        [Theory]
+        [InlineData("JHorizontal", 1f, true, false, "Middle")]
+        [InlineData("JHorizontal", 1f, false, false, "Right")]
+        [InlineData("JVertical", 1f, true, true, "Right")]
+        [InlineData(null, 0f, true, false, "Right")]
+        public void StickOrFsmSelectsASecondLevelPartAndInteractUsesIt(string axis, float value, bool middleActive, bool pickMap, string expected)
+        {
+            InteractObjectEx shelf = null;
+            TSecondInteractObjectManager parts = null;
+            PlayScene.Attic(() =>
+            {
+                PlayScene.Girl<PlayerMoveCommonController>(Vector3.zero);
+                shelf = PlayScene.Thing("Shelf", new Vector3(0f, 0.5f, 0.6f), InteractHintType.None);
+                parts = Shelf(shelf, middleActive, pickMap);
+            }, TInputManager.InputType.Joystick);
+            Host.Run(0.2f);
+            PlayScene.Press("Interact");
+            PlayScene.StartInteract(shelf.gameObject, a => a.activateSecondIneract = true);
+            Host.Step();
+            Assert.Same(parts, TInteractManager.instance.currentSecondInteractObjectManager);
+            Assert.True(Shown(parts.secondInteractObjects[0].interactHintController.hintGameObj));
+            Assert.True(Shown(parts.secondInteractObjects[2].hintController.hintGameObj));
+
+            string log = Log(() =>
+            {
+                if (axis == null)
+                {
+                    TSelectActiveSecondInteractObject select = new TSelectActiveSecondInteractObject { Fsm = shelf.GetComponent<PlayMakerFSM>().Fsm };
+                    select.Reset();
+                    select.ownerGameObject = new HutongGames.PlayMaker.FsmOwnerDefault();
+                    select.secondInteractGameObject = parts.secondInteractObjects[2].gameObject;
+                    select.OnEnter();
+                }
+                else
+                {
+                    Host.SetAxis(axis, value);
+                    Host.Run(0.1f);
+                    Host.SetAxis(axis, 0f);
+                }
+                Host.Run(0.3f);
+            });
+            TSecondInteractObject chosen = parts.secondInteractObjects.Find(p => p.name == expected);
+            Assert.Same(chosen.gameObject, parts.GetSelectedInteractObject());
+            Assert.True(Shown(chosen.interactHintController.hintGameObj));
+            Assert.False(Shown(chosen.hintController.hintGameObj));
+            Assert.Equal(axis != null, log.Contains("Play_UI_Gear_Move"));
+
+            PlayScene.Press("Interact");
+            Assert.Equal(expected, shelf.GetComponent<PlayMakerFSM>().ActiveStateName);
+        }
+
+        [Fact]
+        public void MouseOverASecondLevelPartSelectsItAndClickingItsIconUsesIt()
+        {
+            InteractObjectEx shelf = null;
+            TSecondInteractObjectManager parts = null;
+            PlayScene.Attic(() =>
+            {
+                PlayScene.Girl<PlayerMoveCommonController>(Vector3.zero);
+                shelf = PlayScene.Thing("Shelf", new Vector3(0f, 0.5f, 0.6f), InteractHintType.None);
+                parts = Shelf(shelf, true, false);
+            }, TInputManager.InputType.Keyboard);
+            Host.Run(0.2f);
+            Host.Click(shelf.GetComponent<InteractHintController>().hintGameObj);
+            Assert.Equal("Use", shelf.GetComponent<PlayMakerFSM>().ActiveStateName);
+            PlayScene.StartInteract(shelf.gameObject, a => a.activateSecondIneract = true);
+            Host.Step();
+            Transform overlays = GameObject.Find("Canvas/HintAndInteractHints").transform;   // per part: its panel, then its icon
+            Assert.Equal(-1, parts.currentSelectIndex);
+            Assert.True(parts.secondInteractObjects.TrueForAll(p => Shown(p.hintController.hintGameObj)));
+
+            Host.PointerEnter(overlays.GetChild(3).gameObject);
+            Host.Step();
+            GameObject middleHint = parts.secondInteractObjects[1].interactHintController.hintGameObj;
+            Assert.True(Shown(middleHint));
+            Assert.Equal(new Vector3(1.5f, 1.5f, 1.5f), middleHint.transform.localScale);
+            Host.PointerEnter(overlays.GetChild(5).gameObject);
+            Host.Step();
+            Assert.False(Shown(parts.secondInteractObjects[1].interactHintController.hintGameObj));
+            Assert.Equal(2, parts.currentSelectIndex);
+
+            Host.Click(overlays.GetChild(5).gameObject);
+            Assert.Equal("Right", shelf.GetComponent<PlayMakerFSM>().ActiveStateName);
         }
 
         [Fact]

@@ -14,12 +14,6 @@ namespace Game.Tests
         public MenuTests()
         {
             TestScenes.Fresh();
-            Object.DestroyImmediate(TMonoSingleton<TEventManager>.instance.gameObject);   // a bus made by OnDestroy calls during the reset
-            if (AppPauseUtil.CheckPauseState())
-            {
-                AppPauseUtil.PauseGame(false);   // static pause state left by an earlier test
-                Time.timeScale = 1f;
-            }
         }
 
         static TUIManager UI => TMonoSingleton<TUIManager>.instance;

@@ -4,6 +4,7 @@ using System.Reflection;
 using Assets.Scripts.Common;
 using Assets.Scripts.Game.Common.GameLogic;
 using Assets.Scripts.Game.Common.PlayMaker;
+using Assets.Scripts.Game.Theater.GameLogic;
 using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
@@ -20,7 +21,7 @@ namespace Game.Tests
             TestScenes.Fresh();
         }
 
-        // ---- scene building (objects are made under an inactive root and woken together, as a scene load does) ----
+        // ---- scene building (under an inactive root, woken together as a scene load does) ----
 
         internal static GameObject Go(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0)
         {
@@ -135,10 +136,9 @@ namespace Game.Tests
             PlayMakerActionTests.Act(new TOSStartPuzzle { puzzle = new FsmOwnerDefault() }, State(p[3].gameObject));
             Assert.True(p[3].CheckStartedState());
 
-            var w = new System.IO.StreamWriter("/tmp/p1log.txt") { AutoFlush = true }; Console.SetOut(w);
             Host.RegisterScene("Passageway", Example.StartScenes.BuildCommon);
             PlayMakerActionTests.Act(new TStartLoadNextScene { nextSceneName = "Passageway", fadeOutDuration = 0.5f }, State(p[3].gameObject));
-            for (int i = 0; i < 12; i++) { Host.Run(0.5f); System.IO.File.AppendAllText("/tmp/p1debug.txt", i + " " + string.Join(",", Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount).Select(k => UnityEngine.SceneManagement.SceneManager.GetSceneAt(k).name)) + " paused=" + AppPauseUtil.CheckPauseState() + " ts=" + Time.timeScale + " tl=" + UnityEngine.Object.FindObjectOfType<TLoading>()?.nextSceneName + "|" + TUIManager.instance.nextSceneName + "|" + Time.frameCount + "\n"); }
+            Host.Run(6f);                                       // fade out, the loading scene, then the next level
             Assert.Equal("Passageway", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
 
@@ -367,8 +367,10 @@ namespace Game.Tests
                 }).ToArray();
                 d.items = Enumerable.Range(0, 2).Select(i =>
                 {
-                    var g = Control("Item" + i, root, i * 2 - 2, 0, 0.1f);
-                    g.AddComponent<DragDropItemController>().orgBindSlot = d.slots[i].GetComponent<DropSlotController>();
+                    var g = Control("Item" + i, root, i * 2 - 2, 0, 0.3f);
+                    Go("Fx", g).SetActive(false);
+                    g.AddComponent<ObjController>().fx = g.transform.GetChild(0).gameObject;
+                    g.GetComponent<ObjController>().orgBindSlot = d.slots[i].GetComponent<DropSlotController>();
                     return g;
                 }).ToArray();
                 d.button = Control("Confirm", root, 0, -2, 0.3f);
@@ -430,6 +432,8 @@ namespace Game.Tests
             MouseDrag(d.items[1], d.slots[2]);                  // slot 2 taken: its item goes home
             AssertAt(d, 1, 2);
             AssertAt(d, 0, 0);
+            Assert.False(d.items[0].transform.Find("Fx").gameObject.activeSelf);   // the item sent home leaves drag mode too
+            Assert.True(d.items[1].transform.Find("Fx").gameObject.activeSelf);
 
             MouseDrag(d.items[1], d.slots[0]);                  // item 0's home refuses item 1
             AssertAt(d, 1, 1);

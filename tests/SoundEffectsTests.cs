@@ -51,6 +51,7 @@ namespace Game.Tests
                 GameObject keys = new GameObject("AtticKeys");
                 keys.transform.SetParent(sound.transform, false);
                 GameObject doorObj = new GameObject("Door");
+                doorObj.AddComponent<BoxCollider>();
                 keys.AddComponent<TSoundObjectCollection>().relationCollection = new List<TSoundObjectCollection.GameObjectForWiseName>
                 {
                     Key("Play_Door_Open", doorObj, true), Key("Play_Wind", null, true)

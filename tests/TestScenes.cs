@@ -22,8 +22,10 @@ namespace Game.Tests
                 if (b != null && b.IsGenericType && !b.ContainsGenericParameters && (b.GetGenericTypeDefinition() == typeof(TMonoSingleton<>) || b.GetGenericTypeDefinition() == typeof(TPrefabSingleton<>)))
                 {
                     b.GetField("m_ApplicationQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+                    b.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);   // nor one made by OnDestroy/OnDisable during the reset
                 }
             }
+            typeof(AppPauseUtil).GetField("m_Paused", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);   // nor a pause
             Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Host.PersistentDataPath);
             StartScenes.Register();

@@ -8,6 +8,7 @@ namespace UnityEngine
     {
         internal GameObject m_GameObject;
         internal bool m_Awoken, m_Started, m_EnabledState;
+        internal long m_WakeOrder;
 
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject?.transform;

@@ -13,6 +13,9 @@ namespace UnityEngine
         internal static readonly List<GameObject> s_Objects = new List<GameObject>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<(Object obj, float time)> s_PendingDestroy = new List<(Object, float)>();
+        // Components made while a scene is being built wake (Awake, OnEnable) once the whole scene exists, as when Unity loads a scene.
+        static readonly List<Component> s_Deferred = new List<Component>();
+        static long s_WakeCount;
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         internal static void Register(GameObject go)
@@ -83,10 +86,12 @@ namespace UnityEngine
         internal static void RefreshComponent(Component c)
         {
             if (c.m_Destroyed || c.m_GameObject == null) return;
+            if (SceneData.s_Building != null && !c.m_Awoken) { if (!s_Deferred.Contains(c)) s_Deferred.Add(c); return; }
             bool active = c.m_GameObject.activeInHierarchy;
             if (active && !c.m_Awoken)
             {
                 c.m_Awoken = true;
+                c.m_WakeOrder = ++s_WakeCount;
                 if (c is MonoBehaviour) Call(c, "Awake");
                 if (c.m_Destroyed || !c.m_GameObject.activeInHierarchy) return;
             }
@@ -95,6 +100,12 @@ namespace UnityEngine
             if (want == c.m_EnabledState) return;
             c.m_EnabledState = want;
             if (c is MonoBehaviour) Call(c, want ? "OnEnable" : "OnDisable");
+        }
+        internal static void WakeDeferred()
+        {
+            Component[] all = s_Deferred.ToArray();
+            s_Deferred.Clear();
+            foreach (Component c in all) RefreshComponent(c);
         }
         internal static void RefreshActive(GameObject go)
         {
@@ -265,7 +276,7 @@ namespace UnityEngine
             for (bool again = true; again;)
             {
                 again = false;
-                foreach (MonoBehaviour mb in Behaviours())
+                foreach (MonoBehaviour mb in Behaviours().OrderBy(b => b.m_WakeOrder))     // Start in the order the behaviours woke
                     if (!mb.m_Started && mb.m_EnabledState && !mb.m_Destroyed) { mb.m_Started = true; again = true; Call(mb, "Start"); }
             }
         }
@@ -276,8 +287,10 @@ namespace UnityEngine
         }
         internal static void ResetAll()
         {
-            foreach (GameObject g in s_Objects.Where(g => g.transform.parent == null).ToArray()) DestroyNow(g);
-            s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingDestroy.Clear();
+            // Objects made by OnDestroy handlers meanwhile (a singleton asked for again) go too, not left alive outside the registry.
+            for (int pass = 0; pass < 4 && s_Objects.Count > 0; pass++)
+                foreach (GameObject g in s_Objects.Where(g => g.transform.parent == null).ToArray()) DestroyNow(g);
+            s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingDestroy.Clear(); s_Deferred.Clear();
         }
     }
 }

@@ -131,6 +131,7 @@ namespace UnityEngine.SceneManagement
             try { if (index >= 0) s_Registered[index].build?.Invoke(); }
             catch (Exception ex) { Debug.LogException(ex); }
             finally { SceneData.s_Building = prev; }
+            if (prev == null) Engine.WakeDeferred();
             s.isLoaded = true;
             Time.s_LevelLoadTime = Time.time;
             if (mode == LoadSceneMode.Single || SceneData.s_Active == null || !SceneData.s_Active.isLoaded) SetActiveScene(new Scene(s));
