@@ -20,7 +20,8 @@ namespace Game.Tests
             TestScenes.Fresh();
         }
 
-        static string Log(Action play)
+        // Runs the host and answers what the game printed meanwhile (log lines, Wwise calls).
+        internal static string Log(Action play)
         {
             TextWriter org = Console.Out;
             StringWriter log = new StringWriter();

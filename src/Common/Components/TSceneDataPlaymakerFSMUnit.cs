@@ -50,7 +50,7 @@ namespace Assets.Scripts.Common.Components
                 {
                     varFloats[i] = new TPlaymakerFSMVarFloat();
                     varFloats[i].varName = floats[i].Name;
-                    varFloats[i].hashName = floats[i].Name.GetHashCode();
+                    varFloats[i].hashName = UnityEngine.Animator.StringToHash(floats[i].Name);
                     varFloats[i].varFloat = floats[i].Value;
                 }
             }
@@ -62,7 +62,7 @@ namespace Assets.Scripts.Common.Components
                 {
                     varInts[i] = new TPlaymakerFSMVarInt();
                     varInts[i].varName = ints[i].Name;
-                    varInts[i].hashName = ints[i].Name.GetHashCode();
+                    varInts[i].hashName = UnityEngine.Animator.StringToHash(ints[i].Name);
                     varInts[i].varInt = ints[i].Value;
                 }
             }
@@ -74,7 +74,7 @@ namespace Assets.Scripts.Common.Components
                 {
                     varBools[i] = new TPlaymakerFSMVarBool();
                     varBools[i].varName = bools[i].Name;
-                    varBools[i].hashName = bools[i].Name.GetHashCode();
+                    varBools[i].hashName = UnityEngine.Animator.StringToHash(bools[i].Name);
                     varBools[i].varBool = bools[i].Value;
                 }
             }
@@ -86,7 +86,7 @@ namespace Assets.Scripts.Common.Components
                 {
                     varStrings[i] = new TPlaymakerFSMVarString();
                     varStrings[i].varName = strings[i].Name;
-                    varStrings[i].hashName = strings[i].Name.GetHashCode();
+                    varStrings[i].hashName = UnityEngine.Animator.StringToHash(strings[i].Name);
                     varStrings[i].varString = strings[i].Value;
                 }
             }
@@ -98,7 +98,7 @@ namespace Assets.Scripts.Common.Components
                 {
                     varVector3s[i] = new TPlaymakerFSMVarVector3();
                     varVector3s[i].varName = vecs[i].Name;
-                    varVector3s[i].hashName = vecs[i].Name.GetHashCode();
+                    varVector3s[i].hashName = UnityEngine.Animator.StringToHash(vecs[i].Name);
                     varVector3s[i].varVector3 = vecs[i].Value;
                 }
             }
@@ -110,7 +110,7 @@ namespace Assets.Scripts.Common.Components
                 {
                     varQuats[i] = new TPlaymakerFSMVarQuat();
                     varQuats[i].varName = quats[i].Name;
-                    varQuats[i].hashName = quats[i].Name.GetHashCode();
+                    varQuats[i].hashName = UnityEngine.Animator.StringToHash(quats[i].Name);
                     varQuats[i].SetQuat(quats[i].Value);
                 }
             }
@@ -122,7 +122,7 @@ namespace Assets.Scripts.Common.Components
                 {
                     varGameObjs[i] = new TPlaymakerFSMVarGameObj();
                     varGameObjs[i].varName = gameobjs[i].Name;
-                    varGameObjs[i].hashName = gameobjs[i].Name.GetHashCode();
+                    varGameObjs[i].hashName = UnityEngine.Animator.StringToHash(gameobjs[i].Name);
                     if (gameobjs[i].Value)
                     {
                         varGameObjs[i].varGameObjIndex = TPrefabSingleton<TSceneDataManager>.instance.sceneData.GetIndexByGameObject(gameobjs[i].Value);
@@ -146,7 +146,7 @@ namespace Assets.Scripts.Common.Components
                 {
                     varMats[i] = new TPlaymakerFSMVarMaterial();
                     varMats[i].varName = materials[i].Name;
-                    varMats[i].hashName = materials[i].Name.GetHashCode();
+                    varMats[i].hashName = UnityEngine.Animator.StringToHash(materials[i].Name);
                     varMats[i].varMatIndex = TPrefabSingleton<TSceneDataManager>.instance.sceneData.GetIndexByMaterial(materials[i].Value);
                     if (materials[i].Value != null && varMats[i].varMatIndex == -1)
                     {
@@ -225,7 +225,7 @@ namespace Assets.Scripts.Common.Components
                         case VariableType.Float:
                             TPlaymakerFSMVarFloatArray tempFloat = new TPlaymakerFSMVarFloatArray();
                             tempFloat.varName = arrays[i].Name;
-                            tempFloat.hashName = arrays[i].Name.GetHashCode();
+                            tempFloat.hashName = UnityEngine.Animator.StringToHash(arrays[i].Name);
                             tempFloat.varFloatArray = new float[arrays[i].Length];
                             for (int j = 0; j < arrays[i].Length; j++)
                             {
@@ -236,7 +236,7 @@ namespace Assets.Scripts.Common.Components
                         case VariableType.Int:
                             TPlaymakerFSMVarIntArray tempInt = new TPlaymakerFSMVarIntArray();
                             tempInt.varName = arrays[i].Name;
-                            tempInt.hashName = arrays[i].Name.GetHashCode();
+                            tempInt.hashName = UnityEngine.Animator.StringToHash(arrays[i].Name);
                             tempInt.varIntArray = new int[arrays[i].Length];
                             for (int j = 0; j < arrays[i].Length; j++)
                             {
@@ -247,7 +247,7 @@ namespace Assets.Scripts.Common.Components
                         case VariableType.Bool:
                             TPlaymakerFSMVarBoolArray tempBool = new TPlaymakerFSMVarBoolArray();
                             tempBool.varName = arrays[i].Name;
-                            tempBool.hashName = arrays[i].Name.GetHashCode();
+                            tempBool.hashName = UnityEngine.Animator.StringToHash(arrays[i].Name);
                             tempBool.varBoolArray = new bool[arrays[i].Length];
                             for (int j = 0; j < arrays[i].Length; j++)
                             {
@@ -258,7 +258,7 @@ namespace Assets.Scripts.Common.Components
                         case VariableType.Vector3:
                             TPlaymakerFSMVarVectorArray tempVector = new TPlaymakerFSMVarVectorArray();
                             tempVector.varName = arrays[i].Name;
-                            tempVector.hashName = arrays[i].Name.GetHashCode();
+                            tempVector.hashName = UnityEngine.Animator.StringToHash(arrays[i].Name);
                             tempVector.varVectorArray = new UnityEngine.Vector4[arrays[i].Length];
                             for (int j = 0; j < arrays[i].Length; j++)
                             {
@@ -269,7 +269,7 @@ namespace Assets.Scripts.Common.Components
                         case VariableType.String:
                             TPlaymakerFSMVarStringArray tempString = new TPlaymakerFSMVarStringArray();
                             tempString.varName = arrays[i].Name;
-                            tempString.hashName = arrays[i].Name.GetHashCode();
+                            tempString.hashName = UnityEngine.Animator.StringToHash(arrays[i].Name);
                             tempString.varStringArray = new string[arrays[i].Length];
                             for (int j = 0; j < arrays[i].Length; j++)
                             {
@@ -280,7 +280,7 @@ namespace Assets.Scripts.Common.Components
                         case VariableType.GameObject:
                             TPlaymakerFSMVarGameObjArray tempGameObj = new TPlaymakerFSMVarGameObjArray();
                             tempGameObj.varName = arrays[i].Name;
-                            tempGameObj.hashName = arrays[i].Name.GetHashCode();
+                            tempGameObj.hashName = UnityEngine.Animator.StringToHash(arrays[i].Name);
                             tempGameObj.varGameObjIndexArray = new int[arrays[i].Length];
                             for(int j = 0; j < arrays[i].Length; ++j)
                             {
@@ -317,7 +317,7 @@ namespace Assets.Scripts.Common.Components
             {
                 for (i = 0; i < playMakerFSM.FsmVariables.FloatVariables.Length; ++i)
                 {
-                    iHash = playMakerFSM.FsmVariables.FloatVariables[i].Name.GetHashCode();
+                    iHash = UnityEngine.Animator.StringToHash(playMakerFSM.FsmVariables.FloatVariables[i].Name);
                     TPlaymakerFSMVarFloat constVarFloat = FindItemByName(varFloats, iHash);
                     if (constVarFloat != null)
                     {
@@ -330,7 +330,7 @@ namespace Assets.Scripts.Common.Components
             {
                 for (i = 0; i < playMakerFSM.FsmVariables.IntVariables.Length; ++i)
                 {
-                    iHash = playMakerFSM.FsmVariables.IntVariables[i].Name.GetHashCode();
+                    iHash = UnityEngine.Animator.StringToHash(playMakerFSM.FsmVariables.IntVariables[i].Name);
                     TPlaymakerFSMVarInt constVarInt = FindItemByName(varInts, iHash);
                     if (constVarInt != null)
                     {
@@ -343,7 +343,7 @@ namespace Assets.Scripts.Common.Components
             {
                 for (i = 0; i < playMakerFSM.FsmVariables.BoolVariables.Length; ++i)
                 {
-                    iHash = playMakerFSM.FsmVariables.BoolVariables[i].Name.GetHashCode();
+                    iHash = UnityEngine.Animator.StringToHash(playMakerFSM.FsmVariables.BoolVariables[i].Name);
                     TPlaymakerFSMVarBool constVarBool = FindItemByName(varBools, iHash);
                     if (constVarBool != null)
                     {
@@ -356,7 +356,7 @@ namespace Assets.Scripts.Common.Components
             {
                 for (i = 0; i < playMakerFSM.FsmVariables.StringVariables.Length; ++i)
                 {
-                    iHash = playMakerFSM.FsmVariables.StringVariables[i].Name.GetHashCode();
+                    iHash = UnityEngine.Animator.StringToHash(playMakerFSM.FsmVariables.StringVariables[i].Name);
                     TPlaymakerFSMVarString constVarStr = FindItemByName(varStrings, iHash);
                     if (constVarStr != null)
                     {
@@ -369,7 +369,7 @@ namespace Assets.Scripts.Common.Components
             {
                 for (i = 0; i < playMakerFSM.FsmVariables.Vector3Variables.Length; ++i)
                 {
-                    iHash = playMakerFSM.FsmVariables.Vector3Variables[i].Name.GetHashCode();
+                    iHash = UnityEngine.Animator.StringToHash(playMakerFSM.FsmVariables.Vector3Variables[i].Name);
                     TPlaymakerFSMVarVector3 constVarVec = FindItemByName(varVector3s, iHash);
                     if (constVarVec != null)
                     {
@@ -383,7 +383,7 @@ namespace Assets.Scripts.Common.Components
                 UnityEngine.Quaternion tempQuat = UnityEngine.Quaternion.identity;
                 for (i = 0; i < playMakerFSM.FsmVariables.QuaternionVariables.Length; ++i)
                 {
-                    iHash = playMakerFSM.FsmVariables.QuaternionVariables[i].Name.GetHashCode();
+                    iHash = UnityEngine.Animator.StringToHash(playMakerFSM.FsmVariables.QuaternionVariables[i].Name);
                     TPlaymakerFSMVarQuat constVarQuat = FindItemByName(varQuats, iHash);
                     if (constVarQuat!= null)
                     {
@@ -397,7 +397,7 @@ namespace Assets.Scripts.Common.Components
             {
                 for (i = 0; i < playMakerFSM.FsmVariables.GameObjectVariables.Length; ++i)
                 {
-                    iHash = playMakerFSM.FsmVariables.GameObjectVariables[i].Name.GetHashCode();
+                    iHash = UnityEngine.Animator.StringToHash(playMakerFSM.FsmVariables.GameObjectVariables[i].Name);
                     TPlaymakerFSMVarGameObj constVarGameObj = FindItemByName(varGameObjs, iHash);
                     if (constVarGameObj != null)
                     {
@@ -410,7 +410,7 @@ namespace Assets.Scripts.Common.Components
             {
                 for (i = 0; i < playMakerFSM.FsmVariables.MaterialVariables.Length; ++i)
                 {
-                    iHash = playMakerFSM.FsmVariables.MaterialVariables[i].Name.GetHashCode();
+                    iHash = UnityEngine.Animator.StringToHash(playMakerFSM.FsmVariables.MaterialVariables[i].Name);
                     TPlaymakerFSMVarMaterial constVarMaterial = FindItemByName(varMats, iHash);
                     if (constVarMaterial != null)
                     {
@@ -423,7 +423,7 @@ namespace Assets.Scripts.Common.Components
             {
                 for (i = 0; i < playMakerFSM.FsmVariables.ArrayVariables.Length; ++i)
                 {
-                    iHash = playMakerFSM.FsmVariables.ArrayVariables[i].Name.GetHashCode();
+                    iHash = UnityEngine.Animator.StringToHash(playMakerFSM.FsmVariables.ArrayVariables[i].Name);
                     switch (playMakerFSM.FsmVariables.ArrayVariables[i].ElementType)
                     {
                         case VariableType.Float:
