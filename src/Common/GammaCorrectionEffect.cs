@@ -27,6 +27,16 @@ namespace Assets.Scripts.Common
 
         void OnEnable()
         {
+            // 新场景的相机沿用当前的亮度设置
+            TGameOptionSetting options = TMonoSingleton<TUIManager>.instance.gameOptionSet;
+            if (options != null)
+            {
+                gamma = options.gammaValue;
+                if (m_Material != null)
+                {
+                    m_Material.SetFloat(kGammaProperty, gamma);
+                }
+            }
             TMonoSingleton<TEventManager>.instance.RegisterEventListener(TGameObjEventType.EventType_ChangeGammaValue, OnChangeGammaValue);
         }
 
