@@ -27,6 +27,8 @@ namespace Assets.Scripts.Common
                 uiManager.AddLoad();
                 uiManager.AddMenu();
                 uiManager.AddTimeline();
+                uiManager.AddBag();     // 交互管理的返回/背包操作在每个场景都会用到
+                uiManager.AddBack();
                 TPrefabSingleton<TInputManager>.GetInstance();
                 TMonoSingleton<TInteractManager>.instance.init();
                 Instantiate(Resources.Load("Common/UICursor") as GameObject, uiManager.canvas.transform);   // 自定义光标(TCursorManager)
@@ -47,12 +49,10 @@ namespace Assets.Scripts.Common
             TPrefabSingleton<TSceneDataManager>.instance.destroy();
             TPrefabSingleton<TSceneDataManager>.instance.init();
 
-            // 关卡场景：菜单监听、背包、返回、提示、按钮
+            // 关卡场景：菜单监听、提示、按钮
             if (System.Array.IndexOf(uiManager.gameScenes.activeSceneNames, sceneName) >= 0)
             {
                 uiManager.AddMenu(true);
-                uiManager.AddBag();
-                uiManager.AddBack();
                 uiManager.AddUIHints();
                 uiManager.AddInteractHints();
                 uiManager.AddButtonHints();
