@@ -54,6 +54,14 @@ namespace Game.Tests
             Host.Run(0.3f);
         }
 
+        static void Escape()
+        {
+            Host.SetKey(KeyCode.Escape, true);
+            Host.Step();
+            Host.SetKey(KeyCode.Escape, false);
+            Host.Step();
+        }
+
         static bool Shown(string page) => Host.FindUI(page) != null;
 
         // A level scene with a gamepad plugged in and chosen in the options (so the Start button and stick drive the menu).
@@ -91,10 +99,7 @@ namespace Game.Tests
             TestScenes.Level("Attic", () => { });
             Host.Run(1f);
 
-            Host.SetKey(KeyCode.Escape, true);
-            Host.Step();
-            Host.SetKey(KeyCode.Escape, false);
-            Host.Step();
+            Escape();
 
             Assert.True(Shown("LevelChapter"));
             Assert.Equal(0f, Time.timeScale);
@@ -129,18 +134,12 @@ namespace Game.Tests
             Host.RegisterScene("Attic", StartScenes.BuildCommon);
             TestScenes.Level("Passageway", () => { });
             Host.Run(1f);
-            Host.SetKey(KeyCode.Escape, true);
-            Host.Step();
-            Host.SetKey(KeyCode.Escape, false);
-            Host.Step();
+            Escape();
             Click("RestartChapter");
             Click("Yes");
             Host.Run(12f);
 
-            Host.SetKey(KeyCode.Escape, true);
-            Host.Step();
-            Host.SetKey(KeyCode.Escape, false);
-            Host.Step();
+            Escape();
             Click("BackToMenu");
             Click("Yes");
 
@@ -294,6 +293,116 @@ namespace Game.Tests
             }
 
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "BackToEntrance"));
+        }
+
+
+        // Job M4: each pause-menu item asks, then Yes does it (a save point is loaded where the header says; none: the game goes on).
+        [Theory]
+        [InlineData("LoadCheckpoint", "Passageway", "Passageway", false)]
+        [InlineData("LoadCheckpoint", null, "Attic", false)]
+        [InlineData("BackToMenu", null, "MainEntrance", false)]
+        [InlineData("Quit", null, "Attic", true)]
+        public void PauseMenuItemsAskThenLoadOrQuit(string item, string saved, string scene, bool quits)
+        {
+            bool visitedLoading = false;
+            SceneManager.sceneLoaded += (s, m) => visitedLoading |= s.name == "TLoading";
+            Host.RegisterScene("Passageway", StartScenes.BuildCommon);
+            TestScenes.Level("Attic", () => { });
+            if (saved != null)
+            {
+                TPrefabSingleton<TSceneDataManager>.instance.SaveUnlockHeaderData(new TSceneDataUnlockHeader { version = TSceneDataManager.headerDataVersion, curSceneName = saved, curKeyName = "Door" }, TSceneDataManager.unlockHeaderName);
+            }
+            Host.Run(1f);
+            Escape();
+            Click(item);
+            Assert.True(Shown("LevelAlert"));
+            Click("Yes");
+            Host.Run(12f);
+
+            Assert.Equal(scene, SceneManager.GetActiveScene().name);
+            Assert.Equal(saved != null, UI.savePointName == "Door");
+            Assert.Equal(quits, Host.QuitRequested);
+            Assert.Equal(scene != "Attic", visitedLoading);
+            Assert.Equal(scene == "Attic", Shown("LevelAlert"));
+        }
+
+        // Job M5: the video page (resolution, window mode) changes Screen and the kept options.
+        [Fact]
+        public void VideoPageInALevelChangesTheScreenAndKeepsIt()
+        {
+            TestScenes.Level("Attic", () => { });
+            Host.Run(1f);
+            Escape();
+            Click("Options");
+            Click("Video");
+            Click("Resolution");
+            Click("ResolutionLeft");
+            Click("DisplayMode");
+            Click("Windowed");
+            Click("Back");
+            Host.Step();
+            Assert.Equal((1920, 1080, false), (Screen.width, Screen.height, Screen.fullScreen));
+            GameOptionSetData kept = TPrefabSingleton<TSceneDataManager>.instance.LoadGameOptionSetData("gameoption", "1.3.4");
+            Assert.Equal((1920, false), (kept.windowWidth, kept.fullScreen));
+        }
+
+        // The settings sub-pages by gamepad: vertical stick moves the row, horizontal changes its value, Interact on Back or Return goes back.
+        [Fact]
+        public void SettingsSubPagesFollowTheGamepad()
+        {
+            LevelWithGamepad();
+            Press("Start");
+            for (int i = 0; i < 3; i++) Stick("JVertical", 1f);
+            Press("Interact");
+            Assert.True(Shown("LevelSceneSettings"));
+            Press("Interact");
+            Assert.True(Shown("LevelVideo"));
+            for (int i = 0; i < 3; i++) Stick("JVertical", 1f);
+            Stick("JHorizontal", -1f);
+            Assert.Equal(4, UI.gameOptionSet.brightness);
+            Press("Return");
+            Assert.True(Shown("LevelSceneSettings"));
+
+            Stick("JVertical", 1f);
+            Stick("JVertical", 1f);
+            Press("Interact");
+            Assert.True(Shown("LevelSceneGamePlay"));
+            Stick("JVertical", 1f);
+            Stick("JHorizontal", 1f);
+            Stick("JVertical", 1f);
+            Press("Interact");
+            Assert.True(Shown("LevelSceneSettings"));
+            Assert.False(UI.showInterectHints);
+            Press("Return");
+            Assert.True(Shown("LevelChapter"));
+        }
+
+        // On the title the gameplay page's device row, moved by the stick, gives the input back to the keyboard; then Escape goes back.
+        [Fact]
+        public void TitleGamePlayPageSwitchesTheDeviceByGamepad()
+        {
+            Host.SetJoystickNames(new[] { "Pad" });
+            Title();
+            UI.gameOptionSet.inputType = 1;
+            UI.gameOptionSet.Save();
+            Host.Run(0.5f);
+            Stick("JVertical", 1f);
+            Press("Interact");
+            Stick("JVertical", 1f);
+            Stick("JVertical", 1f);
+            Press("Interact");
+            Assert.True(Shown("LevelGamePlay"));
+            Stick("JVertical", 1f);
+            Stick("JVertical", 1f);
+            Stick("JHorizontal", -1f);
+            Press("Return");
+            Host.Run(0.2f);
+
+            Assert.Equal(0, UI.gameOptionSet.inputType);
+            Assert.Equal(TInputManager.InputType.Keyboard, TPrefabSingleton<TInputManager>.instance.inputType);
+            Assert.True(Shown("LevelSettings"));
+            Escape();
+            Assert.True(Shown("LevelEntrance"));
         }
     }
 }
