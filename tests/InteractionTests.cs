@@ -23,15 +23,7 @@ namespace Game.Tests
             TestScenes.Fresh();
         }
 
-        static string Log(Action play)
-        {
-            TextWriter org = Console.Out;
-            StringWriter log = new StringWriter();
-            Console.SetOut(log);
-            try { play(); }
-            finally { Console.SetOut(org); }
-            return log.ToString();
-        }
+        static string Log(Action play) => TestScenes.Log(play);
 
         static string Sprite(GameObject hint, string child)
         {

@@ -280,19 +280,7 @@ namespace Game.Tests
             }
             UI.menuManager.SetLevelCheckpointActive(true);
             Host.Step();
-            var log = new System.IO.StringWriter();
-            var stdout = System.Console.Out;
-            System.Console.SetOut(log);
-            try
-            {
-                Click("Back");
-            }
-            finally
-            {
-                System.Console.SetOut(stdout);
-            }
-
-            Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "BackToEntrance"));
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(TestScenes.Log(() => Click("Back")), "BackToEntrance"));
         }
 
 

@@ -301,12 +301,7 @@ namespace Game.Tests
             Assert.True(sent.enableInclineMoveMode);
             Assert.Equal(30f, sent.inclineAngle);
 
-            var output = new StringWriter();
-            var stdout = Console.Out;
-            Console.SetOut(output);
-            try { Act(new TUnlockAchievement { achievementIndex = 3 }, fsm); }
-            finally { Console.SetOut(stdout); }
-            Assert.Contains("achievement 3", output.ToString());
+            Assert.Contains("achievement 3", TestScenes.Log(() => Act(new TUnlockAchievement { achievementIndex = 3 }, fsm)));
         }
 
         [Fact]

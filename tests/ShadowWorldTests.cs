@@ -35,15 +35,7 @@ namespace Game.Tests
         static MoveMode Mode(PlayerMoveController girl) { return Field<MoveMode>(girl, "moveMode"); }
 
         // Runs the host and answers what the game printed meanwhile (log lines, Wwise calls).
-        static string Run(Action play)
-        {
-            TextWriter org = Console.Out;
-            StringWriter log = new StringWriter();
-            Console.SetOut(log);
-            try { play(); }
-            finally { Console.SetOut(org); }
-            return log.ToString();
-        }
+        static string Run(Action play) => TestScenes.Log(play);
 
         static Transform Node(string name, Transform parent, Vector3 pos)
         {

@@ -21,15 +21,7 @@ namespace Game.Tests
         }
 
         // Runs the host and answers what the game printed meanwhile (log lines, Wwise calls).
-        internal static string Log(Action play)
-        {
-            TextWriter org = Console.Out;
-            StringWriter log = new StringWriter();
-            Console.SetOut(log);
-            try { play(); }
-            finally { Console.SetOut(org); }
-            return log.ToString();
-        }
+        internal static string Log(Action play) => TestScenes.Log(play);
 
         static TSoundObjectCollection.GameObjectForWiseName Key(string key, GameObject on, bool aware)
         {

@@ -94,19 +94,11 @@ namespace Game.Tests
         [Fact]
         public void LevelSceneBootsWithPlayUI()
         {
-            var log = new StringWriter();
-            var old = System.Console.Out;
-            System.Console.SetOut(log);
-            try
+            Assert.DoesNotContain("[Error]", TestScenes.Log(() =>
             {
                 TestScenes.Level("Attic", () => { });
                 Host.Run(1);
-            }
-            finally
-            {
-                System.Console.SetOut(old);
-            }
-            Assert.DoesNotContain("[Error]", log.ToString());
+            }));
             Assert.NotNull(UI.uibagManager);
             Assert.NotNull(UI.uibackManager);
             Assert.NotNull(UI.uiHintsManager);

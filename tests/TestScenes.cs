@@ -31,6 +31,17 @@ namespace Game.Tests
             StartScenes.Register();
         }
 
+        // Runs `play` and answers what the game printed meanwhile (log lines, Wwise calls).
+        public static string Log(Action play)
+        {
+            TextWriter org = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(log);
+            try { play(); }
+            finally { Console.SetOut(org); }
+            return log.ToString();
+        }
+
         // Loads the title scene and runs its first frames.
         public static void Start()
         {
