@@ -24,7 +24,6 @@ namespace HutongGames.PlayMaker
         public FsmVariables Variables { get { return variables ?? (variables = new FsmVariables()); } set { variables = value; } }
         public MonoBehaviour Owner { get; set; }
         public GameObject GameObject { get { return Owner != null ? Owner.gameObject : null; } }
-        public PlayMakerFSM FsmComponent { get { return Owner as PlayMakerFSM; } }
 
         public void SetState(string stateName)
         {

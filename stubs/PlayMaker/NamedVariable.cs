@@ -58,8 +58,6 @@ namespace HutongGames.PlayMaker
         [SerializeField] private Vector3 value;
         public Vector3 Value { get { return value; } set { this.value = value; } }
         public FsmVector3() { }
-        public FsmVector3(string name) { Name = name; }
-        public static implicit operator FsmVector3(Vector3 value) { return new FsmVector3 { Value = value }; }
     }
 
     [Serializable]
@@ -68,8 +66,6 @@ namespace HutongGames.PlayMaker
         [SerializeField] private Quaternion value = Quaternion.identity;
         public Quaternion Value { get { return value; } set { this.value = value; } }
         public FsmQuaternion() { }
-        public FsmQuaternion(string name) { Name = name; }
-        public static implicit operator FsmQuaternion(Quaternion value) { return new FsmQuaternion { Value = value }; }
     }
 
     [Serializable]
@@ -88,7 +84,6 @@ namespace HutongGames.PlayMaker
         [SerializeField] private UnityEngine.Object value;
         public UnityEngine.Object Value { get { return value; } set { this.value = value; } }
         public FsmObject() { }
-        public FsmObject(string name) { Name = name; }
         public static implicit operator FsmObject(UnityEngine.Object value) { return new FsmObject { Value = value }; }
     }
 
@@ -98,8 +93,6 @@ namespace HutongGames.PlayMaker
         [SerializeField] private Material value;
         public Material Value { get { return value; } set { this.value = value; } }
         public FsmMaterial() { }
-        public FsmMaterial(string name) { Name = name; }
-        public static implicit operator FsmMaterial(Material value) { return new FsmMaterial { Value = value }; }
     }
 
     public enum VariableType
@@ -126,7 +119,6 @@ namespace HutongGames.PlayMaker
         public UnityEngine.Object[] objectReferences = new UnityEngine.Object[0];
 
         public FsmArray() { }
-        public FsmArray(string name, VariableType elementType) { Name = name; this.elementType = elementType; }
 
         public VariableType ElementType { get { return elementType; } set { elementType = value; } }
         public int Length { get { return Values.Length; } }

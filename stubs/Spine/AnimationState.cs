@@ -5,7 +5,6 @@ namespace Spine
 {
     public class TrackEntry
     {
-        internal int m_TrackIndex;
         internal string m_Name;
         internal bool m_Loop;
         internal float m_Time;
@@ -36,7 +35,7 @@ namespace Spine
             {
                 m_Tracks.Add(null);
             }
-            TrackEntry entry = new TrackEntry { m_TrackIndex = trackIndex, m_Name = animationName, m_Loop = loop };
+            TrackEntry entry = new TrackEntry { m_Name = animationName, m_Loop = loop };
             m_Tracks[trackIndex] = entry;
             return entry;
         }

@@ -11,16 +11,12 @@ namespace UnityEngine.AI
         public float distance { get; set; }
     }
 
-    public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
-
     public sealed class NavMeshPath
     {
         internal Vector3[] m_Corners = new Vector3[0];
-        internal NavMeshPathStatus m_Status = NavMeshPathStatus.PathInvalid;
 
         public Vector3[] corners { get { return (Vector3[])m_Corners.Clone(); } }
-        public NavMeshPathStatus status { get { return m_Status; } }
-        public void ClearCorners() { m_Corners = new Vector3[0]; m_Status = NavMeshPathStatus.PathInvalid; }
+        public void ClearCorners() { m_Corners = new Vector3[0]; }
     }
 
     public struct NavMeshBuildSettings
@@ -94,7 +90,6 @@ namespace UnityEngine.AI
         internal static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
         {
             path.m_Corners = new[] { sourcePosition, targetPosition };
-            path.m_Status = NavMeshPathStatus.PathComplete;
             return true;
         }
 
@@ -123,16 +118,9 @@ namespace UnityEngine.AI
         private Vector3? m_SimulatedPosition;
 
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
-        public float angularSpeed { get { return m_AngularSpeed; } set { m_AngularSpeed = value; } }
-        public float stoppingDistance { get { return m_StoppingDistance; } set { m_StoppingDistance = value; } }
-        public bool updatePosition { get { return m_UpdatePosition; } set { m_UpdatePosition = value; } }
-        public bool updateRotation { get { return m_UpdateRotation; } set { m_UpdateRotation = value; } }
         public bool pathPending { get { return false; } }
         public bool hasPath { get { return m_HasPath; } }
         public NavMeshPath path { get { return m_Path; } }
-        public bool isStopped { get { return m_IsStopped; } set { m_IsStopped = value; } }
-        public Vector3 velocity { get { return m_Velocity; } }
-        public float remainingDistance { get { return m_HasPath ? Vector3.Distance(Position(), m_Destination) : 0f; } }
 
         public Vector3 destination
         {
@@ -158,14 +146,6 @@ namespace UnityEngine.AI
             m_HasPath = false;
             m_Path.ClearCorners();
             m_Velocity = Vector3.zero;
-        }
-
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            m_SimulatedPosition = null;
-            ResetPath();
-            return true;
         }
 
         // Off-mesh links are not traversed in the stand-in: nothing to complete.

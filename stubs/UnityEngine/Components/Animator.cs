@@ -26,7 +26,6 @@ namespace UnityEngine
             return h == m_Hash || h == fullPathHash;
         }
         public int shortNameHash { get { return m_Hash; } }
-        public int nameHash { get { return m_Hash; } }
         public int fullPathHash { get { return Animator.StringToHash("Base Layer." + Animator.HashToName(m_Hash)); } }
         public float normalizedTime { get { return m_NormalizedTime; } }
         public float length { get { return m_Length; } }
@@ -38,13 +37,11 @@ namespace UnityEngine
     {
         internal AnimationClip m_Clip;
         public AnimationClip clip { get { return m_Clip; } }
-        public float weight { get { return 1f; } }
     }
 
     public class AnimationState
     {
         public string name { get; set; }
-        public float time { get; set; }
         public float speed { get; set; } = 1f;
     }
 
@@ -75,7 +72,6 @@ namespace UnityEngine
         [SerializeField] private string m_EntryState = "";
         [SerializeField] private StateDefinition[] m_States = new StateDefinition[0];
         [SerializeField] private float m_Speed = 1f;
-        [SerializeField] private bool m_ApplyRootMotion;
         // Stand-in root motion: the clips move the body forward at m_RootMotionSpeed times this float parameter (none below 0).
         [SerializeField] private string m_RootMotionParameter = "";
         [SerializeField] private float m_RootMotionSpeed;
@@ -88,7 +84,6 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
-        public bool applyRootMotion { get { return m_ApplyRootMotion; } set { m_ApplyRootMotion = value; } }
         public Vector3 deltaPosition
         {
             get { return string.IsNullOrEmpty(m_RootMotionParameter) ? Vector3.zero : transform.forward * (Mathf.Max(0f, GetFloat(m_RootMotionParameter)) * m_RootMotionSpeed * Time.deltaTime); }
@@ -102,8 +97,6 @@ namespace UnityEngine
             }
             return false;
         }
-        public Quaternion deltaRotation { get { return Quaternion.identity; } }
-        public bool isInitialized { get { return m_Controller != null; } }
 
         public AnimatorControllerParameter[] parameters
         {
@@ -175,11 +168,9 @@ namespace UnityEngine
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public void SetInteger(int id, int value) { Param(id, AnimatorControllerParameterType.Int).value = value; }
         public int GetInteger(string name) { return (int)Value(StringToHash(name)); }
-        public int GetInteger(int id) { return (int)Value(id); }
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { Param(id, AnimatorControllerParameterType.Bool).value = value ? 1f : 0f; }
         public bool GetBool(string name) { return Value(StringToHash(name)) != 0f; }
-        public bool GetBool(int id) { return Value(id) != 0f; }
 
         // The trigger is consumed at once by the transition to the state of the same name.
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
@@ -192,10 +183,8 @@ namespace UnityEngine
         public void ResetTrigger(int id) { Param(id, AnimatorControllerParameterType.Trigger).value = 0f; }
 
         public void Play(string stateName) { Play(StringToHash(stateName), -1, float.NegativeInfinity); }
-        public void Play(string stateName, int layer) { Play(StringToHash(stateName), layer, float.NegativeInfinity); }
         public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
         public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
-        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity); }
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             EnsureState();
@@ -208,12 +197,10 @@ namespace UnityEngine
         }
 
         public void CrossFade(string stateName, float transitionDuration) { CrossFade(stateName, transitionDuration, -1, float.NegativeInfinity); }
-        public void CrossFade(string stateName, float transitionDuration, int layer) { CrossFade(stateName, transitionDuration, layer, float.NegativeInfinity); }
         public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime)
         {
             Play(StringToHash(stateName), layer, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime);
         }
-        public void CrossFadeInFixedTime(string stateName, float transitionDuration) { CrossFade(stateName, transitionDuration); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -235,14 +222,6 @@ namespace UnityEngine
             StateDefinition def = Definition(m_StateHash);
             AnimationClip clip = new AnimationClip { name = def.name, length = def.length, isLooping = def.loop };
             return new[] { new AnimatorClipInfo { m_Clip = clip } };
-        }
-
-        public void Rebind()
-        {
-            m_Params.Clear();
-            m_ParamOrder.Clear();
-            m_StateSet = false;
-            EnsureState();
         }
 
         public void Update(float deltaTime)

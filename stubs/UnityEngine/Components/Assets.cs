@@ -20,7 +20,7 @@ namespace UnityEngine
         public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
     }
 
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, ARGBFloat = 11, RHalf = 15, DefaultHDR = 9 }
+    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
 
     // Handle to a render texture's colour or depth surface.
     public struct RenderBuffer
@@ -44,25 +44,20 @@ namespace UnityEngine
         public RenderBuffer colorBuffer { get { return new RenderBuffer { m_Texture = this }; } }
         public RenderBuffer depthBuffer { get { return new RenderBuffer { m_Texture = this, m_Depth = true }; } }
         public bool Create() { m_Created = true; return true; }
-        public bool IsCreated() { return m_Created; }
-        public void Release() { m_Created = false; }
     }
 
     public class Sprite : Object
     {
-        private Texture2D m_Texture;
         private Rect m_Rect;
         private Vector2 m_Pivot;
 
         public Sprite() { }
-
-        public Texture2D texture { get { return m_Texture; } }
         public Rect rect { get { return m_Rect; } }
         public Vector2 pivot { get { return new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height); } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = pivot, name = texture != null ? texture.name : "" };
+            return new Sprite { m_Rect = rect, m_Pivot = pivot, name = texture != null ? texture.name : "" };
         }
     }
 

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         [SerializeField] private float m_FieldOfView = 60f;
@@ -14,10 +12,7 @@ namespace UnityEngine
         [SerializeField] private float m_NearClipPlane = 0.3f;
         [SerializeField] private float m_FarClipPlane = 1000f;
         [SerializeField] private Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
-        [SerializeField] private float m_Depth;
         [SerializeField] private int m_CullingMask = -1;
-        [SerializeField] private CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
-        [SerializeField] private Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         [SerializeField] private RenderTexture m_TargetTexture;
         private RenderTexture m_BufferTexture;
         private bool m_CustomProjection;
@@ -37,34 +32,11 @@ namespace UnityEngine
             }
         }
 
-        public static Camera[] allCameras
-        {
-            get
-            {
-                List<Camera> list = new List<Camera>();
-                foreach (Camera c in Object.FindObjectsOfType<Camera>())
-                {
-                    if (c.enabled)
-                        list.Add(c);
-                }
-                list.Sort((a, b) => a.depth.CompareTo(b.depth));
-                return list.ToArray();
-            }
-        }
-
-        public static int allCamerasCount { get { return allCameras.Length; } }
-
         public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-        public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
-        public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
         public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
-        public float depth { get { return m_Depth; } set { m_Depth = value; } }
         public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
-        public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
-        public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
-        public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
 
         public void SetTargetBuffers(RenderBuffer colorBuffer, RenderBuffer depthBuffer)
         {
@@ -105,8 +77,6 @@ namespace UnityEngine
             }
             set { m_Aspect = value; }
         }
-
-        public void ResetAspect() { m_Aspect = -1f; }
 
         public Matrix4x4 projectionMatrix
         {
@@ -168,16 +138,6 @@ namespace UnityEngine
             near = inv.MultiplyPoint(new Vector3(x, y, -1f));
             far = inv.MultiplyPoint(new Vector3(x, y, 1f));
         }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            Vector3 near, far;
-            Unproject(position, out near, out far);
-            float t = Mathf.Abs(far.z - near.z) > 1e-8f ? (-position.z - near.z) / (far.z - near.z) : 0f;
-            return cameraToWorldMatrix.MultiplyPoint(near + (far - near) * t);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
         public Ray ViewportPointToRay(Vector3 position)
         {

@@ -6,8 +6,6 @@ namespace UnityEngine
     public sealed class Shader : Object
     {
         private static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
-        private static readonly Dictionary<string, int> s_PropertyIds = new Dictionary<string, int>();
-        internal static readonly Dictionary<int, object> s_Globals = new Dictionary<int, object>();
 
         public Shader() { }
 
@@ -22,23 +20,6 @@ namespace UnityEngine
             }
             return shader;
         }
-
-        public static int PropertyToID(string name)
-        {
-            int id;
-            if (!s_PropertyIds.TryGetValue(name, out id))
-            {
-                id = s_PropertyIds.Count + 1;
-                s_PropertyIds[name] = id;
-            }
-            return id;
-        }
-
-        public static void SetGlobalFloat(string name, float value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalVector(string name, Vector4 value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalColor(string name, Color value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalTexture(string name, Texture value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalMatrix(string name, Matrix4x4 value) { s_Globals[PropertyToID(name)] = value; }
     }
 
     // Named property store shared by Material and MaterialPropertyBlock.
@@ -82,10 +63,6 @@ namespace UnityEngine
             set { m_Shader = value; }
         }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-        public int renderQueue { get { return m_RenderQueue; } set { m_RenderQueue = value; } }
 
         public void CopyPropertiesFromMaterial(Material source)
         {
@@ -100,8 +77,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { m_Props.values[name] = value; }
         public float GetFloat(string name) { return m_Props.Get(name, 0f); }
-        public void SetInt(string name, int value) { m_Props.values[name] = (float)value; }
-        public int GetInt(string name) { return (int)m_Props.Get(name, 0f); }
         public void SetColor(string name, Color value) { m_Props.values[name] = value; }
         public Color GetColor(string name)
         {
@@ -120,13 +95,8 @@ namespace UnityEngine
         }
         public void SetTexture(string name, Texture value) { m_Props.values[name] = value; }
         public Texture GetTexture(string name) { return m_Props.Get<Texture>(name, null); }
-        public void SetMatrix(string name, Matrix4x4 value) { m_Props.values[name] = value; }
         public void SetTextureOffset(string name, Vector2 value) { m_Props.values[name + "_ST.offset"] = value; }
         public Vector2 GetTextureOffset(string name) { return m_Props.Get(name + "_ST.offset", Vector2.zero); }
-        public void SetTextureScale(string name, Vector2 value) { m_Props.values[name + "_ST.scale"] = value; }
-        public Vector2 GetTextureScale(string name) { return m_Props.Get(name + "_ST.scale", Vector2.one); }
-        public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
     }
 
     public sealed class MaterialPropertyBlock
@@ -137,8 +107,6 @@ namespace UnityEngine
         public void Clear() { m_Props.values.Clear(); }
         public void SetFloat(string name, float value) { m_Props.values[name] = value; }
         public float GetFloat(string name) { return m_Props.Get(name, 0f); }
-        public void SetColor(string name, Color value) { m_Props.values[name] = new Vector4(value.r, value.g, value.b, value.a); }
-        public Color GetColor(string name) { Vector4 v = GetVector(name); return new Color(v.x, v.y, v.z, v.w); }
         public void SetVector(string name, Vector4 value) { m_Props.values[name] = value; }
         public Vector4 GetVector(string name) { return m_Props.Get(name, Vector4.zero); }
         public void SetTexture(string name, Texture value) { m_Props.values[name] = value; }

@@ -16,17 +16,10 @@ namespace UnityEngine
         private bool m_Playing;
         private bool m_Paused;
         private bool m_Emitting;
-        private bool m_HasParticles;
         private float m_Time;
         private float m_Drain;
-
-        public bool isPlaying { get { return m_Playing && !m_Paused; } }
-        public bool isPaused { get { return m_Paused; } }
         public bool isStopped { get { return !m_Playing && !m_Paused; } }
         public bool isEmitting { get { return m_Emitting && !m_Paused; } }
-        public float time { get { return m_Time; } set { m_Time = value; } }
-        public int particleCount { get { return m_HasParticles ? 1 : 0; } }
-        public float duration { get { return m_Duration; } }
 
         private ParticleSystem[] Targets(bool withChildren)
         {
@@ -59,7 +52,6 @@ namespace UnityEngine
         }
 
         public void Stop() { Stop(true, ParticleSystemStopBehavior.StopEmitting); }
-        public void Stop(bool withChildren) { Stop(withChildren, ParticleSystemStopBehavior.StopEmitting); }
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
             foreach (ParticleSystem ps in Targets(withChildren))
@@ -71,28 +63,9 @@ namespace UnityEngine
                 if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear || !ps.m_Playing)
                 {
                     ps.m_Playing = false;
-                    ps.m_HasParticles = false;
                     ps.m_Time = 0f;
                 }
             }
-        }
-
-        public void Clear() { Clear(true); }
-        public void Clear(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-                ps.m_HasParticles = false;
-        }
-
-        public bool IsAlive() { return IsAlive(true); }
-        public bool IsAlive(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-            {
-                if (ps.m_Playing || ps.m_Paused)
-                    return true;
-            }
-            return false;
         }
 
         internal override void EngineTick()
@@ -108,7 +81,6 @@ namespace UnityEngine
             float dt = Time.deltaTime * m_SimulationSpeed;
             if (m_Emitting)
             {
-                m_HasParticles = true;
                 m_Time += dt;
                 if (m_Time >= m_Duration)
                 {
@@ -127,7 +99,6 @@ namespace UnityEngine
             if (m_Drain >= m_StartLifetime)
             {
                 m_Playing = false;
-                m_HasParticles = false;
                 m_Time = 0f;
             }
         }

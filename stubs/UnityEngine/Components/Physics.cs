@@ -7,27 +7,22 @@ namespace UnityEngine
     {
         internal Collider m_Collider;
         internal Vector3 m_Point;
-        internal Vector3 m_Normal;
         internal float m_Distance;
 
         public Collider collider { get { return m_Collider; } }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-        public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
         public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-        public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
         public float distance { get { return m_Distance; } set { m_Distance = value; } }
     }
 
-    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
+    public enum QueryTriggerInteraction { UseGlobal = 0, Collide = 2 }
 
     public static class Physics
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static bool queriesHitTriggers { get; set; } = true;
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
         internal static IEnumerable<Collider> ActiveColliders()
         {
@@ -39,12 +34,7 @@ namespace UnityEngine
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, DefaultRaycastLayers); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask); }
-        public static bool Raycast(Ray ray, float maxDistance, int layerMask) { RaycastHit h; return Raycast(ray.origin, ray.direction, out h, maxDistance, layerMask); }
-        public static bool Raycast(Ray ray) { RaycastHit h; return Raycast(ray, out h); }
-        public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(origin, direction, out h, Mathf.Infinity, DefaultRaycastLayers); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             return Raycast(origin, direction, out hitInfo, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal);
@@ -63,9 +53,6 @@ namespace UnityEngine
             }
             return found;
         }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal); }
-        public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray.origin, ray.direction, Mathf.Infinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal); }
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, QueryTriggerInteraction query)
         {
             bool triggers = query == QueryTriggerInteraction.Collide || (query == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
@@ -188,16 +175,7 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 ClosestPoint(Vector3 position)
-        {
-            Bounds b = bounds;
-            Vector3 mn = b.min, mx = b.max;
-            return new Vector3(Mathf.Clamp(position.x, mn.x, mx.x), Mathf.Clamp(position.y, mn.y, mx.y), Mathf.Clamp(position.z, mn.z, mx.z));
-        }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return ClosestPoint(position); }
-
-        // Slab test against the world box; the normal is that of the face the ray enters through.
+        // Slab test against the world box.
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
@@ -205,7 +183,6 @@ namespace UnityEngine
             Vector3 mn = b.min, mx = b.max, o = ray.origin, d = ray.direction;
             float tNear = 0f, tFar = maxDistance;
             int axis = -1;
-            float sign = 0f;
             for (int i = 0; i < 3; i++)
             {
                 if (Mathf.Abs(d[i]) < 1e-8f)
@@ -215,17 +192,14 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (mn[i] - o[i]) / d[i], t2 = (mx[i] - o[i]) / d[i];
-                float s = -1f;
                 if (t1 > t2)
                 {
                     float tmp = t1; t1 = t2; t2 = tmp;
-                    s = 1f;
                 }
                 if (t1 > tNear)
                 {
                     tNear = t1;
                     axis = i;
-                    sign = s;
                 }
                 tFar = Mathf.Min(tFar, t2);
                 if (tNear > tFar)
@@ -234,9 +208,7 @@ namespace UnityEngine
             // a ray that starts inside the box does not hit it (as in Unity)
             if (axis < 0)
                 return false;
-            Vector3 normal = Vector3.zero;
-            normal[axis] = sign;
-            hitInfo = new RaycastHit { m_Collider = this, m_Distance = tNear, m_Point = ray.GetPoint(tNear), m_Normal = normal };
+            hitInfo = new RaycastHit { m_Collider = this, m_Distance = tNear, m_Point = ray.GetPoint(tNear) };
             return true;
         }
     }
@@ -255,9 +227,8 @@ namespace UnityEngine
     public enum RigidbodyConstraints
     {
         None = 0,
-        FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112,
-        FreezeAll = 126
+        FreezePositionZ = 8,
+        FreezeRotationZ = 64, FreezeRotation = 112
     }
 
     // Body state only: no forces or gravity are simulated.
@@ -265,12 +236,10 @@ namespace UnityEngine
     {
         [SerializeField] private bool m_IsKinematic;
         [SerializeField] private bool m_UseGravity = true;
-        [SerializeField] private float m_Mass = 1f;
         [SerializeField] private RigidbodyConstraints m_Constraints;
 
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
         public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
-        public float mass { get { return m_Mass; } set { m_Mass = value; } }
         public RigidbodyConstraints constraints { get { return m_Constraints; } set { m_Constraints = value; } }
         public bool freezeRotation
         {
@@ -278,10 +247,6 @@ namespace UnityEngine
             set { m_Constraints = value ? m_Constraints | RigidbodyConstraints.FreezeRotation : m_Constraints & ~RigidbodyConstraints.FreezeRotation; }
         }
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rotation) { transform.rotation = rotation; }
     }
 }

@@ -7,7 +7,7 @@ namespace UnityEngine.Playables
 {
     public enum PlayState { Paused = 0, Playing = 1 }
 
-    public enum DirectorUpdateMode { DSPClock = 0, GameTime = 1, UnscaledGameTime = 2, Manual = 3 }
+    public enum DirectorUpdateMode { GameTime = 1, UnscaledGameTime = 2, Manual = 3 }
 
     public enum DirectorWrapMode { Hold = 0, Loop = 1, None = 2 }
 
@@ -23,7 +23,6 @@ namespace UnityEngine.Playables
         [SerializeField] private DirectorWrapMode m_WrapMode = DirectorWrapMode.Hold;
         [SerializeField] private DirectorUpdateMode m_TimeUpdateMode = DirectorUpdateMode.GameTime;
         [SerializeField] private double m_InitialTime;
-        private readonly Dictionary<Object, Object> m_Bindings = new Dictionary<Object, Object>();
         private PlayState m_State = PlayState.Paused;
         private bool m_Touched;
         private double m_Time;
@@ -36,16 +35,9 @@ namespace UnityEngine.Playables
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
         public DirectorWrapMode extrapolationMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
         public DirectorUpdateMode timeUpdateMode { get { return m_TimeUpdateMode; } set { m_TimeUpdateMode = value; } }
-        public double initialTime { get { return m_InitialTime; } set { m_InitialTime = value; } }
         public double time { get { return m_Time; } set { m_Time = value; } }
         public double duration { get { return m_PlayableAsset != null ? m_PlayableAsset.duration : 0.0; } }
         public PlayState state { get { return m_State; } }
-
-        public void Play(PlayableAsset asset)
-        {
-            m_PlayableAsset = asset;
-            Play();
-        }
 
         public void Play()
         {
@@ -81,15 +73,6 @@ namespace UnityEngine.Playables
             m_Time = m_InitialTime;
             if (wasPlaying && stopped != null)
                 stopped(this);
-        }
-
-        public void Evaluate() { }
-
-        public void SetGenericBinding(Object key, Object value) { m_Bindings[key] = value; }
-        public Object GetGenericBinding(Object key)
-        {
-            Object value;
-            return key != null && m_Bindings.TryGetValue(key, out value) ? value : null;
         }
 
         internal override void EngineTick()

@@ -13,8 +13,6 @@ namespace UnityEngine.PostProcessing
         private PostProcessingProfile m_OriginalProfile;
         private bool m_InPostProcess;
 
-        public bool inPostProcess { get { return m_InPostProcess; } }
-
         public void StartPostProcess(PostProcessingProfile sampleProfile)
         {
             if (!m_InPostProcess)

@@ -9,14 +9,12 @@ namespace UnityEngine
         [SerializeField] private Material[] m_Materials = new Material[0];
         [SerializeField] private ShadowCastingMode m_CastShadows = ShadowCastingMode.On;
         [SerializeField] private bool m_ReceiveShadows = true;
-        [SerializeField] private int m_SortingOrder;
         private bool[] m_Instanced = new bool[0];
         private MaterialPropertyBlock m_Block;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public ShadowCastingMode shadowCastingMode { get { return m_CastShadows; } set { m_CastShadows = value; } }
         public bool receiveShadows { get { return m_ReceiveShadows; } set { m_ReceiveShadows = value; } }
-        public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
 
         public Material sharedMaterial
         {
@@ -77,8 +75,6 @@ namespace UnityEngine
             return copy;
         }
 
-        public bool HasPropertyBlock() { return m_Block != null && !m_Block.isEmpty; }
-
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
             if (properties == null)
@@ -106,18 +102,15 @@ namespace UnityEngine
     {
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private Color m_Color = Color.white;
-
-        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Color color { get { return m_Color; } set { m_Color = value; } }
     }
 
     public class TrailRenderer : Renderer
     {
-        public float time { get; set; } = 5f;
     }
 }
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+    public enum ShadowCastingMode { Off = 0, On = 1, ShadowsOnly = 3 }
 }

@@ -2,18 +2,16 @@
 // then loops or stops and fires loopPointReached. VideoClip is a placeholder with a length. Nothing is decoded or shown.
 namespace UnityEngine.Video
 {
-    public enum VideoSource { VideoClip = 0, Url = 1 }
+    public enum VideoSource { VideoClip = 0 }
 
-    public enum VideoRenderMode { CameraFarPlane = 0, CameraNearPlane = 1, RenderTexture = 2, MaterialOverride = 3, APIOnly = 4 }
+    public enum VideoRenderMode { CameraFarPlane = 0 }
 
     public sealed class VideoClip : Object
     {
         [SerializeField] private double m_Length = 3.0;
-        [SerializeField] private double m_FrameRate = 30.0;
 
         public VideoClip() { }
         public double length { get { return m_Length; } }
-        public double frameRate { get { return m_FrameRate; } }
     }
 
     public sealed class VideoPlayer : Behaviour
@@ -22,13 +20,11 @@ namespace UnityEngine.Video
 
         [SerializeField] private VideoSource m_Source = VideoSource.VideoClip;
         [SerializeField] private VideoClip m_Clip;
-        [SerializeField] private string m_Url = "";
         [SerializeField] private bool m_PlayOnAwake = true;
         [SerializeField] private bool m_WaitForFirstFrame = true;
         [SerializeField] private bool m_Looping;
         [SerializeField] private VideoRenderMode m_RenderMode = VideoRenderMode.CameraFarPlane;
         [SerializeField] private Camera m_TargetCamera;
-        [SerializeField] private RenderTexture m_TargetTexture;
         private bool m_Touched;
         private bool m_Preparing;
         private bool m_Prepared;
@@ -40,21 +36,17 @@ namespace UnityEngine.Video
 
         public VideoSource source { get { return m_Source; } set { m_Source = value; } }
         public VideoClip clip { get { return m_Clip; } set { m_Clip = value; m_Prepared = false; m_Time = 0.0; } }
-        public string url { get { return m_Url; } set { m_Url = value; m_Prepared = false; m_Time = 0.0; } }
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
         public bool waitForFirstFrame { get { return m_WaitForFirstFrame; } set { m_WaitForFirstFrame = value; } }
         public bool isLooping { get { return m_Looping; } set { m_Looping = value; } }
         public VideoRenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
         public Camera targetCamera { get { return m_TargetCamera; } set { m_TargetCamera = value; } }
-        public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
         public bool isPrepared { get { return m_Prepared; } }
         public bool isPlaying { get { return m_Playing; } }
 
         // A clip answers its own length; a url (or no clip) plays for the default 3 seconds.
         public double length { get { return m_Source == VideoSource.VideoClip && m_Clip != null ? m_Clip.length : 3.0; } }
-        public double frameRate { get { return m_Source == VideoSource.VideoClip && m_Clip != null ? m_Clip.frameRate : 30.0; } }
         public double time { get { return m_Time; } set { m_Time = System.Math.Max(0.0, value); } }
-        public long frame { get { return (long)(m_Time * frameRate); } set { m_Time = value / frameRate; } }
 
         public void Prepare()
         {

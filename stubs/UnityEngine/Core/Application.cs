@@ -4,21 +4,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, PS4 = 25, XboxOne = 27, Switch = 32 }
-
     public static class Application
     {
         public static string persistentDataPath => Host.PersistentDataPath;
         public static string streamingAssetsPath => Host.StreamingAssetsPath;
-        public static string dataPath => Host.DataPath;
-        public static bool isPlaying => true;
-        internal static bool s_Focused = true;
-        public static bool isFocused => s_Focused;
-        public static bool isMobilePlatform => false;
-        public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
         public static string version => "1.0";
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static void Quit()
         {
             if (Host.QuitRequested) return;
@@ -40,24 +30,17 @@ namespace UnityEngine
     {
         public static int width => Host.ScreenWidth;
         public static int height => Host.ScreenHeight;
-        public static float dpi => 96f;
         public static bool fullScreen { get; set; } = true;
         static readonly int[,] s_Sizes = { { 1280, 720 }, { 1366, 768 }, { 1600, 900 }, { 1920, 1080 }, { 2560, 1440 } };
         public static Resolution[] resolutions => Enumerable.Range(0, s_Sizes.GetLength(0)).Select(i => new Resolution { width = s_Sizes[i, 0], height = s_Sizes[i, 1], refreshRate = 60 }).ToArray();
-        public static Resolution currentResolution => new Resolution { width = Host.ScreenWidth, height = Host.ScreenHeight, refreshRate = 60 };
         public static void SetResolution(int width, int height, bool fullscreen) { Host.ScreenWidth = width; Host.ScreenHeight = height; fullScreen = fullscreen; }
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) => SetResolution(width, height, fullscreen);
     }
 
     public class Display
     {
         public static Display main { get; } = new Display();
-        public static Display[] displays => new[] { main };
         public int systemWidth => 1920;
         public int systemHeight => 1080;
-        public int renderingWidth => Host.ScreenWidth;
-        public int renderingHeight => Host.ScreenHeight;
-        public void Activate() { }
     }
 
     public enum CursorMode { Auto, ForceSoftware }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine: the engine's inner workings (object registry, lifecycle messages, coroutines, Invoke, destruction).
+// Stand-in for UnityEngine: the engine's inner workings (object registry, lifecycle messages, coroutines, destruction).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,7 +25,6 @@ namespace UnityEngine
         }
         internal static IEnumerable<GameObject> LiveObjects() => s_Objects.Where(g => !g.m_Destroyed && !IsTemplate(g)).ToArray();
         static bool IsTemplate(GameObject g) => g.transform.root.gameObject.m_IsTemplate;
-        internal static int RootIndex(GameObject go) => s_Objects.Where(g => !g.m_Destroyed && g.transform.parent == null && g.m_Scene == go.m_Scene).ToList().IndexOf(go);
         internal static void SetScene(GameObject go, SceneData s) { foreach (GameObject g in go.Subtree(true)) g.m_Scene = s; }
 
         // ---- messages ----
@@ -150,7 +149,6 @@ namespace UnityEngine
                 if (c.m_EnabledState) { c.m_EnabledState = false; Call(c, "OnDisable"); }
                 if (c.m_Awoken) Call(c, "OnDestroy");
                 StopCoroutines(mb, x => true);
-                CancelInvoke(mb, null);
             }
             c.m_Destroyed = true;
             c.m_GameObject?.m_Components.Remove(c);
@@ -248,23 +246,6 @@ namespace UnityEngine
                 if (!co.m_Done && co.m_Owner && Ready(co, phase)) Resume(co);
         }
 
-        // ---- Invoke ----
-        class Invocation { public MonoBehaviour owner; public string method; public float time, repeat; }
-        static readonly List<Invocation> s_Invokes = new List<Invocation>();
-        internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat) => s_Invokes.Add(new Invocation { owner = mb, method = method, time = Time.time + time, repeat = repeat });
-        internal static void CancelInvoke(MonoBehaviour mb, string method) => s_Invokes.RemoveAll(i => i.owner == (object)mb && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => s_Invokes.Any(i => i.owner == (object)mb && (method == null || i.method == method));
-        internal static void RunInvokes()
-        {
-            foreach (Invocation i in s_Invokes.OrderBy(i => i.time).ToArray())
-            {
-                if (!s_Invokes.Contains(i) || i.time > Time.time) continue;
-                if (!i.owner) { s_Invokes.Remove(i); continue; }
-                if (i.repeat > 0f) i.time += i.repeat; else s_Invokes.Remove(i);
-                Call(i.owner, i.method);
-            }
-        }
-
         // ---- frame ----
         internal static void RunPhase(string message)
         {
@@ -290,7 +271,7 @@ namespace UnityEngine
             // Objects made by OnDestroy handlers meanwhile (a singleton asked for again) go too, not left alive outside the registry.
             for (int pass = 0; pass < 4 && s_Objects.Count > 0; pass++)
                 foreach (GameObject g in s_Objects.Where(g => g.transform.parent == null).ToArray()) DestroyNow(g);
-            s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingDestroy.Clear(); s_Deferred.Clear();
+            s_Objects.Clear(); s_Coroutines.Clear(); s_PendingDestroy.Clear(); s_Deferred.Clear();
         }
     }
 }

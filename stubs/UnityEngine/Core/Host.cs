@@ -10,7 +10,6 @@ namespace UnityEngine
         public static float FrameTime = 1f / 60f;
         public static string PersistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-host", "persistent");
         public static string StreamingAssetsPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-host", "StreamingAssets");
-        public static string DataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-host", "Data");
         public static string ResourcesPath = "Resources";
         public static int ScreenWidth = 1920, ScreenHeight = 1080;
         public static bool QuitRequested;
@@ -27,7 +26,7 @@ namespace UnityEngine
             if (i >= 0) SceneManager.s_Registered[i] = (name, build); else SceneManager.s_Registered.Add((name, build));
         }
 
-        /// <summary>Runs one frame: scene loads asked for, fixed steps, Start, Update, coroutines, Invoke, LateUpdate, FrameEnd, EngineTick, end-of-frame coroutines, Destroy.</summary>
+        /// <summary>Runs one frame: scene loads asked for, fixed steps, Start, Update, coroutines, LateUpdate, FrameEnd, EngineTick, end-of-frame coroutines, Destroy.</summary>
         public static void Step()
         {
             Time.Advance(FrameTime);
@@ -47,7 +46,6 @@ namespace UnityEngine
             Engine.RunStarts();
             Engine.RunPhase("Update");
             Engine.RunCoroutines(null);
-            Engine.RunInvokes();
             Engine.RunPhase("LateUpdate");
             FrameEnd?.Invoke();
             Engine.TickComponents();
@@ -69,19 +67,7 @@ namespace UnityEngine
             Input.Reset();
             s_FixedAccumulator = 0f;
             QuitRequested = false;
-            Application.s_Focused = true;
             Resetting?.Invoke();
-        }
-
-        // The application gains/loses focus or is paused/resumed: OnApplicationFocus/OnApplicationPause(bool) on every active MonoBehaviour.
-        public static void SetFocus(bool focus)
-        {
-            Application.s_Focused = focus;
-            foreach (MonoBehaviour mb in Engine.Behaviours()) if (mb.isActiveAndEnabled) Engine.Call(mb, "OnApplicationFocus", focus, true);
-        }
-        public static void SetPause(bool paused)
-        {
-            foreach (MonoBehaviour mb in Engine.Behaviours()) if (mb.isActiveAndEnabled) Engine.Call(mb, "OnApplicationPause", paused, true);
         }
 
         public static void SetKey(KeyCode key, bool down) { if (down) Input.s_NextKeys.Add(key); else Input.s_NextKeys.Remove(key); }

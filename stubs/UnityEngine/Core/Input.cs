@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
@@ -52,30 +52,8 @@ namespace UnityEngine
             s_Keys.Clear(); s_PrevKeys.Clear(); s_Buttons.Clear(); s_PrevButtons.Clear();
             s_Mouse = new bool[7]; s_PrevMouse = new bool[7];
         }
-        static KeyCode Parse(string name)
-        {
-            string n = name.Replace(" ", "");
-            if (n.Length == 1 && char.IsDigit(n[0])) return KeyCode.Alpha0 + (n[0] - '0');
-            switch (n.ToLowerInvariant())
-            {
-                case "enter": return KeyCode.Return;
-                case "esc": return KeyCode.Escape;
-                case "up": return KeyCode.UpArrow; case "down": return KeyCode.DownArrow;
-                case "left": return KeyCode.LeftArrow; case "right": return KeyCode.RightArrow;
-                case "leftshift": return KeyCode.LeftShift; case "rightshift": return KeyCode.RightShift;
-                case "leftctrl": return KeyCode.LeftControl; case "rightctrl": return KeyCode.RightControl;
-                case "leftalt": return KeyCode.LeftAlt; case "rightalt": return KeyCode.RightAlt;
-            }
-            return Enum.TryParse(n, true, out KeyCode k) ? k : throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
-
-        public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key) && !s_PrevKeys.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !s_Keys.Contains(key) && s_PrevKeys.Contains(key);
-        public static bool GetKey(string name) => GetKey(Parse(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(Parse(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(Parse(name));
-        public static bool GetButton(string name) => s_Buttons.Contains(name);
         public static bool GetButtonDown(string name) => s_Buttons.Contains(name) && !s_PrevButtons.Contains(name);
         public static bool GetButtonUp(string name) => !s_Buttons.Contains(name) && s_PrevButtons.Contains(name);
         public static float GetAxis(string name) => s_Axes.TryGetValue(name, out float v) ? v : 0f;
@@ -84,17 +62,9 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => s_Mouse[button] && !s_PrevMouse[button];
         public static bool GetMouseButtonUp(int button) => !s_Mouse[button] && s_PrevMouse[button];
         public static Vector3 mousePosition => s_CurMousePosition;
-        public static Vector2 mouseScrollDelta => Vector2.zero;
-        public static bool mousePresent => true;
-        public static bool anyKey => s_Keys.Count > 0 || s_Buttons.Count > 0 || s_Mouse.Any(b => b);
         public static bool anyKeyDown => s_Keys.Except(s_PrevKeys).Any() || s_Buttons.Except(s_PrevButtons).Any() || Enumerable.Range(0, 7).Any(GetMouseButtonDown);
         public static string[] GetJoystickNames() => (string[])s_Joysticks.Clone();
-        public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
-        public static Touch GetTouch(int index) => touches[index];
-        public static bool touchSupported => false;
-        public static bool multiTouchEnabled { get; set; }
-        public static bool simulateMouseWithTouches { get; set; }
     }
 
     public enum KeyCode

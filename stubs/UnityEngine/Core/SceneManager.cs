@@ -12,7 +12,6 @@ namespace UnityEngine.SceneManagement
         static int s_NextHandle;
         internal readonly int handle = ++s_NextHandle;
         internal string name, path;
-        internal int buildIndex = -1;
         internal bool isLoaded;
         internal static readonly List<SceneData> s_Loaded = new List<SceneData>();
         internal static SceneData s_Active, s_Building;
@@ -35,12 +34,7 @@ namespace UnityEngine.SceneManagement
         public int handle => m_Data?.handle ?? 0;
         public string name => m_Data?.name;
         public string path => m_Data?.path;
-        public int buildIndex => m_Data?.buildIndex ?? -1;
-        public bool isLoaded => m_Data != null && m_Data.isLoaded;
-        public int rootCount => m_Data?.Roots.Length ?? 0;
-        public bool IsValid() => m_Data != null;
         public GameObject[] GetRootGameObjects() => m_Data?.Roots ?? new GameObject[0];
-        public void GetRootGameObjects(List<GameObject> roots) { roots.Clear(); roots.AddRange(GetRootGameObjects()); }
         public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
         public static bool operator !=(Scene a, Scene b) => a.m_Data != b.m_Data;
         public bool Equals(Scene o) => m_Data == o.m_Data;
@@ -56,9 +50,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
-
-        public static int sceneCount => SceneData.s_Loaded.Count;
-        public static int sceneCountInBuildSettings => s_Registered.Count;
         public static Scene GetActiveScene() => new Scene(SceneData.s_Active);
         public static bool SetActiveScene(Scene scene)
         {
@@ -68,18 +59,10 @@ namespace UnityEngine.SceneManagement
             if (old != scene) activeSceneChanged?.Invoke(old, scene);
             return true;
         }
-        public static Scene GetSceneAt(int index) => new Scene(SceneData.s_Loaded[index]);
         public static Scene GetSceneByName(string name) => new Scene(SceneData.s_Loaded.FirstOrDefault(s => s.name == name || s.path == name));
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(SceneData.s_Loaded.FirstOrDefault(s => s.buildIndex == index));
-
-        static string NameOf(int index) => index >= 0 && index < s_Registered.Count ? s_Registered[index].name : "";
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(NameOf(sceneBuildIndex), mode);
         public static void LoadScene(string sceneName, LoadSceneMode mode) { s_Pending.Add(() => Load(sceneName, mode)); }
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => LoadSceneAsync(NameOf(sceneBuildIndex), mode);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             AsyncOperation op = new AsyncOperation();
@@ -95,7 +78,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
         public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             if (scene.Data == null || !scene.Data.isLoaded || SceneData.s_Loaded.Count <= 1) return null;
@@ -124,7 +106,7 @@ namespace UnityEngine.SceneManagement
         {
             if (mode == LoadSceneMode.Single) foreach (SceneData old in SceneData.s_Loaded.ToArray()) { Unload(old); }
             int index = s_Registered.FindIndex(r => r.name == sceneName);
-            SceneData s = new SceneData { name = sceneName, path = "Assets/Scenes/" + sceneName + ".unity", buildIndex = index };
+            SceneData s = new SceneData { name = sceneName, path = "Assets/Scenes/" + sceneName + ".unity" };
             SceneData.s_Loaded.Add(s);
             SceneData prev = SceneData.s_Building;
             SceneData.s_Building = s;
@@ -133,7 +115,6 @@ namespace UnityEngine.SceneManagement
             finally { SceneData.s_Building = prev; }
             if (prev == null) Engine.WakeDeferred();
             s.isLoaded = true;
-            Time.s_LevelLoadTime = Time.time;
             if (mode == LoadSceneMode.Single || SceneData.s_Active == null || !SceneData.s_Active.isLoaded) SetActiveScene(new Scene(s));
             sceneLoaded?.Invoke(new Scene(s), mode);
         }

@@ -5,21 +5,16 @@ namespace UnityEngine
     {
         static float s_DeltaTime, s_UnscaledDeltaTime;
         internal static bool s_InFixed;
-        internal static float s_LevelLoadTime;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float deltaTime => s_InFixed ? fixedDeltaTime : s_DeltaTime;
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
-        public static float smoothDeltaTime => s_DeltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedTime { get; internal set; }
-        public static float fixedUnscaledTime => fixedTime;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
-        public static float timeSinceLevelLoad => time - s_LevelLoadTime;
-        public static int captureFramerate { get; set; }
 
         internal static void Advance(float frame)
         {
@@ -32,7 +27,7 @@ namespace UnityEngine
         }
         internal static void Reset()
         {
-            time = unscaledTime = realtimeSinceStartup = fixedTime = s_LevelLoadTime = 0f;
+            time = unscaledTime = realtimeSinceStartup = fixedTime = 0f;
             s_DeltaTime = s_UnscaledDeltaTime = 0f; frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f; s_InFixed = false;
         }
     }

@@ -8,8 +8,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] private bool m_Interactable = true;
 
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-
         public virtual bool IsInteractable() { return m_Interactable; }
         // Visual transitions only in Unity: nothing is drawn here, but the Selectable takes the press like Unity's does.
         public virtual void OnPointerDown(PointerEventData eventData) { }

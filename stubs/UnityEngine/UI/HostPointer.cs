@@ -68,15 +68,6 @@ namespace UnityEngine
             }
         }
 
-        // Moves the pointer off the object (onto nothing).
-        public static void PointerExit(GameObject go)
-        {
-            if (go != null && go == PointerOver)
-            {
-                PointerEnter(null);
-            }
-        }
-
         public static void PointerDown(GameObject go, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
             PointerOver = go;
