@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Assets.Scripts.Common;
 using Assets.Scripts.Game.Attric.GameLogic;
 using Assets.Scripts.Game.Attric.PlayMaker;
@@ -20,8 +19,6 @@ namespace Game.Tests
     [Collection("Engine")]
     public class AtticTests
     {
-        const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-
         public AtticTests()
         {
             TestScenes.Fresh();
@@ -34,8 +31,6 @@ namespace Game.Tests
         {
             return go.AddComponent(typeof(AtticPuzzle01).Assembly.GetTypes().First(t => t.Name == type));
         }
-
-        static T Get<T>(object o, string field) { return (T)o.GetType().GetField(field, All).GetValue(o); }
 
         // A clickable panel button: collider, highlight, interact hint and FSM.
         static GameObject Button(string name, GameObject parent, float x, float y = 0)
@@ -56,21 +51,7 @@ namespace Game.Tests
 
         // ---- input as the player gives it ----
 
-        // Gamepad stick pushed for a moment, then let go: JVertical +1 is down.
-        static void Stick(string axis, float value)
-        {
-            foreach (float v in new[] { value, 0f })
-            {
-                Host.SetAxis(axis, v);
-                Host.Run(0.1f);
-            }
-        }
-
         static void Interact() { PuzzleFrameworkTests.Press("Interact"); }
-
-        static void Click(GameObject target) { PlayScene.Click(Screen(target.transform.position)); }
-
-        static PlayMakerFSM Fsm(GameObject go) { return go.GetComponent<PlayMakerFSM>(); }
 
         static bool Highlighted(GameObject go) { return go.GetComponent<HighlightableObject>().constantlyHighlighted; }
 
@@ -145,8 +126,8 @@ namespace Game.Tests
         static void PressSelected(Puzzle01 p, GameObject expected)
         {
             Interact();
-            Assert.Equal("TOS START", Fsm(expected).ActiveStateName);
-            Fsm(expected).SetState("Idle");
+            Assert.Equal("TOS START", State(expected).ActiveStateName);
+            State(expected).SetState("Idle");
             int[][] lampNodes = { new[] { 1, 2 }, new[] { 4 }, new[] { 3 } };
             int lamp = Array.IndexOf(p.lamps, expected);
             if (lamp < 0)
@@ -202,7 +183,7 @@ namespace Game.Tests
             UseInput(Input.Joystick);
             p.dispatches[3].isActive = false;
             Interact();
-            Assert.Empty(Fsm(p.lamps[0]).EnteredStates);
+            Assert.Empty(State(p.lamps[0]).EnteredStates);
 
             p.dispatches[3].isActive = true;
             p.nodes[0].transform.Find("Light").gameObject.SetActive(false);
@@ -285,7 +266,7 @@ namespace Game.Tests
             Assert.Equal(0, p.Showing());
             Assert.False(p.dispatch.isActive);              // buttons off while she walks
             Host.Run(3.4f);
-            Assert.Equal("MissionComplete", Fsm(p.effects.gameObject).ActiveStateName);
+            Assert.Equal("MissionComplete", State(p.effects.gameObject).ActiveStateName);
             Assert.Equal(new[] { "StageChangedState1", "StageChangedState2", "StageChangedState3" }, p.audio.EnteredStates);
             Assert.Equal(-1, p.Showing());
         }
@@ -302,7 +283,7 @@ namespace Game.Tests
             Host.Run(1.5f);
             Assert.Equal("DisappearState", p.audio.EnteredStates[2]);
             Assert.Equal(0, p.Showing());
-            Assert.Equal("MissionFailed", Fsm(p.effects.gameObject).ActiveStateName);
+            Assert.Equal("MissionFailed", State(p.effects.gameObject).ActiveStateName);
             Assert.False(p.frames[1].CheckShelterState());  // shelters back to their start state
             Assert.True(p.frames[2].CheckShelterState());
         }
@@ -337,7 +318,7 @@ namespace Game.Tests
             TestScenes.Level("Attic", () => items = BuildPicker());
             UseInput(Input.Keyboard);
             Click(items[0]);                                // the mouse picks any frame it hits
-            Assert.Equal(new[] { "BUTTON CLICKED" }, Fsm(items[0]).SentEvents);
+            Assert.Equal(new[] { "BUTTON CLICKED" }, State(items[0]).SentEvents);
 
             UseInput(Input.Joystick);
             FsmVariables.GlobalVariables.FindFsmInt("Frame Status").Value = 3;
@@ -345,13 +326,13 @@ namespace Game.Tests
             Assert.True(items[2].GetComponent<HighlightController>().CheckHighLightObjectEnable());
             Assert.True(items[2].GetComponent<InteractHintController>().showHint);
             Interact();
-            Assert.Equal(new[] { "BUTTON CLICKED" }, Fsm(items[2]).SentEvents);
+            Assert.Equal(new[] { "BUTTON CLICKED" }, State(items[2]).SentEvents);
 
             items[3].SetActive(true);                       // the book is offered instead
             Host.Run(0.1f);
             Interact();
-            Assert.Equal(new[] { "BUTTON CLICKED" }, Fsm(items[3]).SentEvents);
-            Assert.Empty(Fsm(items[1]).SentEvents);
+            Assert.Equal(new[] { "BUTTON CLICKED" }, State(items[3]).SentEvents);
+            Assert.Empty(State(items[1]).SentEvents);
         }
 
         [Fact]
@@ -364,7 +345,7 @@ namespace Game.Tests
             Click(items[1]);
             UseInput(Input.Joystick);
             Interact();
-            Assert.All(items, i => Assert.Empty(Fsm(i).SentEvents));
+            Assert.All(items, i => Assert.Empty(State(i).SentEvents));
         }
     
 
@@ -410,7 +391,7 @@ namespace Game.Tests
             Assert.True(p.isRight);
             Assert.Equal(3, p.index);
             Assert.Equal(new[] { "AtticPuzzle02_0", "AtticPuzzle02_1", "AtticPuzzle02_2" }, p.playmaker.EnteredStates);
-            Assert.Equal(new[] { "BUTTON CLICKED" }, Fsm(Target(p, 1)).SentEvents);
+            Assert.Equal(new[] { "BUTTON CLICKED" }, State(Target(p, 1)).SentEvents);
 
             p.index = 0;                                    // the FSM's restart
             Stick("JHorizontal", 1f);
@@ -537,7 +518,7 @@ namespace Game.Tests
             MoveStick(p, 1, 0.3f);                          // girl right
             Assert.False(back.activeBackButton);            // no going back mid-jump
             Assert.True(p.fx[1].activeSelf && !p.fx[0].activeSelf);
-            Assert.Contains("BUTTON SELECTED", Fsm(p.puzzle.gameObject.transform.Find("Stick1").gameObject).SentEvents);
+            Assert.Contains("BUTTON SELECTED", State(p.puzzle.gameObject.transform.Find("Stick1").gameObject).SentEvents);
             Host.Run(2f);
             Assert.True(back.activeBackButton);
             Assert.Equal(1, p.Cell(p.girl));

@@ -13,15 +13,20 @@ namespace Game.Tests
     // Builders of the Attic level as its scene holds the girl and interactive objects (shared by InputTests and InteractionTests).
     public static class PlayScene
     {
-        public static void Set(object o, string field, object value)
+        // A field of the object or of its base classes, public or not.
+        static FieldInfo FindField(object o, string field)
         {
             for (Type t = o.GetType(); t != null; t = t.BaseType)
             {
                 FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null) { f.SetValue(o, value); return; }
+                if (f != null) return f;
             }
             throw new MissingFieldException(field);
         }
+
+        public static void Set(object o, string field, object value) { FindField(o, field).SetValue(o, value); }
+
+        public static T Field<T>(object o, string name) { return (T)FindField(o, name).GetValue(o); }
 
         public static Animator.StateDefinition State(string name, bool loop = true, string next = null, string whenTrue = null)
         {
@@ -120,7 +125,6 @@ namespace Game.Tests
         {
             TStartInteract action = new TStartInteract();
             action.Reset();
-            action.Fsm = owner.GetComponent<PlayMakerFSM>().Fsm;
             action.gameObject = new HutongGames.PlayMaker.FsmOwnerDefault();
             action.playmakerGameObject = new HutongGames.PlayMaker.FsmOwnerDefault();
             action.canBack = true;
@@ -128,12 +132,7 @@ namespace Game.Tests
             action.activateItemName = "";
             action.activateItemTargetObject = new HutongGames.PlayMaker.FsmGameObject();
             fields?.Invoke(action);
-            action.OnEnter();
-            for (int i = 0; i < 600 && !action.Finished; i++)
-            {
-                Host.Step();
-                action.OnUpdate();
-            }
+            PlayMakerActionTests.Act(action, owner.GetComponent<PlayMakerFSM>());
             return action;
         }
 
@@ -145,6 +144,17 @@ namespace Game.Tests
             Host.SetMouseButton(button, true);
             Host.Step();
             Host.SetMouseButton(button, false);
+            Host.Step();
+        }
+
+        public static void Click(GameObject target) { Click(Screen(target.transform.position)); }
+
+        // The stick held for 0.3 s, then let go for a frame.
+        public static void HoldStick(string axis, float value)
+        {
+            Host.SetAxis(axis, value);
+            Host.Run(0.3f);
+            Host.SetAxis(axis, 0f);
             Host.Step();
         }
 
@@ -175,10 +185,7 @@ namespace Game.Tests
             var uiInteract = new List<bool>();
             TEventManager.instance.RegisterEventListener(TGameObjEventType.EventType_UI_InteractButton, e => uiInteract.Add(((UIInteractButtonEvent)e).isButtonDown));
             PlayScene.Press("Interact");
-            Host.SetAxis("JHorizontal", 1f);
-            Host.Run(0.3f);
-            Host.SetAxis("JHorizontal", 0f);
-            Host.Step();
+            PlayScene.HoldStick("JHorizontal", 1f);
             Assert.Single(interact);
             Assert.Equal(1f, ((DelayJoystickAxisEvent)axis[0]).horizontal);
 
@@ -311,7 +318,7 @@ namespace Game.Tests
             }, TInputManager.InputType.Joystick);
             Host.SetAxis("JVertical", -1f);
             Host.Run(1.5f);
-            Assert.Equal(MoveMode.NarrowPathMode, (MoveMode)typeof(PlayerMoveController).GetField("moveMode", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(girl));
+            Assert.Equal(MoveMode.NarrowPathMode, PlayScene.Field<MoveMode>(girl, "moveMode"));
             Assert.True(girl.transform.forward.x > 0.5f, "turned along the path: " + girl.transform.forward);
 
             Host.SetAxis("JVertical", 0f);

@@ -23,8 +23,6 @@ namespace Game.Tests
             TestScenes.Fresh();
         }
 
-        static string Log(Action play) => TestScenes.Log(play);
-
         static string Sprite(GameObject hint, string child)
         {
             return hint.transform.Find(child).GetComponent<Image>().sprite.name;
@@ -108,7 +106,7 @@ namespace Game.Tests
             Host.Run(0.2f);
             PlayScene.Press("Interact");
 
-            string log = Log(() => PlayScene.StartInteract(lever.gameObject, a =>
+            string log = TestScenes.Log(() => PlayScene.StartInteract(lever.gameObject, a =>
             {
                 a.hidePlayer = true;
                 a.cameraSwitch = cameras.gameObject;
@@ -170,13 +168,8 @@ namespace Game.Tests
                     { new TUIItemTarget.TargetNameAndStateName { targetName = "Key", stateName = "Unlock" } };
                 door.gameObject.SetActive(true);
             }, input);
-            TAddItemToBag add = new TAddItemToBag { Fsm = door.GetComponent<PlayMakerFSM>().Fsm };
-            add.gameObject = new HutongGames.PlayMaker.FsmOwnerDefault();
-            add.itemName = item;
-            add.textureName = item.ToLower();
-            add.isSync = true;
-            add.OnEnter();
-            for (int i = 0; i < 300 && !add.Finished; i++) { Host.Step(); add.OnUpdate(); }
+            TAddItemToBag add = new TAddItemToBag { gameObject = new HutongGames.PlayMaker.FsmOwnerDefault(), itemName = item, textureName = item.ToLower(), isSync = true };
+            PlayMakerActionTests.Act(add, door.GetComponent<PlayMakerFSM>(), 5f);
             Assert.True(add.Finished);
             Assert.NotNull(TUIManager.instance.uibagManager.bagContent.transform.Find(item));
             return door;
@@ -200,10 +193,7 @@ namespace Game.Tests
             Host.Run(1.5f);
             Assert.Equal(TBagOpenState.Open, bag.BagState);
             PlayScene.Press("Interact");
-            Host.SetAxis("JHorizontal", -1f);
-            Host.Run(0.3f);
-            Host.SetAxis("JHorizontal", 0f);
-            Host.Step();
+            PlayScene.HoldStick("JHorizontal", -1f);
             PlayScene.Press("Interact");
             Host.Run(0.5f);
             Assert.Equal(expectedState == "" ? "Use" : expectedState, door.GetComponent<PlayMakerFSM>().ActiveStateName);
@@ -306,7 +296,7 @@ namespace Game.Tests
             Assert.True(Shown(parts.secondInteractObjects[0].interactHintController.hintGameObj));
             Assert.True(Shown(parts.secondInteractObjects[2].hintController.hintGameObj));
 
-            string log = Log(() =>
+            string log = TestScenes.Log(() =>
             {
                 if (axis == null)
                 {
@@ -384,7 +374,7 @@ namespace Game.Tests
             Animator arrow = cursor.target.GetComponent<Animator>();
 
             Host.SetMousePosition(PlayScene.Screen(chest.transform.position));
-            string log = Log(() => Host.Step());
+            string log = TestScenes.Log(() => Host.Step());
             Assert.True(arrow.GetCurrentAnimatorStateInfo(0).IsName("cursor_hand"));
             Assert.Contains("PostEvent Play_Hover", log);
 

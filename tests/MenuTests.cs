@@ -16,7 +16,7 @@ namespace Game.Tests
             TestScenes.Fresh();
         }
 
-        static TUIManager UI => TMonoSingleton<TUIManager>.instance;
+        internal static TUIManager UI => TMonoSingleton<TUIManager>.instance;
 
         // The title scene up to its menu (accepting the terms when they are shown, through the saving-icon notice).
         internal static void Title()
@@ -62,7 +62,22 @@ namespace Game.Tests
             Host.Step();
         }
 
-        static bool Shown(string page) => Host.FindUI(page) != null;
+        internal static bool Shown(string page) => Host.FindUI(page) != null;
+
+        // A level scene a second in, its pause menu opened with Escape.
+        static void PausedLevel(string scene)
+        {
+            TestScenes.Level(scene, () => { });
+            Host.Run(1f);
+            Escape();
+        }
+
+        // The pause menu closed and time running again.
+        static void AssertResumed()
+        {
+            Assert.False(UI.menuManager.menu.activeSelf);
+            Assert.Equal(1f, Time.timeScale);
+        }
 
         // A level scene with a gamepad plugged in and chosen in the options (so the Start button and stick drive the menu).
         static void LevelWithGamepad()
@@ -96,18 +111,14 @@ namespace Game.Tests
         [Fact]
         public void PauseMenuPausesAndResumeClosesIt()
         {
-            TestScenes.Level("Attic", () => { });
-            Host.Run(1f);
-
-            Escape();
+            PausedLevel("Attic");
 
             Assert.True(Shown("LevelChapter"));
             Assert.Equal(0f, Time.timeScale);
 
             Click("Resume");
 
-            Assert.False(UI.menuManager.menu.activeSelf);
-            Assert.Equal(1f, Time.timeScale);
+            AssertResumed();
         }
 
         [Fact]
@@ -132,9 +143,7 @@ namespace Game.Tests
         public void AlertAnswersAgainAfterTheSceneChange()
         {
             Host.RegisterScene("Attic", StartScenes.BuildCommon);
-            TestScenes.Level("Passageway", () => { });
-            Host.Run(1f);
-            Escape();
+            PausedLevel("Passageway");
             Click("RestartChapter");
             Click("Yes");
             Host.Run(12f);
@@ -162,8 +171,7 @@ namespace Game.Tests
             Assert.NotNull(Host.FindUI("Yes"));
             Press("Interact");
 
-            Assert.False(UI.menuManager.menu.activeSelf);
-            Assert.Equal(1f, Time.timeScale);
+            AssertResumed();
         }
 
         [Fact]
@@ -318,9 +326,7 @@ namespace Game.Tests
         [Fact]
         public void VideoPageInALevelChangesTheScreenAndKeepsIt()
         {
-            TestScenes.Level("Attic", () => { });
-            Host.Run(1f);
-            Escape();
+            PausedLevel("Attic");
             Click("Options");
             Click("Video");
             Click("Resolution");

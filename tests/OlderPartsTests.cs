@@ -78,12 +78,12 @@ namespace Game.Tests
             activate.SendEvent();
 
             Texture2D tex = new Texture2D(64, 64);
-            string added = SoundEffectsTests.Log(() => { bag.AddItemButton("Key", tex, tex, new Vector3(0f, 0f, 5f)); Host.Run(1.2f); });
+            string added = TestScenes.Log(() => { bag.AddItemButton("Key", tex, tex, new Vector3(0f, 0f, 5f)); Host.Run(1.2f); });
             Transform column = bag.transform.Find("CommonUICanvas/Bag_Mask/Bag_Content");
             Assert.Contains("PostEvent ui_Button_on on BagSound", added);
             Assert.Equal(Vector2.zero, column.Find("Key").GetComponent<RectTransform>().anchoredPosition);
 
-            string opened = SoundEffectsTests.Log(() => { PlayScene.Press("Backpack"); Host.Run(1f); });
+            string opened = TestScenes.Log(() => { PlayScene.Press("Backpack"); Host.Run(1f); });
             Assert.Contains("PostEvent ui_Openbag on BagSound", opened);
             Assert.True(bag.isOpened);
             Assert.True(TInputManager.instance.uiOperateMode);
@@ -95,7 +95,7 @@ namespace Game.Tests
             Assert.Null(column.Find("Key"));
 
             bag.ShowBack(target.playMakerFSM);
-            string back = SoundEffectsTests.Log(() => Host.Click(GameObject.Find("SystemManager/UIManager/CommonUICanvas/Back")));
+            string back = TestScenes.Log(() => Host.Click(GameObject.Find("SystemManager/UIManager/CommonUICanvas/Back")));
             Assert.Equal("TOS START", target.playMakerFSM.ActiveStateName);
             Assert.Contains("PostEvent ui_Cancel on BagSound", back);
             Host.Click(GameObject.Find("SystemManager/UIManager/CommonUICanvas/Bag"));

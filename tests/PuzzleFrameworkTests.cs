@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Assets.Scripts.Common;
 using Assets.Scripts.Game.Common.GameLogic;
 using Assets.Scripts.Game.Common.PlayMaker;
@@ -32,10 +31,10 @@ namespace Game.Tests
             return go;
         }
 
-        internal static PlayMakerFSM Fsm(GameObject go)
+        internal static PlayMakerFSM Fsm(GameObject go, string name = "FSM")
         {
             var fsm = go.AddComponent<PlayMakerFSM>();
-            fsm.FsmName = "FSM";
+            fsm.FsmName = name;
             return fsm;
         }
 
@@ -63,7 +62,7 @@ namespace Game.Tests
 
         static bool Lit(GameObject go) { return go.GetComponent<HighlightController>().highlight; }
 
-        static PlayMakerFSM State(GameObject go) { return go.GetComponent<PlayMakerFSM>(); }
+        internal static PlayMakerFSM State(GameObject go) { return go.GetComponent<PlayMakerFSM>(); }
 
         // ---- input as the player gives it ----
 
@@ -74,7 +73,7 @@ namespace Game.Tests
         }
 
         // Gamepad stick pushed for a moment: JVertical +1 is down.
-        static void Stick(string axis, float value)
+        internal static void Stick(string axis, float value)
         {
             Host.SetAxis(axis, value);
             Host.Run(0.1f);
@@ -275,8 +274,7 @@ namespace Game.Tests
             UseInput(Input.Keyboard);
             m.enableTabPageController = true;
             Host.Run(0.1f);
-            var hint = (GameObject)typeof(ButtonHintController).GetField("hintGameObj", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(t[2].GetComponent<ButtonHintController>());
+            var hint = PlayScene.Field<GameObject>(t[2].GetComponent<ButtonHintController>(), "hintGameObj");
             Host.Click(hint);
             Host.Run(0.1f);
             Assert.Equal(new[] { false, false, true }, Enumerable.Range(0, 3).Select(pressed));

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Assets.Scripts.Common;
 using Assets.Scripts.Game.Common.GameLogic;
 using Assets.Scripts.Game.Common.PlayMaker;
@@ -27,15 +26,7 @@ namespace Game.Tests
             protected override void OnExitTrigger() { calls.Add("exit"); }
         }
 
-        static T Field<T>(PlayerMoveController girl, string name)
-        {
-            return (T)typeof(PlayerMoveController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(girl);
-        }
-
-        static MoveMode Mode(PlayerMoveController girl) { return Field<MoveMode>(girl, "moveMode"); }
-
-        // Runs the host and answers what the game printed meanwhile (log lines, Wwise calls).
-        static string Run(Action play) => TestScenes.Log(play);
+        static MoveMode Mode(PlayerMoveController girl) { return PlayScene.Field<MoveMode>(girl, "moveMode"); }
 
         static Transform Node(string name, Transform parent, Vector3 pos)
         {
@@ -165,8 +156,8 @@ namespace Game.Tests
             TMonoSingleton<TEventManager>.instance.SendEvent(ev);
         }
 
-        [Fact]
-        public void W1_ShadowGateTakesHerIntoTheShadowAndBackOut()
+        // The W1 scene: gate "Gate" (its FSM, a path on the wall z = 2) at the origin, the girl beside it, gamepad input.
+        static (PlayerMoveCommonController, NormalShadowTransGate, PlayMakerFSM) GateScene(bool initEnabled)
         {
             PlayerMoveCommonController girl = null;
             NormalShadowTransGate gate = null;
@@ -175,12 +166,20 @@ namespace Game.Tests
             {
                 fsm = Fsm("Gate");
                 gate = Gate<NormalShadowTransGate>("Gate", Vector3.zero, Path("Path", 2f), fsm);
+                gate.initEnabled = initEnabled;
                 girl = Girl<PlayerMoveCommonController>(new Vector3(0.2f, 0f, 0f));
             }, TInputManager.InputType.Joystick);
+            return (girl, gate, fsm);
+        }
+
+        [Fact]
+        public void W1_ShadowGateTakesHerIntoTheShadowAndBackOut()
+        {
+            var (girl, gate, fsm) = GateScene(true);
             ShadowCasterObject caster = girl.GetComponent<ShadowCasterObject>();
             Animator[] books = { gate.transform.Find("GateBook").GetComponent<Animator>(), gate.transform.Find("GateShadowBook").GetComponent<Animator>() };
 
-            string toShadow = Run(() =>
+            string toShadow = TestScenes.Log(() =>
             {
                 Host.Run(2f);
                 PlayScene.Press("Interact");
@@ -203,7 +202,7 @@ namespace Game.Tests
             Assert.True(books[0].GetBool("OpenBook") && books[1].GetBool("OpenBook"));
             Assert.DoesNotContain("[Error]", toShadow);
 
-            string fromShadow = Run(() =>
+            string fromShadow = TestScenes.Log(() =>
             {
                 PlayScene.Press("Interact");
                 girl.ShadowGate();
@@ -245,7 +244,7 @@ namespace Game.Tests
             setPath.OnEnter();
             Assert.True(bind.Finished && setPath.Finished);
 
-            string log = Run(() =>
+            string log = TestScenes.Log(() =>
             {
                 Host.Run(1f);
                 PlayScene.Press("Interact");
@@ -255,7 +254,7 @@ namespace Game.Tests
 
             Assert.True(girl.CheckShadowState());
             AssertNear(new Vector3(0.2f, 0f, 4f), girl.transform.position);
-            Assert.Same(newPath.gameObject, Field<GameObject>(girl, "shadowPath"));
+            Assert.Same(newPath.gameObject, PlayScene.Field<GameObject>(girl, "shadowPath"));
             Assert.Equal(new[] { "Start" }, fsmA.EnteredStates);
             Assert.Equal(new[] { "End" }, fsmC.EnteredStates);
             Assert.False(a.transferable);
@@ -278,18 +277,9 @@ namespace Game.Tests
         [Fact]
         public void W1_TurnedOffGateIsClosedAndCannotBeUsed()
         {
-            PlayerMoveCommonController girl = null;
-            NormalShadowTransGate gate = null;
-            PlayMakerFSM fsm = null;
-            PlayScene.Attic(() =>
-            {
-                fsm = Fsm("Gate");
-                gate = Gate<NormalShadowTransGate>("Gate", Vector3.zero, Path("Path", 2f), fsm);
-                gate.initEnabled = false;
-                girl = Girl<PlayerMoveCommonController>(new Vector3(0.2f, 0f, 0f));
-            }, TInputManager.InputType.Joystick);
+            var (girl, gate, fsm) = GateScene(false);
 
-            string log = Run(() =>
+            string log = TestScenes.Log(() =>
             {
                 Host.Run(1f);
                 PlayScene.Press("Interact");

@@ -21,8 +21,6 @@ namespace Game.Tests
         }
 
         // Runs the host and answers what the game printed meanwhile (log lines, Wwise calls).
-        internal static string Log(Action play) => TestScenes.Log(play);
-
         static TSoundObjectCollection.GameObjectForWiseName Key(string key, GameObject on, bool aware)
         {
             return new TSoundObjectCollection.GameObjectForWiseName { key = key, eventName = new AK.Wwise.Event { Name = key }, gameobjct = on, environmentAware = aware };
@@ -58,12 +56,12 @@ namespace Game.Tests
         [Fact]
         public void SoundKeysPlayTheirEventsAndSceneBanksFollowTheScene()
         {
-            string boot = Log(() => AtticWithSounds());
+            string boot = TestScenes.Log(() => AtticWithSounds());
             // Main: once by TUIManager.Awake, once as the sound manager's Global bank; the scene's AwakeSoundBank skips it.
             Assert.Equal(2, boot.Split("[Wwise] LoadBank Main").Length - 1);
             Assert.Contains("[Wwise] LoadBank Attic", boot);
 
-            string played = Log(() =>
+            string played = TestScenes.Log(() =>
             {
                 TSoundRelationship.instance.PlayForKey("openbag");
                 TSoundRelationship.instance.PlayForKey("Play_Door_Open");
@@ -78,7 +76,7 @@ namespace Game.Tests
             Assert.True(door.GetComponent<AkGameObj>().isEnvironmentAware);
             Assert.False(door.GetComponent<Rigidbody>().useGravity);
 
-            string left = Log(() =>
+            string left = TestScenes.Log(() =>
             {
                 SceneManager.LoadScene("TLoading");
                 Host.Run(0.1f);

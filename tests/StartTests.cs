@@ -4,6 +4,7 @@ using Assets.Scripts.Common;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.MenuTests;
 
 namespace Game.Tests
 {
@@ -15,10 +16,6 @@ namespace Game.Tests
         {
             TestScenes.Fresh();
         }
-
-        static TUIManager UI => TMonoSingleton<TUIManager>.instance;
-
-        static bool Shown(string name) => Host.FindUI(name) != null;
 
         static string[] Texts(string page) => Host.FindUI(page).GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
 
@@ -73,21 +70,13 @@ namespace Game.Tests
             UI.gameOptionSet.inputType = 1;
             UI.gameOptionSet.ApplyInputType(true);
             Host.Run(0.5f);
-            PressInteract();
+            PlayScene.Press("Interact");
             Assert.False(UI.gameOptionSet.acceptTermsService);
 
             Host.Run(2.5f);
-            PressInteract();
+            PlayScene.Press("Interact");
             Assert.True(UI.gameOptionSet.acceptTermsService);
             Assert.True(Shown("LevelSave"));
-        }
-
-        static void PressInteract()
-        {
-            Host.SetButton("Interact", true);
-            Host.Step();
-            Host.SetButton("Interact", false);
-            Host.Step();
         }
 
         // A level scene (named as in GameScenes) boots with the play UI and no errors.

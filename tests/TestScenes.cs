@@ -19,7 +19,11 @@ namespace Game.Tests
             foreach (Type t in typeof(TBoot).Assembly.GetTypes())    // a quit in an earlier test leaves the singletons "quitting"
             {
                 Type b = t.BaseType;
-                if (b != null && b.IsGenericType && !b.ContainsGenericParameters && (b.GetGenericTypeDefinition() == typeof(TMonoSingleton<>) || b.GetGenericTypeDefinition() == typeof(TPrefabSingleton<>)))
+                if (b != null && b.IsGenericType && b.GetGenericTypeDefinition() == typeof(TPrefabSingleton<>))
+                {
+                    b = b.BaseType;     // TPrefabSingleton<T> keeps its state in TMonoSingleton<T>
+                }
+                if (b != null && b.IsGenericType && !b.ContainsGenericParameters && b.GetGenericTypeDefinition() == typeof(TMonoSingleton<>))
                 {
                     b.GetField("m_ApplicationQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
                     b.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);   // nor one made by OnDestroy/OnDisable during the reset

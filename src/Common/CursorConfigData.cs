@@ -7,28 +7,17 @@ namespace Assets.Scripts.Common
     {
         public CursorConfiguration[] cursors;
 
+        private CursorConfigurations m_Configs;
+
         void Awake()
         {
-            for (int i = 0; i < cursors.Length; i++)
-            {
-                cursors[i].typesFlag = 0;
-                for (int j = 0; j < cursors[i].types.Length; j++)
-                {
-                    cursors[i].typesFlag |= 1 << (int)cursors[i].types[j];
-                }
-            }
+            m_Configs = new CursorConfigurations { cursors = cursors };
+            m_Configs.Init();
         }
 
         public CursorConfiguration GetCursorConfigByStateType(int typesFlag)
         {
-            for (int i = 0; i < cursors.Length; i++)
-            {
-                if ((cursors[i].typesFlag & typesFlag) != 0)
-                {
-                    return cursors[i];
-                }
-            }
-            return null;
+            return m_Configs.GetCursorConfigByStateType(typesFlag);
         }
     }
 }

@@ -12,30 +12,13 @@ namespace Assets.Scripts.Common
 
         private Material m_Material;
 
-        public Material material
-        {
-            get
-            {
-                if (m_Material == null && shader != null)
-                {
-                    m_Material = new Material(shader);
-                    m_Material.SetFloat(kGammaProperty, gamma);
-                }
-                return m_Material;
-            }
-        }
-
         void OnEnable()
         {
             // 新场景的相机沿用当前的亮度设置
             TGameOptionSetting options = TMonoSingleton<TUIManager>.instance.gameOptionSet;
             if (options != null)
             {
-                gamma = options.gammaValue;
-                if (m_Material != null)
-                {
-                    m_Material.SetFloat(kGammaProperty, gamma);
-                }
+                SetGamma(options.gammaValue);
             }
             TMonoSingleton<TEventManager>.instance.RegisterEventListener(TGameObjEventType.EventType_ChangeGammaValue, OnChangeGammaValue);
         }
@@ -50,15 +33,19 @@ namespace Assets.Scripts.Common
 
         private void OnChangeGammaValue(TGameObjEvent param)
         {
-            ChangeGammaValueEvent evt = param as ChangeGammaValueEvent;
-            if (evt == null)
+            SetGamma(((ChangeGammaValueEvent)param).gammaVal);
+        }
+
+        private void SetGamma(float value)
+        {
+            gamma = value;
+            if (m_Material == null && shader != null)
             {
-                return;
+                m_Material = new Material(shader);
             }
-            gamma = evt.gammaVal;
-            if (material != null)
+            if (m_Material != null)
             {
-                material.SetFloat(kGammaProperty, gamma);
+                m_Material.SetFloat(kGammaProperty, gamma);
             }
         }
     }

@@ -3,7 +3,6 @@ namespace Assets.Scripts.Common
     public enum JoystickKeyType
     {
         KeyA,
-        KeyB,
         KeyX,
         KeyY,
         JoystickXAxis = KeyX,

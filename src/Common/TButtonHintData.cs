@@ -15,7 +15,6 @@ namespace Assets.Scripts.Common
         private string m_ButtonAnimStateName;
         private Image m_JoystickImage;
         private bool m_IsFreeze = false;
-        private bool m_EnableInputProcess = true;
         private bool m_SelectedState = false;
         private ButtonHintClickedEvent m_ClickedEvent = new ButtonHintClickedEvent();
 
@@ -34,11 +33,7 @@ namespace Assets.Scripts.Common
             }
         }
 
-        public bool enableInputProcess
-        {
-            get { return m_EnableInputProcess; }
-            set { m_EnableInputProcess = value; }
-        }
+        public bool enableInputProcess { get; set; } = true;
 
         public bool selectedState
         {
@@ -80,7 +75,7 @@ namespace Assets.Scripts.Common
         public void Reset()
         {
             m_IsFreeze = false;
-            m_EnableInputProcess = true;
+            enableInputProcess = true;
             m_SelectedState = false;
             ShowHighlight(false);
         }
@@ -106,7 +101,7 @@ namespace Assets.Scripts.Common
 
         bool AcceptMouse()
         {
-            return !m_IsFreeze && m_EnableInputProcess
+            return !m_IsFreeze && enableInputProcess
                 && TPrefabSingleton<TInputManager>.instance.inputType != TInputManager.InputType.Joystick;
         }
 

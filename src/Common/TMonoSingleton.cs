@@ -9,10 +9,16 @@ namespace Assets.Scripts.Common
 
         public static T instance
         {
-            get { return GetInstance(); }
+            get { return GetInstance(false); }
         }
 
         public static T GetInstance()
+        {
+            return GetInstance(false);
+        }
+
+        // fromPrefab: made from the prefab view "Common/<TypeName>" (a bare object when no view exists).
+        protected static T GetInstance(bool fromPrefab)
         {
             if (m_Instance == null)
             {
@@ -23,8 +29,14 @@ namespace Assets.Scripts.Common
                 m_Instance = FindObjectOfType<T>();
                 if (m_Instance == null)
                 {
-                    GameObject obj = new GameObject(typeof(T).Name);
-                    m_Instance = obj.AddComponent<T>();
+                    GameObject prefab = fromPrefab ? Resources.Load("Common/" + typeof(T).Name) as GameObject : null;
+                    GameObject obj = prefab != null ? Instantiate(prefab) : new GameObject();
+                    obj.name = typeof(T).Name;
+                    m_Instance = obj.GetComponent<T>();
+                    if (m_Instance == null)
+                    {
+                        m_Instance = obj.AddComponent<T>();
+                    }
                 }
                 DontDestroyOnLoad(m_Instance.transform.root.gameObject);
             }

@@ -1,54 +1,16 @@
-using UnityEngine;
-
 namespace Assets.Scripts.Common
 {
-    // Made from the prefab view "Common/<TypeName>" on first use (a bare object when no view exists).
-    public class TPrefabSingleton<T> : MonoBehaviour where T : MonoBehaviour
+    // Made from the prefab view "Common/<TypeName>" on first use; state kept in TMonoSingleton<T>.
+    public class TPrefabSingleton<T> : TMonoSingleton<T> where T : UnityEngine.MonoBehaviour
     {
-        private static T m_Instance;
-        private static bool m_ApplicationQuitting = false;
-
-        public static T instance
+        public static new T instance
         {
-            get { return GetInstance(); }
+            get { return GetInstance(true); }
         }
 
-        public static T GetInstance()
+        public static new T GetInstance()
         {
-            if (m_Instance == null)
-            {
-                if (m_ApplicationQuitting)
-                {
-                    return null;
-                }
-                m_Instance = FindObjectOfType<T>();
-                if (m_Instance == null)
-                {
-                    GameObject prefab = Resources.Load("Common/" + typeof(T).Name) as GameObject;
-                    GameObject obj = prefab != null ? Instantiate(prefab) : new GameObject();
-                    obj.name = typeof(T).Name;
-                    m_Instance = obj.GetComponent<T>();
-                    if (m_Instance == null)
-                    {
-                        m_Instance = obj.AddComponent<T>();
-                    }
-                }
-                DontDestroyOnLoad(m_Instance.transform.root.gameObject);
-            }
-            return m_Instance;
-        }
-
-        protected virtual void OnApplicationQuit()
-        {
-            m_ApplicationQuitting = true;
-        }
-
-        protected virtual void OnDestroy()
-        {
-            if (m_Instance == this)
-            {
-                m_Instance = null;
-            }
+            return GetInstance(true);
         }
     }
 }

@@ -9,7 +9,6 @@ namespace TOSSystem
         public Counter(float length)
         {
             this.length = length;
-            duration = 0f;
         }
 
         public void Reset()

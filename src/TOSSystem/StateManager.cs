@@ -21,12 +21,7 @@ namespace TOSSystem
             return m_CurrentState is T;
         }
 
-        public void GoToState<T>() where T : BaseState
-        {
-            GoToState<T>(null);
-        }
-
-        public void GoToState<T>(object context) where T : BaseState
+        public void GoToState<T>(object context = null) where T : BaseState
         {
             BaseState next;
             if (!m_States.TryGetValue(typeof(T), out next))

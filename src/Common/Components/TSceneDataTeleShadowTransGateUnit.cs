@@ -6,11 +6,15 @@ namespace Assets.Scripts.Common.Components
     {
         public int teleportTransObjIdx = -1;
 
+        private static int GetTeleportTransObjIdx(TeleportShadowTransGate transGateComp)
+        {
+            return transGateComp.teleportTransObj == null ? -1
+                : TPrefabSingleton<TSceneDataManager>.instance.sceneData.GetIndexByGameObject(transGateComp.teleportTransObj.gameObject);
+        }
+
         public override void Extract(UnityEngine.Component target)
         {
-            TeleportShadowTransGate transGateComp = target as TeleportShadowTransGate;
-            teleportTransObjIdx = transGateComp.teleportTransObj == null ? -1
-                : TPrefabSingleton<TSceneDataManager>.instance.sceneData.GetIndexByGameObject(transGateComp.teleportTransObj.gameObject);
+            teleportTransObjIdx = GetTeleportTransObjIdx(target as TeleportShadowTransGate);
             base.Extract(target);
         }
 
@@ -25,10 +29,7 @@ namespace Assets.Scripts.Common.Components
 
         public override bool Compare(UnityEngine.Component target)
         {
-            TeleportShadowTransGate transGateComp = target as TeleportShadowTransGate;
-            int curIdx = transGateComp.teleportTransObj == null ? -1
-                : TPrefabSingleton<TSceneDataManager>.instance.sceneData.GetIndexByGameObject(transGateComp.teleportTransObj.gameObject);
-            if (curIdx != teleportTransObjIdx)
+            if (GetTeleportTransObjIdx(target as TeleportShadowTransGate) != teleportTransObjIdx)
             {
                 return false;
             }

@@ -30,14 +30,9 @@ namespace Assets.Scripts.Game.Common.GameLogic
         /// </summary>
         public int raycastLayerMask = -1;
 
-        private int m_CurSelController = -1;
         private bool m_EnableControllers = true;
 
-        public int curSelController
-        {
-            get { return m_CurSelController; }
-            set { m_CurSelController = value; }
-        }
+        public int curSelController { get; set; } = -1;
 
         public JoystickItemChangeDir itemChangeDir { get; set; }
 
@@ -106,21 +101,13 @@ namespace Assets.Scripts.Game.Common.GameLogic
             {
                 return;
             }
-            if (inputManager.CheckInputControllerType(TInputManager.InputType.Joystick))
+            foreach (TInputManager.InputType type in new[] { TInputManager.InputType.Joystick, TInputManager.InputType.Keyboard, TInputManager.InputType.Mouse, TInputManager.InputType.Touch })
             {
-                inputType = TInputManager.InputType.Joystick;
-            }
-            else if (inputManager.CheckInputControllerType(TInputManager.InputType.Keyboard))
-            {
-                inputType = TInputManager.InputType.Keyboard;
-            }
-            else if (inputManager.CheckInputControllerType(TInputManager.InputType.Mouse))
-            {
-                inputType = TInputManager.InputType.Mouse;
-            }
-            else if (inputManager.CheckInputControllerType(TInputManager.InputType.Touch))
-            {
-                inputType = TInputManager.InputType.Touch;
+                if (inputManager.CheckInputControllerType(type))
+                {
+                    inputType = type;
+                    return;
+                }
             }
         }
 
@@ -134,15 +121,15 @@ namespace Assets.Scripts.Game.Common.GameLogic
         /// </summary>
         public void OnHighlightControllerChanged(int index)
         {
-            if (index == m_CurSelController)
+            if (index == curSelController)
             {
                 return;
             }
-            if (CheckControllerIndex(m_CurSelController))
+            if (CheckControllerIndex(curSelController))
             {
-                controllerList[m_CurSelController].OnHighlighted(false);
+                controllerList[curSelController].OnHighlighted(false);
             }
-            m_CurSelController = index;
+            curSelController = index;
             if (CheckControllerIndex(index))
             {
                 controllerList[index].OnHighlighted(true);
@@ -166,9 +153,9 @@ namespace Assets.Scripts.Game.Common.GameLogic
         /// </summary>
         public virtual void InvalidCurrentSelect()
         {
-            if (CheckControllerIndex(m_CurSelController) && !controllerList[m_CurSelController].enableSelected)
+            if (CheckControllerIndex(curSelController) && !controllerList[curSelController].enableSelected)
             {
-                controllerList[m_CurSelController].OnHighlighted(false);
+                controllerList[curSelController].OnHighlighted(false);
             }
         }
     }
