@@ -10,7 +10,7 @@ namespace Example
     // The scenes that the start needs, as the game's scene files would hold them.
     public static class StartScenes
     {
-        // Points the engine at the project's Resources/ and registers "MainEntrance" (first) and "TLoading".
+        // Points the engine at the project's Resources/ and registers "MainEntrance" (first), "TLoading" and the level scenes (GameScenes activeSceneNames, with what every scene holds).
         public static void Register()
         {
             string dir = System.AppContext.BaseDirectory;
@@ -21,6 +21,10 @@ namespace Example
             Host.ResourcesPath = Path.Combine(dir ?? ".", "Resources");
             Host.RegisterScene("MainEntrance", BuildMainEntrance);
             Host.RegisterScene("TLoading", BuildLoading);
+            foreach (string level in Resources.Load<TGameScenesManager>("Common/GameScenes").activeSceneNames)
+            {
+                Host.RegisterScene(level, BuildCommon);
+            }
         }
 
         // Every scene starts with its BootObj, main camera and sound key relationship.

@@ -1,5 +1,4 @@
 using Assets.Scripts.Common;
-using Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -94,7 +93,6 @@ namespace Game.Tests
         {
             bool visitedLoading = false;
             SceneManager.sceneLoaded += (s, m) => visitedLoading |= s.name == "TLoading";
-            Host.RegisterScene("Attic", StartScenes.BuildCommon);
             Title();
 
             Click("New Game");
@@ -108,10 +106,14 @@ namespace Game.Tests
             Assert.False(UI.menuManager.isEntranceMenu);
         }
 
+        // Job M4: in the level that New Game reached from the title, Escape pauses and shows the pause menu; Resume closes it.
         [Fact]
         public void PauseMenuPausesAndResumeClosesIt()
         {
-            PausedLevel("Attic");
+            Title();
+            Click("New Game");
+            Host.Run(12f);
+            Escape();
 
             Assert.True(Shown("LevelChapter"));
             Assert.Equal(0f, Time.timeScale);
@@ -142,7 +144,6 @@ namespace Game.Tests
         [Fact]
         public void AlertAnswersAgainAfterTheSceneChange()
         {
-            Host.RegisterScene("Attic", StartScenes.BuildCommon);
             PausedLevel("Passageway");
             Click("RestartChapter");
             Click("Yes");
@@ -253,7 +254,6 @@ namespace Game.Tests
         public void ChapterSelectMovesByStickAndStartsTheChosenChapterAfterAsking()
         {
             Host.SetJoystickNames(new[] { "Pad" });
-            Host.RegisterScene("Attic", StartScenes.BuildCommon);
             Title();
             TPrefabSingleton<TSceneDataManager>.instance.SaveStartSceneName("Attic");
             TPrefabSingleton<TSceneDataManager>.instance.SaveStartSceneName("Passageway");
@@ -292,7 +292,7 @@ namespace Game.Tests
         }
 
 
-        // Job M4: each pause-menu item asks, then Yes does it (a save point is loaded where the header says; none: the game goes on).
+        // Each pause-menu item asks, then Yes does it (a save point is loaded where the header says; none: the game goes on).
         [Theory]
         [InlineData("LoadCheckpoint", "Passageway", "Passageway", false)]
         [InlineData("LoadCheckpoint", null, "Attic", false)]
@@ -302,7 +302,6 @@ namespace Game.Tests
         {
             bool visitedLoading = false;
             SceneManager.sceneLoaded += (s, m) => visitedLoading |= s.name == "TLoading";
-            Host.RegisterScene("Passageway", StartScenes.BuildCommon);
             TestScenes.Level("Attic", () => { });
             if (saved != null)
             {

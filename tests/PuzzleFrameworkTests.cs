@@ -135,7 +135,6 @@ namespace Game.Tests
             PlayMakerActionTests.Act(new TOSStartPuzzle { puzzle = new FsmOwnerDefault() }, State(p[3].gameObject));
             Assert.True(p[3].CheckStartedState());
 
-            Host.RegisterScene("Passageway", Example.StartScenes.BuildCommon);
             PlayMakerActionTests.Act(new TStartLoadNextScene { nextSceneName = "Passageway", fadeOutDuration = 0.5f }, State(p[3].gameObject));
             Host.Run(6f);                                       // fade out, the loading scene, then the next level
             Assert.Equal("Passageway", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
