@@ -78,13 +78,15 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
         }
 
-        // A level scene with a gamepad plugged in and chosen in the options (so the Start button and stick drive the menu).
+        // The level that New Game reached from the title, a gamepad plugged in and chosen and kept in the options (so the Start button and stick drive the menu).
         static void LevelWithGamepad()
         {
             Host.SetJoystickNames(new[] { "Pad" });
-            TestScenes.Level("Attic", () => { });
+            Title();
+            Click("New Game");
+            Host.Run(12f);
             UI.gameOptionSet.inputType = 1;
-            UI.gameOptionSet.ApplyInputType(true);
+            UI.gameOptionSet.Save();      // as the settings page keeps it
             Host.Run(1.2f);
         }
 

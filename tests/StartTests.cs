@@ -79,6 +79,16 @@ namespace Game.Tests
             Assert.True(Shown("LevelSave"));
         }
 
+        // Leaving the title before its 3 s lock ends gives the input control back.
+        [Fact]
+        public void InputControllerBackWhenTheTitleIsLeftWithinThreeSeconds()
+        {
+            TestScenes.Start();
+            TestScenes.Level("Attic", () => { });
+            Host.Run(4f);
+            Assert.True(TPrefabSingleton<TInputManager>.instance.enableInputController);
+        }
+
         // A level scene (named as in GameScenes) boots with the play UI and no errors.
         [Fact]
         public void LevelSceneBootsWithPlayUI()

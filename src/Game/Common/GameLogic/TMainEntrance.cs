@@ -8,6 +8,8 @@ namespace Assets.Scripts.Game.Common.GameLogic
 {
     public class TMainEntrance : MonoBehaviour
     {
+        bool m_InputControllerEnabled = false;
+
         void Start()
         {
             // 监听JOYSTICK控制
@@ -43,6 +45,19 @@ namespace Assets.Scripts.Game.Common.GameLogic
             StartCoroutine(EnableInputController());
         }
 
+        void OnDestroy()
+        {
+            if (TMonoSingleton<TEventManager>.instance != null)
+            {
+                TMonoSingleton<TEventManager>.instance.UnRegisterEventListener(TGameObjEventType.EventType_JoystickConnected, OnJoystickConnected);
+            }
+            // 3秒未到即离开场景，归还输入控制
+            if (!m_InputControllerEnabled && TPrefabSingleton<TInputManager>.instance != null)
+            {
+                TPrefabSingleton<TInputManager>.instance.enableInputController = true;
+            }
+        }
+
         /// <summary>
         /// 手柄连接状态变化的通知
         /// </summary>
@@ -68,6 +83,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
         {
             yield return new WaitForSeconds(3f);
             TPrefabSingleton<TInputManager>.instance.enableInputController = true;
+            m_InputControllerEnabled = true;
         }
     }
 }
