@@ -83,6 +83,10 @@ namespace Game.Tests
             thing.transform.position += new Vector3(0.3f, 0f, 0f);
             Host.Step();
             Assert.True(hint.transform.localPosition.x > before.x, before + " -> " + hint.transform.localPosition);
+
+            TInputManager.instance.inputType = padShown ? TInputManager.InputType.Keyboard : TInputManager.InputType.Joystick;   // the device switched with the hint showing
+            Host.Step();
+            Assert.Equal(!padShown, hint.transform.Find("Joystick").gameObject.activeSelf);
         }
 
         [Fact]
@@ -122,8 +126,22 @@ namespace Game.Tests
             Assert.True((girl.transform.position - new Vector3(2f, 0f, 0f)).magnitude < 0.1f, "at " + girl.transform.position);
             Assert.Equal(1f, girl.GetComponent<FullBodyBipedIK>().solver.leftHandEffector.positionWeight);
 
-            Host.Click(GameObject.Find("UIBack").transform.Find("Back").gameObject);
+            PlayScene.Press("Return");
             Assert.Equal("TOS START", lever.GetComponent<PlayMakerFSM>().ActiveStateName);
+
+            // Back ends the interaction: she is shown, lets go and walks again; the lever starts again
+            Host.Run(1f);
+            Assert.True(girl.GetComponentInChildren<MeshRenderer>().enabled);
+            Assert.False(girl.isInteractState);
+            Assert.Null(TInteractManager.instance.CurrentFirstInterGameObject);
+            Assert.Equal(0f, girl.GetComponent<FullBodyBipedIK>().solver.leftHandEffector.positionWeight);
+            Host.SetAxis("JHorizontal", -1f);
+            Host.Run(1.5f);
+            Host.SetAxis("JHorizontal", 0f);
+            Assert.True(girl.transform.position.x < 1.5f, "at " + girl.transform.position);
+            lever.GetComponent<PlayMakerFSM>().SetState("Idle");
+            PlayScene.Press("Interact");
+            Assert.Equal("Use", lever.GetComponent<PlayMakerFSM>().ActiveStateName);
         }
 
         [Fact]
@@ -322,6 +340,11 @@ namespace Game.Tests
 
             PlayScene.Press("Interact");
             Assert.Equal(expected, shelf.GetComponent<PlayMakerFSM>().ActiveStateName);
+
+            Host.Run(0.5f);
+            PlayScene.Press("Return");      // back out: the parts are put away
+            Assert.Null(TInteractManager.instance.currentSecondInteractObjectManager);
+            Assert.False(Shown(chosen.interactHintController.hintGameObj));
         }
 
         [Fact]

@@ -58,6 +58,7 @@ namespace Assets.Scripts.Common
 
 		void OnInputControllerChanged(TGameObjEvent eventData)
 		{
+			joystickGameObject.SetActive(TPrefabSingleton<TInputManager>.instance.inputType == TInputManager.InputType.Joystick);
 		}
 
 		public void SetJoystickImage(Sprite sprite)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.Scripts.Game.Common.GameLogic;
 
 namespace Assets.Scripts.Common
 {
@@ -54,6 +55,19 @@ namespace Assets.Scripts.Common
             PlayMakerFSM fsm = m_BackPlayMakerFSM;
             HideBack();
             fsm.SetState(kBackStateName);
+
+            // 退出交互：撤销TStartInteract的设置（二层交互、IK、隐藏玩家、交互状态）
+            if (TMonoSingleton<TInteractManager>.instance.currentSecondInteractObjectManager != null)
+            {
+                TMonoSingleton<TInteractManager>.instance.currentSecondInteractObjectManager.deactivate();
+            }
+            IKTriggerController ikCtrl = fsm.GetComponent<IKTriggerController>();
+            if (ikCtrl != null)
+            {
+                ikCtrl.StopIKProcess();
+            }
+            TMonoSingleton<TEventManager>.instance.SendEvent(new GamePlayerVisibleStateEvent { visibleState = true });
+            TMonoSingleton<TEventManager>.instance.SendEvent(new InteractStateEvent { enableInteractState = false });
         }
     }
 }
