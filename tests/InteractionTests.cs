@@ -161,12 +161,10 @@ namespace Game.Tests
                     messages = new[] { new InteractionObject.Message { function = "OnPickUp", recipient = item } } } };
             }, TInputManager.InputType.Joystick);
             var got = PlayScene.Listen(TGameObjEventType.EventType_IKInteraction);
-            girl.GetComponent<Animator>().SetBool("is idle for ik", true);
             pick.SetPlayer(girl.gameObject);
             pick.StartIKProcess();
             Host.Run(2f);
-            Assert.False(((IKInteractionEvent)got[0]).isStart);
-            Assert.False(girl.GetComponent<Animator>().GetBool("is idle for ik"));
+            Assert.Equal(new[] { true, false }, got.ConvertAll(e => ((IKInteractionEvent)e).isStart));
             Assert.True((girl.transform.position - new Vector3(0f, 0f, 1.7f)).magnitude < 0.1f, "at " + girl.transform.position);
         }
 

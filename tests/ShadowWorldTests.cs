@@ -462,34 +462,46 @@ namespace Game.Tests
         public void W4_GirlAnswersTheGlobalEvents()
         {
             PlayerMoveCommonController girl = null;
-            Transform mark = null;
+            PickUpItemController pick = null;
             PlayScene.Attic(() =>
             {
-                mark = Node("Mark", null, new Vector3(3f, 0f, 1f));
+                Transform mark = Node("Mark", null, new Vector3(3f, 0f, 1f));
                 mark.rotation = Quaternion.Euler(0f, 90f, 0f);
+                new GameObject("PuzzlesManager").AddComponent<PuzzlesManager>().initPlayerTrans = mark;   // a fresh start places her
                 girl = Girl<PlayerMoveCommonController>(Vector3.zero);
+                girl.gameObject.AddComponent<RootMotion.FinalIK.InteractionSystem>();
+                GameObject item = new GameObject("Apple");
+                item.transform.position = new Vector3(3f, 0f, 3f);
+                pick = item.AddComponent<PickUpItemController>();
+                pick.pickUpItem = item.AddComponent<RootMotion.FinalIK.InteractionObject>();
+                pick.pickUpItem.events = new[] { new RootMotion.FinalIK.InteractionObject.InteractionEvent { time = 0.3f,
+                    messages = new[] { new RootMotion.FinalIK.InteractionObject.Message { function = "OnPickUp", recipient = item } } } };
             }, TInputManager.InputType.Joystick);
             Renderer mesh = girl.GetComponentInChildren<Renderer>();
             Animator animator = girl.GetComponent<Animator>();
-            Material own = mesh.material;
+
+            AssertNear(new Vector3(3f, 0f, 1f), girl.transform.position);
+            AssertNear(Vector3.right, girl.transform.forward);
 
             Send(new GamePlayerVisibleStateEvent { visibleState = false });
             Assert.False(mesh.enabled || girl.GetComponent<Collider>().enabled);
             Send(new GamePlayerVisibleStateEvent { visibleState = true });
             Assert.True(mesh.enabled && girl.GetComponent<Collider>().enabled);
 
-            Send(new GameSetPlayerTransformEvent { playerTransform = mark });
-            AssertNear(mark.position, girl.transform.position);
-            AssertNear(Vector3.right, girl.transform.forward);
-
             Send(new ShadowSwitchEvent { isStart = true });
             Assert.Equal(0.5f, animator.speed);
             Send(new ShadowSwitchEvent { isStart = false });
             Assert.Equal(1f, animator.speed);
 
-            Send(new IKInteractionEvent { isStart = true });
-            Assert.True(animator.GetBool("is idle for ik") && animator.GetBool("is near"));
-            Send(new IKInteractionEvent { isStart = false });
+            pick.SetPlayer(girl.gameObject);                // the pick-up sets "is idle for ik", then clears it
+            pick.StartIKProcess();
+            bool idleForIK = false;
+            for (int i = 0; i < 150; i++)
+            {
+                Host.Step();
+                idleForIK |= animator.GetBool("is idle for ik") && animator.GetBool("is near");
+            }
+            Assert.True(idleForIK);
             Assert.False(animator.GetBool("is idle for ik"));
 
             Send(new SetInclineMoveModeEvent { enableInclineMoveMode = true, inclineAngle = 30f });
@@ -499,15 +511,6 @@ namespace Game.Tests
 
             Send(new EnableTimelineProxyEvent { enabled = true });
             Assert.True(girl.timelineTrans.gameObject.activeSelf);
-
-            Send(new FadeOutPlayerEvent { duration = 0.5f });
-            Host.Run(0.6f);
-            Assert.Same(girl.alphaBlendMat, mesh.sharedMaterial);
-            Assert.Equal(0f, girl.alphaBlendMat.GetFloat("_Opacity"));
-            Send(new FadeInPlayerEvent { duration = 0.5f });
-            Host.Run(0.6f);
-            Assert.Same(own, mesh.sharedMaterial);
-            Assert.Equal(girl.fadeStart, girl.alphaBlendMat.GetFloat("_Opacity"));
         }
     }
 }

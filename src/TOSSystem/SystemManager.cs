@@ -18,5 +18,11 @@ namespace TOSSystem
                 return m_UIManager;
             }
         }
+
+        // 每帧读取一次触摸（鼠标模拟触摸），供旧版背包界面使用
+        void Update()
+        {
+            CrossPlatformInput.ImmediateGetTouches();
+        }
     }
 }

@@ -24,6 +24,10 @@ namespace Assets.Scripts.Game.Common.GameLogic
             }
             yield  return StartCoroutine(TeleportPlayerPosition(player, destPos, destDir));
 
+            Assets.Scripts.Common.IKInteractionEvent ev = new Assets.Scripts.Common.IKInteractionEvent();
+            ev.isStart = true;
+            Assets.Scripts.Common.TEventManager.GetInstance().SendEvent(ev);
+
             var interactSystem = player.GetComponent<RootMotion.FinalIK.InteractionSystem>();
             interactSystem.StartInteraction(RootMotion.FinalIK.FullBodyBipedEffector.LeftHand, pickUpItem, true);
 

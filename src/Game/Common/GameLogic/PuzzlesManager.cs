@@ -110,6 +110,12 @@ namespace Assets.Scripts.Game.Common.GameLogic
 				}
 			}
 
+            if (startPuzzle && initPlayerTrans != null)
+            {
+                setTransformEvent.playerTransform = initPlayerTrans;
+                TEventManager.instance.SendEvent(setTransformEvent);
+            }
+
             if (startPuzzle && startPuzzles.Length > 0)
              {
                  for (int i = 0; i < startPuzzles.Length; ++i)
