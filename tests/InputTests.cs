@@ -120,6 +120,19 @@ namespace Game.Tests
             return thing;
         }
 
+        // An item picked up by the left hand (FinalIK interaction object whose event at 0.3 s calls OnPickUp), the girl given an interaction system.
+        public static PickUpItemController PickUp(GameObject girl, Vector3 pos)
+        {
+            girl.AddComponent<RootMotion.FinalIK.InteractionSystem>();
+            GameObject item = new GameObject("Apple");
+            item.transform.position = pos;
+            PickUpItemController pick = item.AddComponent<PickUpItemController>();
+            pick.pickUpItem = item.AddComponent<RootMotion.FinalIK.InteractionObject>();
+            pick.pickUpItem.events = new[] { new RootMotion.FinalIK.InteractionObject.InteractionEvent { time = 0.3f,
+                messages = new[] { new RootMotion.FinalIK.InteractionObject.Message { function = "OnPickUp", recipient = item } } } };
+            return pick;
+        }
+
         // Runs the FSM's TStartInteract as PlayMaker runs it (back button bound to the object's FSM) until it finishes.
         public static TStartInteract StartInteract(GameObject owner, Action<TStartInteract> fields = null)
         {

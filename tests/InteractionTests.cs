@@ -152,13 +152,7 @@ namespace Game.Tests
             PlayScene.Attic(() =>
             {
                 girl = PlayScene.Girl<PlayerMoveCommonController>(Vector3.zero);
-                girl.gameObject.AddComponent<InteractionSystem>();
-                GameObject item = new GameObject("Apple");
-                item.transform.position = new Vector3(0f, 0f, 2f);
-                pick = item.AddComponent<PickUpItemController>();
-                pick.pickUpItem = item.AddComponent<InteractionObject>();
-                pick.pickUpItem.events = new[] { new InteractionObject.InteractionEvent { time = 0.3f,
-                    messages = new[] { new InteractionObject.Message { function = "OnPickUp", recipient = item } } } };
+                pick = PlayScene.PickUp(girl.gameObject, new Vector3(0f, 0f, 2f));
             }, TInputManager.InputType.Joystick);
             var got = PlayScene.Listen(TGameObjEventType.EventType_IKInteraction);
             pick.SetPlayer(girl.gameObject);

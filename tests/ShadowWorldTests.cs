@@ -469,13 +469,7 @@ namespace Game.Tests
                 mark.rotation = Quaternion.Euler(0f, 90f, 0f);
                 new GameObject("PuzzlesManager").AddComponent<PuzzlesManager>().initPlayerTrans = mark;   // a fresh start places her
                 girl = Girl<PlayerMoveCommonController>(Vector3.zero);
-                girl.gameObject.AddComponent<RootMotion.FinalIK.InteractionSystem>();
-                GameObject item = new GameObject("Apple");
-                item.transform.position = new Vector3(3f, 0f, 3f);
-                pick = item.AddComponent<PickUpItemController>();
-                pick.pickUpItem = item.AddComponent<RootMotion.FinalIK.InteractionObject>();
-                pick.pickUpItem.events = new[] { new RootMotion.FinalIK.InteractionObject.InteractionEvent { time = 0.3f,
-                    messages = new[] { new RootMotion.FinalIK.InteractionObject.Message { function = "OnPickUp", recipient = item } } } };
+                pick = PlayScene.PickUp(girl.gameObject, new Vector3(3f, 0f, 3f));
             }, TInputManager.InputType.Joystick);
             Renderer mesh = girl.GetComponentInChildren<Renderer>();
             Animator animator = girl.GetComponent<Animator>();
