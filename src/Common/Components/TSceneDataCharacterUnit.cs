@@ -86,15 +86,17 @@ namespace Assets.Scripts.Common.Components
         {
             TPrefabSingleton<TSceneDataManager>.instance.inLoadProcess |= 2u;
             PlayerMoveCommonController moveCtrl = target.GetComponentInChildren<PlayerMoveCommonController>();
-            var agent = moveCtrl.GetComponent<NavMeshAgent>();
-            bool orgValue = agent.enabled;
+            var agent = moveCtrl != null ? moveCtrl.GetComponent<NavMeshAgent>() : null;
+            bool orgValue = agent != null && agent.enabled;
 
-            agent.enabled = false;
+            if (agent != null)
+                agent.enabled = false;
 
             yield return null;
             Restore(target);
             yield return null;
-            agent.enabled = orgValue;
+            if (agent != null)
+                agent.enabled = orgValue;
             TPrefabSingleton<TSceneDataManager>.instance.inLoadProcess &= ~2u;
         }
 
