@@ -428,26 +428,32 @@ namespace Assets.Scripts.Common.Components
                     {
                         case VariableType.Float:
                             TPlaymakerFSMVarFloatArray varFloatArr = FindItemByName(varFloatArrays, iHash);
+                            if (varFloatArr == null) break;
                             playMakerFSM.FsmVariables.ArrayVariables[i].floatValues = varFloatArr.varFloatArray;
                             break;
                         case VariableType.Int:
                             TPlaymakerFSMVarIntArray varIntArr = FindItemByName(varIntArrays, iHash);
+                            if (varIntArr == null) break;
                             playMakerFSM.FsmVariables.ArrayVariables[i].intValues = varIntArr.varIntArray;
                             break;
                         case VariableType.Bool:
                             TPlaymakerFSMVarBoolArray varBoolArr = FindItemByName(varBoolArrays, iHash);
+                            if (varBoolArr == null) break;
                             playMakerFSM.FsmVariables.ArrayVariables[i].boolValues = varBoolArr.varBoolArray;
                             break;
                         case VariableType.Vector3:
                             TPlaymakerFSMVarVectorArray varVecArr = FindItemByName(varVector3Arrays, iHash);
+                            if (varVecArr == null) break;
                             playMakerFSM.FsmVariables.ArrayVariables[i].vector4Values = varVecArr.varVectorArray;
                             break;
                         case VariableType.String:
                             TPlaymakerFSMVarStringArray varStrArr = FindItemByName(varStringArrays, iHash);
+                            if (varStrArr == null) break;
                             playMakerFSM.FsmVariables.ArrayVariables[i].stringValues = varStrArr.varStringArray;
                             break;
                         case VariableType.GameObject:
                             TPlaymakerFSMVarGameObjArray varGameObjArr = FindItemByName(varGameObjArrays, iHash);
+                            if (varGameObjArr == null) break;
                             if (playMakerFSM.FsmVariables.ArrayVariables[i].Values.Length != varGameObjArr.varGameObjIndexArray.Length)
                             {
                                 playMakerFSM.FsmVariables.ArrayVariables[i].Values = new UnityEngine.GameObject[varGameObjArr.varGameObjIndexArray.Length];
