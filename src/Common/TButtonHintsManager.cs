@@ -49,7 +49,7 @@ namespace Assets.Scripts.Common
                     }
                     else
                     {
-                        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, screenPosition, Camera.main, out localPos);
+                        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, screenPosition, null, out localPos);
                     }
                     data.hintRectTrans.localPosition = localPos;
                 }
@@ -102,7 +102,7 @@ namespace Assets.Scripts.Common
                         }
                         else
                         {
-                            RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, screenPosition, Camera.main, out localPos);
+                            RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, screenPosition, null, out localPos);
                         }
                         data.hintRectTrans.localPosition = localPos;
                     }
