@@ -489,7 +489,7 @@ namespace Assets.Scripts.Common
         /// <param name="localPoint">Local coordinate</param>
         void ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
-            if(cam != Camera.main)
+            if(m_Canvas.renderMode != RenderMode.ScreenSpaceOverlay)
             {
                 RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out localPoint);
             }
