@@ -276,7 +276,7 @@ namespace Assets.Scripts.Common
 				{
 					StickHandle();
 				}
-				else if (CheckInputControllerType(InputType.Keyboard) || CheckInputControllerType(InputType.Mouse))
+				else if (CheckInputControllerType(InputType.Keyboard) || CheckInputControllerType(InputType.Mouse) || CheckInputControllerType(InputType.Touch))
 				{
 					KeyboardHandle();
 					MouseHandle();
@@ -299,6 +299,8 @@ namespace Assets.Scripts.Common
 
             m_EvInputControllerChanged.inputCtrlFlag = new_flag;
 			TMonoSingleton<TEventManager>.instance.SendEvent(m_EvInputControllerChanged);
+
+			Cursor.visible = true;
 		}
 
 		void EnableTouchController()
