@@ -46,7 +46,7 @@ namespace Assets.Scripts.Common
 					}
 					else
 					{
-						RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvasRect, vector, Camera.main, out vector2);
+						RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvasRect, vector, null, out vector2);
 					}
 					value.hintRectTrans.localPosition = vector2;
 				}
@@ -121,7 +121,7 @@ namespace Assets.Scripts.Common
 						}
 						else
 						{
-							RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvasRect, vector, Camera.main, out vector2);
+							RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvasRect, vector, null, out vector2);
 						}
 						value.hintRectTrans.localPosition = vector2;
 					}
