@@ -410,6 +410,7 @@ namespace Assets.Scripts.Common
 
                 m_BackType = backType;
                 m_ActionType = actionType;
+                m_DoActionFinished = true;
 
                 RefreshInterface();
 
