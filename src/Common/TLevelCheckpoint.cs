@@ -112,6 +112,12 @@ namespace Assets.Scripts.Common
             TMonoSingleton<TEventManager>.GetInstance().RegisterEventListener(TGameObjEventType.EventType_LoadScene,LoadSceneAction);
 
         }
+
+        void OnDestroy()
+        {
+            TMonoSingleton<TEventManager>.GetInstance().UnRegisterEventListener(TGameObjEventType.EventType_InputControllerChanged, InputControllerChangedAction);
+            TMonoSingleton<TEventManager>.GetInstance().UnRegisterEventListener(TGameObjEventType.EventType_LoadScene, LoadSceneAction);
+        }
         private float m_horizontal;
         private float m_vertical;
         public float m_JoystickAxisDelay = 0.25f;
