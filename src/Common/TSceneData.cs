@@ -184,7 +184,7 @@ namespace Assets.Scripts.Common
                     if (sceneTextures[i] == null)
                         continue;
                     int hash = sceneTextures[i].name.GetHashCode();
-                    texNameHashIndexMap.Add(hash, i);
+                    texNameHashIndexMap[hash] = i;
                 }
             }
             if (sceneMaterials.Length > 0)
