@@ -38,26 +38,24 @@ namespace Assets.Scripts.Common
         public GameObject navMeshGameObject { get; set; }
 
         public TSceneData sceneData { get { return m_SceneData; } }
+        private static readonly object s_WriteLock = new object();
         private bool WaitForWriteComplete()
         {
             int waitT = 0;
             while (waitT < 100)
             {
                 waitT++;
-                if (TSceneDataSerializationService.instance.inWriteProcess)
+                lock (s_WriteLock)
                 {
-                    Thread.Sleep(10);
+                    if (!TSceneDataSerializationService.instance.inWriteProcess)
+                    {
+                        TSceneDataSerializationService.instance.inWriteProcess = true;
+                        return true;
+                    }
                 }
-                else
-                {
-                    break;
-                }
+                Thread.Sleep(10);
             }
-            if (TSceneDataSerializationService.instance.inWriteProcess)
-            {
-                return false;
-            }
-            return true;
+            return false;
         }
 
         //===========================================================
@@ -126,6 +124,7 @@ namespace Assets.Scripts.Common
                 {
                     return false;
                 }
+                TSceneDataSerializationService.instance.inWriteProcess = false;
             }
             return TSceneDataSerializationService.instance.DeleteSceneData(saveName, isEncrypt, (compressMode), debugMode);
         }
@@ -660,11 +659,18 @@ namespace Assets.Scripts.Common
             try
             {
                 string saveName = TSceneDataManager.saveSceneDataName;
-                while (TSceneDataSerializationService.instance.inWriteProcess)
+                while (true)
                 {
+                    lock (s_WriteLock)
+                    {
+                        if (!TSceneDataSerializationService.instance.inWriteProcess)
+                        {
+                            TSceneDataSerializationService.instance.inWriteProcess = true;
+                            break;
+                        }
+                    }
                     Thread.Sleep(10);
                 }
-                TSceneDataSerializationService.instance.inWriteProcess = true;
                 TManagedHeapUtil.StartGCProfiler("TSceneDataManager.SaveDataThread");
                 TSceneDataSerializationService.instance.WriteUnlockHeadData(TSceneDataManager.unlockHeaderName, threadParam.unlockHeader, threadParam.isEncrypt, threadParam.isCrypt);
                 TSceneDataSerializationService.instance.WriteSceneData(saveName, threadParam.sceneDataEntity, threadParam.isEncrypt, threadParam.isCrypt, threadParam.isCompress, threadParam.debugMode);
