@@ -450,6 +450,10 @@ namespace Assets.Scripts.Common
                 rectTransform.rotation = Quaternion.identity;
                 m_Bag.SetActive(b);
             }
+            else if (m_BagState == TBagOpenState.Transing)
+            {
+                StartCoroutine(SetUIActiveAfterTrans(b));
+            }
             else
             {
                 var old_bagEnabled = m_BagEnabled;
@@ -462,6 +466,15 @@ namespace Assets.Scripts.Common
                     m_Bag.SetActive(b);
                 });
             }
+        }
+
+        private IEnumerator SetUIActiveAfterTrans(bool b)
+        {
+            while (m_BagState == TBagOpenState.Transing)
+            {
+                yield return null;
+            }
+            SetUIActive(b);
         }
 
         public bool GetUIActive()
