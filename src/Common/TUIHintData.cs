@@ -20,6 +20,11 @@ namespace Assets.Scripts.Common
             }
         }
 
+        void OnDestroy()
+        {
+            TMonoSingleton<TEventManager>.GetInstance().UnRegisterEventListener(TGameObjEventType.EventType_TouchEvent, OnTouch);
+        }
+
         void OnTouch (TGameObjEvent param)
         {
             TouchEvent touchEvent = param as TouchEvent;
