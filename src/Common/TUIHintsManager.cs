@@ -51,7 +51,7 @@ namespace Assets.Scripts.Common
                     Vector2 pos;
                     if (canvas.renderMode == RenderMode.ScreenSpaceOverlay)
                     {
-                        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, target, Camera.main, out pos);
+                        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, target, null, out pos);
                     }
                     else
                     {
