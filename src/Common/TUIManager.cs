@@ -327,6 +327,7 @@ namespace Assets.Scripts.Common
 			if (Saving != null)
 			{
 				m_Saving = Saving.gameObject;
+				savingImage = m_Saving.GetComponent<Image>();
 			}
 			else
 			{
