@@ -116,7 +116,7 @@ namespace Assets.Scripts.Common
                     for (int i = 0; i < secondInteractObjectManager.secondInteractObjects.Count; i++)
                     {
                         TSecondInteractObject secondInteractObject = secondInteractObjectManager.secondInteractObjects[i];
-                        if (m_SecondInteractObject.interactHintController.hintGameObj == this.gameObject)
+                        if (secondInteractObject.hintController.hintGameObj != m_HintGameObject)
                         {
                             secondInteractObject.Unselected();
                         }
