@@ -38,6 +38,11 @@ namespace Assets.Scripts.Common
             TMonoSingleton<TEventManager>.instance.RegisterEventListener(TGameObjEventType.EventType_SecondInteractObjectManagerUnFreeze, SecondInteractObjectManagerUnFreezeAction);
         }
 
+        private void OnDestroy()
+        {
+            TMonoSingleton<TEventManager>.instance.UnRegisterEventListener(TGameObjEventType.EventType_SecondInteractObjectManagerUnFreeze, SecondInteractObjectManagerUnFreezeAction);
+        }
+
         public void SecondInteractObjectManagerUnFreezeAction(TGameObjEvent param)
         {
 
