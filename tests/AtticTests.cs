@@ -515,6 +515,8 @@ namespace Game.Tests
             Puzzle03 p = null;
             TestScenes.Level("Attic", () => p = BuildPuzzle03());
             var back = TMonoSingleton<TUIManager>.instance.uibackManager;
+            MoveStick(p, -1, 0.1f);                         // no stick selected: nobody moves
+            Assert.Equal(0, p.Cell(p.girl));
             MoveStick(p, 1, 0.3f);                          // girl right
             Assert.False(back.activeBackButton);            // no going back mid-jump
             Assert.True(p.fx[1].activeSelf && !p.fx[0].activeSelf);

@@ -164,7 +164,7 @@ namespace Assets.Scripts.Game.Attric.GameLogic
             {
                 return;
             }
-            if (!m_IsInteraction)
+            if (!m_IsInteraction || -1 == curSelectStick)
             {
                 return;
             }
