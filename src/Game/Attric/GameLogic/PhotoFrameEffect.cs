@@ -408,7 +408,7 @@ namespace Assets.Scripts.Game.Attric.GameLogic
                 }
 
                 fadeMatIndex = 0;
-                for (int i = 0; i < fadeEffectRenderer.materials.Length; ++i)
+                for (int i = 0; fadeEffectRenderer != null && i < fadeEffectRenderer.materials.Length; ++i)
                 {
                     if (fadeEffectRenderer.materials[i].shader.name == fadeShaderName)
                     {
