@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Assets.Scripts.Game.Attric.PlayMaker
 {
     [ActionCategory("TOS")]
-    [Tooltip("Move Role")]
+    [HutongGames.PlayMaker.Tooltip("Move Role")]
     public class TSwitchButton : FsmStateAction
     {
         public FsmGameObject puzzleObj;
