@@ -4,7 +4,7 @@ using UnityEngine;
 namespace Assets.Scripts.Game.Attric.PlayMaker
 {
     [ActionCategory("TOS")]
-    [Tooltip("Turn lights on off")]
+    [HutongGames.PlayMaker.Tooltip("Turn lights on off")]
     public class TToggleLightgroup : FsmStateAction
     {
         public FsmGameObject parentNode;
