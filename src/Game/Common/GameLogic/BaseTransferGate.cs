@@ -54,7 +54,7 @@ namespace Assets.Scripts.Game.Common.GameLogic {
                 return false;
             }
 
-            dist = Vector3.Dot(diff, this.transform.forward);
+            dist = Mathf.Abs(Vector3.Dot(diff, this.transform.forward));
             if (dist > zAxisSafeDist) {
                 return false;
             }
