@@ -160,7 +160,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
                     ControllerShiftLinkData tempSftData = shiftlinkData.controllerLinks[j].controllers[k].GetComponent<ControllerShiftLinkData>();
                     newIndex = FindControllerLinkIndex(tempSftData.gameObject);
 
-                    if (ctrlLinkData[newIndex].seeked) continue;
+                    if (newIndex == -1 || ctrlLinkData[newIndex].seeked) continue;
 
                     ctrlLinkData[newIndex].seeked = true;
                     newIndex = SeekLinkedController(tempSftData, linkType);
@@ -239,6 +239,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
                         ControllerShiftLinkData tempSftData = shiftlinkData.controllerLinks[i].controllers[count].GetComponent<ControllerShiftLinkData>();
 
                         select = FindControllerLinkIndex(tempSftData.gameObject);
+                        if (select == -1) continue;
                         ctrlLinkData[select].seeked = true;
 
                         select = SeekLinkedController(tempSftData, linkType);
