@@ -54,6 +54,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
         {
             if (UnloadPreviousScene)
             {
+                UnloadPreviousScene = false;
                 SceneManager.UnloadSceneAsync(SceneManager.GetActiveScene().name);
             }
             if (!isFading)
