@@ -151,7 +151,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
 
 		public Material alphaBlendMat;
 		public float fadeStart;
-		private Material originalMat;
+		private Material[] originalMats;
 		private float prevAnimSpeed;
 
 		private Assets.Scripts.Common.ShadowCasterObject shadowCasterObj;
@@ -360,7 +360,9 @@ namespace Assets.Scripts.Game.Common.GameLogic
 			}
 
 			meshRenderers = GetComponentsInChildren<Renderer>();
-			originalMat = meshRenderers [0].material;
+			originalMats = new Material[meshRenderers.Length];
+			for (int i = 0; i < meshRenderers.Length; ++i)
+				originalMats [i] = meshRenderers [i].material;
 			SetShadowState (false, true);
 			enterTriggerController = false;
 
@@ -1172,7 +1174,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
 			float stepValue = (finalValue - curValue) * shadowTransStep;
 			float stepSpeed = (finalValue - curValue) * shadowTransSpeed;
 			while (true) {
-				if (dist <= transShadowDist)
+				if (dist <= transShadowDist || posMatch)
 					startTrans = true;
 				//Fade调整位置
 				if (!posMatch) {
@@ -1853,7 +1855,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
 				meshRenderers [i].material.SetFloat ("_Opacity", fadeStart);
 			}
 			for (int i = 0; i < meshRenderers.Length; ++i) {
-				meshRenderers [i].material = originalMat;
+				meshRenderers [i].material = originalMats [i];
 			}
 		}
 
