@@ -419,6 +419,12 @@ namespace Assets.Scripts.Game.Common.GameLogic {
             curEffectIndex = EffectType.None;
             transferProcess = false;
         }
+        private IEnumerator TransferUncontrolledToBookClosed(bool enableLight) {
+            transferProcess = true;
+            SetBookState(false, enableLight);
+            yield return ChangeBookStateProcess(false, enableLight);
+            transferProcess = false;
+        }
         IEnumerator SetEffectSoundState(bool state) {
             ShadowGateEffectManager pairEffect = GetPairEffect();
             if (state) {
@@ -489,6 +495,10 @@ namespace Assets.Scripts.Game.Common.GameLogic {
                     StartCoroutine(TransferUncontrolledToActive());
                 } else if (newState == ShadowGateEffectState.CanUse) {
                     StartCoroutine(TransferUncontrolledToCanUse());
+                } else if (newState == ShadowGateEffectState.StandBy) {
+                    StartCoroutine(TransferUncontrolledToBookClosed(true));
+                } else if (newState == ShadowGateEffectState.Close) {
+                    StartCoroutine(TransferUncontrolledToBookClosed(false));
                 }
                 break;
             }
