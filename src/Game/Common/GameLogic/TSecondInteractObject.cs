@@ -135,7 +135,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
             }
             else
             {
-                RectTransformUtility.ScreenPointToLocalPointInRectangle(m_CanvasRect, pos, TUIManager.instance.mainCamera, out v2);
+                RectTransformUtility.ScreenPointToLocalPointInRectangle(m_CanvasRect, pos, null, out v2);
             }
             m_HintAndInteractHintRectTransform.localPosition = v2;
             m_HintAndInteractHintRectTransform.sizeDelta = new Vector2(m_UIHintController.RectWidth, m_UIHintController.RectWidth);
