@@ -170,13 +170,16 @@ namespace Assets.Scripts.Game.Common.GameLogic
         {
             base.UpdateInputCtrlSetting();
             if (inputType == TInputManager.InputType.Keyboard) {
-                hintController.enableHintController = false;
+                if (hintController != null)
+                    hintController.enableHintController = false;
                 enableControllers = enableTabPageController;
             }
             else if (inputType == TInputManager.InputType.Joystick) {
-                hintController.enableHintController = enableTabPageController;
-                hintController.showHint = _showHint;
-                hintController.selectedState = true;
+                if (hintController != null) {
+                    hintController.enableHintController = enableTabPageController;
+                    hintController.showHint = _showHint;
+                    hintController.selectedState = true;
+                }
                 enableControllers = false;
             }
         }
