@@ -58,6 +58,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
 
         public void StopTeleportProcess()
         {
+            StopAllCoroutines();
             isCoroutineExited = false;
             if (gamePlayer != null)
             {
