@@ -157,6 +157,7 @@ namespace Assets.Scripts.Game.Common.PlayMaker
             if (m_UIManager == null)
             {
                 Debug.Log("m_UIManager is null");
+                Finish();
                 return;
             }
 
