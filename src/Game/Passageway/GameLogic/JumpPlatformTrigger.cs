@@ -15,6 +15,10 @@ namespace Assets.Scripts.Game.Passageway.GameLogic
 
         private static bool jumping;
 
+        private NavMeshAgent jumpAgent;
+        private bool jumpAgentEnabled;
+        private bool jumpInProgress;
+
         public Vector3 nextJumpPoint { get; set; }
 
         void OnTriggerEnter(Collider other)
@@ -36,6 +40,9 @@ namespace Assets.Scripts.Game.Passageway.GameLogic
             jumping = true;
             NavMeshAgent agent = player.GetComponent<NavMeshAgent>();
             bool agentEnabled = agent && agent.enabled;
+            jumpAgent = agent;
+            jumpAgentEnabled = agentEnabled;
+            jumpInProgress = true;
             if (agent)
             {
                 agent.enabled = false;
@@ -55,6 +62,21 @@ namespace Assets.Scripts.Game.Passageway.GameLogic
                 agent.enabled = agentEnabled;
             }
             jumping = false;
+            jumpInProgress = false;
+        }
+
+        void OnDisable()
+        {
+            if (!jumpInProgress)
+            {
+                return;
+            }
+            if (jumpAgent)
+            {
+                jumpAgent.enabled = jumpAgentEnabled;
+            }
+            jumping = false;
+            jumpInProgress = false;
         }
     }
 }
