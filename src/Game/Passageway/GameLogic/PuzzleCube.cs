@@ -148,10 +148,7 @@ namespace Assets.Scripts.Game.Passageway.GameLogic
 
         void OnInputCtrlChanged(TGameObjEvent eventData)
         {
-            if (!CheckStageState())
-            {                
-                return;
-            }
+            bool inStage = CheckStageState();
 
             if (TPrefabSingleton<TInputManager>.GetInstance().CheckInputControllerType(TInputManager.InputType.Joystick))
             {
@@ -163,7 +160,7 @@ namespace Assets.Scripts.Game.Passageway.GameLogic
                 {
                     transform.GetChild(i).GetComponent<MeshRenderer>().enabled = true;
                 }
-                EnableHintController(true);
+                EnableHintController(inStage);
             }
             else
             {
