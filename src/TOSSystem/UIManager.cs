@@ -660,6 +660,7 @@ namespace TOSSystem
 
                                 if (Vector3.Distance(m_TouchBeginPos, touch.position) > 1f)
                                 {
+                                    if (!m_IsFromItem) break;
                                     m_currentOperationType = OperationType.Drag;
                                     Debug.Log("type is drage");
                                 }
