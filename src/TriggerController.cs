@@ -65,16 +65,16 @@ public class TriggerController : MonoBehaviour
         Vector3 direction = point - boxCenter;
         direction.y = 0.0f;
 
-        // ボックスの幅(x軸上)へのプロジェクションが、ボックスの大きさよりも小さいかを確かめる
+        // ボックスの幅(x軸上)へのプロジェクションが、ボックスの大きさの半分よりも小さいかを確かめる
         float projToX = Mathf.Abs(Vector3.Dot(direction, boxCol.transform.right));
-        if (projToX > boxCol.size.x + distThreashold)
+        if (projToX > boxCol.size.x * 0.5f + distThreashold)
         {
             return false;
         }
 
         // 似たり寄ったりな方法を用いて、ボックスの奥行き(z軸上)へのプロジェクションを確かめる
         float projToZ = Mathf.Abs(Vector3.Dot(direction, boxCol.transform.forward));
-        if (projToZ > boxCol.size.z + distThreashold)
+        if (projToZ > boxCol.size.z * 0.5f + distThreashold)
         {
             return false;
         }

@@ -401,6 +401,13 @@ namespace Game.Tests
             Assert.Equal("enter", zone.calls[0]);
             Assert.NotEmpty(zone.calls.GetRange(1, zone.calls.Count - 1));
             Assert.All(zone.calls.GetRange(1, zone.calls.Count - 1), c => Assert.Equal("exit", c));
+
+            // Turned 45 degrees, the box's bounds reach a corner point that lies outside the box itself.
+            zone.transform.rotation = Quaternion.Euler(0f, 45f, 0f);
+            Walk(girl, new Vector3(2f, 0f, 2f), 0.2f);
+            int seen = zone.calls.Count;
+            Walk(girl, new Vector3(1f, 0f, 4f), 0.2f);
+            Assert.Equal(seen, zone.calls.Count);
         }
 
         [Fact]
