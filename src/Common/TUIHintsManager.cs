@@ -109,7 +109,7 @@ namespace Assets.Scripts.Common
                     var target = Camera.main.WorldToScreenPoint(data.hintTrans.position);
                     if (canvas.renderMode == RenderMode.ScreenSpaceOverlay)
                     {
-                        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, target, Camera.main, out pos);
+                        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, target, null, out pos);
                     }
                     else
                     {

@@ -151,7 +151,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
                 }
                 else
                 {
-                    RectTransformUtility.ScreenPointToLocalPointInRectangle(m_CanvasRect, uiHintIconPos, TUIManager.instance.mainCamera, out uiHintIconV2);
+                    RectTransformUtility.ScreenPointToLocalPointInRectangle(m_CanvasRect, uiHintIconPos, null, out uiHintIconV2);
                 }
                 m_HintAndInteractHintIconRectTransform.localPosition = uiHintIconV2;
                 m_HintAndInteractHintIconRectTransform.sizeDelta = new Vector2(96, 96);
@@ -168,7 +168,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
                 }
                 else
                 {
-                    RectTransformUtility.ScreenPointToLocalPointInRectangle(m_CanvasRect, interactHintIconPos, TUIManager.instance.mainCamera, out interactHintIconV2);
+                    RectTransformUtility.ScreenPointToLocalPointInRectangle(m_CanvasRect, interactHintIconPos, null, out interactHintIconV2);
                 }
                 m_HintAndInteractHintIconRectTransform.localPosition = interactHintIconV2;
                 m_HintAndInteractHintIconRectTransform.sizeDelta = new Vector2(96, 96);
