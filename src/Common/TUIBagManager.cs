@@ -396,7 +396,7 @@ namespace Assets.Scripts.Common
 
         static void ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
-            if (cam != Camera.main)
+            if (TUIManager.instance.canvas.renderMode != RenderMode.ScreenSpaceOverlay)
             {
                 RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out localPoint);
             }
@@ -682,7 +682,7 @@ namespace Assets.Scripts.Common
 
         public void ScreenPointToLocalPointInRectangle(Vector2 screenPoint, out Vector2 localPoint)
         {
-            if (TUIManager.instance.uiCamera != Camera.main)
+            if (TUIManager.instance.canvas.renderMode != RenderMode.ScreenSpaceOverlay)
             {
                 RectTransformUtility.ScreenPointToLocalPointInRectangle(m_BagContent.GetComponent<RectTransform>(), screenPoint, TUIManager.instance.uiCamera, out localPoint);
             }

@@ -789,7 +789,7 @@ namespace TOSSystem
             Camera cam,
             out Vector2 localPoint)
         {
-            if (cam != Camera.main)
+            if (m_Canvas.renderMode != RenderMode.ScreenSpaceOverlay)
             {
                 RectTransformUtility.ScreenPointToLocalPointInRectangle(
                     rect,
