@@ -5,7 +5,7 @@ using Assets.Scripts.Common;
 namespace Assets.Scripts.TOSCommon
 {
     [ActionCategory("TOS/UI")]
-    [Tooltip("添加item 到 背包")]
+    [HutongGames.PlayMaker.Tooltip("添加item 到 背包")]
     public class TAddItemToBag : FsmStateAction
     {
         private float m_EndTime;
@@ -14,18 +14,18 @@ namespace Assets.Scripts.TOSCommon
         private float m_StartTime;
 
         [RequiredField]
-        [Tooltip("GameObject that sends the message.")]
+        [HutongGames.PlayMaker.Tooltip("GameObject that sends the message.")]
         public FsmOwnerDefault gameObject;
 
         [RequiredField]
-        [Tooltip("Set Item Name whick compare to the target name.")]
+        [HutongGames.PlayMaker.Tooltip("Set Item Name whick compare to the target name.")]
         public FsmString itemName;
         
         [RequiredField]
         public FsmString textureName;
 
         [RequiredField]
-        [Tooltip("是否添加item后，继续执行")]
+        [HutongGames.PlayMaker.Tooltip("是否添加item后，继续执行")]
         public FsmBool isSync;
 
         public override void Reset()

@@ -6,7 +6,7 @@ using Assets.Scripts.Game.Book.GameLogic;
 namespace Assets.Scripts.Game.Book.PlayMaker
 {
 	[ActionCategory("TOS")]
-	[Tooltip("Get Player Entered Gate Index")]
+	[HutongGames.PlayMaker.Tooltip("Get Player Entered Gate Index")]
 	public class TGetPlayerEnteredGateIndex : FsmStateAction
 	{
 		[CheckForComponent(typeof(GateStepControllers))]

@@ -8,18 +8,18 @@ using Assets.Scripts.Common;
 namespace Assets.Scripts.Game.Common.PlayMaker
 {
     [ActionCategory("TUI")]
-    [Tooltip("锁定二层交互对象")]
+    [HutongGames.PlayMaker.Tooltip("锁定二层交互对象")]
     public class TSwitchParticleSystem : FsmStateAction
     {
-        [Tooltip("拥有ParticleSystem的对象")]
+        [HutongGames.PlayMaker.Tooltip("拥有ParticleSystem的对象")]
         [RequiredField]
         public FsmOwnerDefault ownerGameObject;
 
-        [Tooltip("true is play, false is stop")]
+        [HutongGames.PlayMaker.Tooltip("true is play, false is stop")]
         [RequiredField]
         public FsmBool playOrStop;
 
-        [Tooltip("是否等特效完全停止后再继续，果然在特效没有完全停止再次播放特效的话，下次特效声音无法播放")]
+        [HutongGames.PlayMaker.Tooltip("是否等特效完全停止后再继续，果然在特效没有完全停止再次播放特效的话，下次特效声音无法播放")]
         [RequiredField]
         public FsmBool sync;
 

@@ -11,7 +11,7 @@ namespace Assets.Scripts.Game.Common.PlayMaker
     public class TTimelinePlay : FsmStateAction
     {
         [RequiredField]
-        [Tooltip("指定timeline对象")]
+        [HutongGames.PlayMaker.Tooltip("指定timeline对象")]
         public FsmOwnerDefault gameObject;
         public FsmFloat blackScreenDuraction;
         public FsmBool cutscene = false;
