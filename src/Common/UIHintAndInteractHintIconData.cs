@@ -171,7 +171,7 @@ namespace Assets.Scripts.Common
                     for (int i = 0; i < secondInteractObjectManager.secondInteractObjects.Count; i++)
                     {
                         var secondInterObj = secondInteractObjectManager.secondInteractObjects[i];
-                        if (m_SecondInteractObject.interactHintController.hintGameObj == this.gameObject)
+                        if (secondInterObj.hintController.hintGameObj != m_HintGameObject)
                         {
                             secondInterObj.Unselected();
                         }
