@@ -71,6 +71,12 @@ public class TPickSecondInteractObjectManager : MonoBehaviour
         TMonoSingleton<TEventManager>.instance.RegisterEventListener(TGameObjEventType.EventType_SelectSecondObjectChanged, SelectSecondObjectChangedAction);
     }
 
+    void OnDestroy()
+    {
+        TMonoSingleton<TEventManager>.instance.UnRegisterEventListener(TGameObjEventType.EventType_DelayJoystickAxis, DelayJoystickAxisAction);
+        TMonoSingleton<TEventManager>.instance.UnRegisterEventListener(TGameObjEventType.EventType_SelectSecondObjectChanged, SelectSecondObjectChangedAction);
+    }
+
     void DelayJoystickAxisAction(TGameObjEvent eventData)
     {
         DelayJoystickAxisEvent tmpEvent = eventData as DelayJoystickAxisEvent;

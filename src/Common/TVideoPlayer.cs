@@ -26,6 +26,10 @@ namespace Assets.Scripts.Common
         {
             TMonoSingleton<TEventManager>.instance.RegisterEventListener(TGameObjEventType.EventType_GamePaused, OnGamePaused);
         }
+        void OnDestroy()
+        {
+            TMonoSingleton<TEventManager>.instance.UnRegisterEventListener(TGameObjEventType.EventType_GamePaused, OnGamePaused);
+        }
         void OnGamePaused(TGameObjEvent eventData)
         {
             GamePausedEvent gamePause = eventData as GamePausedEvent;

@@ -39,6 +39,11 @@ namespace Assets.Scripts.Common
             m_RectTransform = GetComponent<RectTransform>();
         }
 
+        void OnDestroy()
+        {
+            TMonoSingleton<TEventManager>.GetInstance().UnRegisterEventListener(TGameObjEventType.EventType_TouchEvent, OnTouch);
+        }
+
         public void SetSecondInteractObject(TSecondInteractObject secondInteractObject, GameObject hintGameObject, GameObject interactHintGameObject)
         {
             m_SecondInteractObject = secondInteractObject;

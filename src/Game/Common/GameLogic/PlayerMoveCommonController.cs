@@ -121,6 +121,18 @@ namespace Assets.Scripts.Game.Common.GameLogic
             }
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            if (TMonoSingleton<TEventManager>.GetInstance() != null)
+            {
+                TMonoSingleton<TEventManager>.GetInstance().UnRegisterEventListener(TGameObjEventType.EventType_InteractState, OnInteractStateChange);
+                TMonoSingleton<TEventManager>.GetInstance().UnRegisterEventListener(TGameObjEventType.EventType_UiOperateModeChanged, OnUiOperateModeChanged);
+                TMonoSingleton<TEventManager>.GetInstance().UnRegisterEventListener(TGameObjEventType.EventType_EnableInputControllerChanged, OnEnableInputControllerChanged);
+                TMonoSingleton<TEventManager>.GetInstance().UnRegisterEventListener(TGameObjEventType.EventType_EnableMoveController, OnEnableMoveController);
+            }
+        }
+
         private Vector3 GetPlayerMove(float h, float v)
         {
             if (m_Cam == null && Camera.main != null)

@@ -30,6 +30,11 @@ namespace Assets.Scripts.Game.Common.GameLogic
             TMonoSingleton<TEventManager>.instance.RegisterEventListener(TGameObjEventType.EventType_ShowInterestHints, OnShowInterestHints);
         }
 
+        private void OnDestroy()
+        {
+            TMonoSingleton<TEventManager>.instance.UnRegisterEventListener(TGameObjEventType.EventType_ShowInterestHints, OnShowInterestHints);
+        }
+
         private void OnShowInterestHints(TGameObjEvent eventData)
         {
             _ShowHint(showHint && enableHintController, true);

@@ -13,6 +13,14 @@ namespace Assets.Scripts.Game.HallOfDoors.GameLogic
                 TMonoSingleton<TEventManager>.GetInstance().RegisterEventListener(TGameObjEventType.EventType_SelectSecondObjectChanged, OnGetFocus);
             }
         }
+
+        void OnDestroy()
+        {
+            if (TMonoSingleton<TEventManager>.GetInstance() != null)
+            {
+                TMonoSingleton<TEventManager>.GetInstance().UnRegisterEventListener(TGameObjEventType.EventType_SelectSecondObjectChanged, OnGetFocus);
+            }
+        }
         
 
 		void OnGetFocus(TGameObjEvent eventData)
