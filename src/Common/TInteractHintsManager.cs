@@ -38,17 +38,17 @@ namespace Assets.Scripts.Common
 				TUIHintsPool.HintTransData value = enumerator.Current.Value;
 				if (value.hintRectTrans != null)
 				{
-					 Vector2 vector = Camera.main.WorldToScreenPoint(value.hintTrans.position);
-					 Vector2 vector2;
+					 Vector2 screenPos = Camera.main.WorldToScreenPoint(value.hintTrans.position);
+					 Vector2 localPos;
 					if (this.canvas.renderMode != RenderMode.ScreenSpaceOverlay)
 					{
-						RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvasRect, vector, this.canvas.worldCamera, out vector2);
+						RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvasRect, screenPos, this.canvas.worldCamera, out localPos);
 					}
 					else
 					{
-						RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvasRect, vector, null, out vector2);
+						RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvasRect, screenPos, null, out localPos);
 					}
-					value.hintRectTrans.localPosition = vector2;
+					value.hintRectTrans.localPosition = localPos;
 				}
 			}
 		}
@@ -113,17 +113,17 @@ namespace Assets.Scripts.Common
 					}
 					if (this.canvas && value.hintRectTrans != null)
 					{
-						 Vector2 vector = Camera.main.WorldToScreenPoint(value.hintTrans.position);
-						 Vector2 vector2;
+						 Vector2 screenPos = Camera.main.WorldToScreenPoint(value.hintTrans.position);
+						 Vector2 localPos;
 						if (this.canvas.renderMode != RenderMode.ScreenSpaceOverlay)
 						{
-							RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvasRect, vector, this.canvas.worldCamera, out vector2);
+							RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvasRect, screenPos, this.canvas.worldCamera, out localPos);
 						}
 						else
 						{
-							RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvasRect, vector, null, out vector2);
+							RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvasRect, screenPos, null, out localPos);
 						}
-						value.hintRectTrans.localPosition = vector2;
+						value.hintRectTrans.localPosition = localPos;
 					}
 				}
 			}

@@ -62,10 +62,10 @@ namespace Assets.Scripts.Common
 				this.TextItemList[i].text = this.m_InternationalizationText[i][this.m_SystemLanguage];
 				this.TextItemList[i].fontSize = TMonoSingleton<TUIManager>.instance.menuManager.GetFontSize(this.m_SystemLanguage);
 				this.TextItemList[i].font = TMonoSingleton<TUIManager>.instance.menuManager.GetFont(this.m_SystemLanguage);
-				TMenuItem component2 = this.TextItemList[i].GetComponent<TMenuItem>();
-				if (component2 != null && i != this.TextItemList.Length - 1)
+				TMenuItem menuItem = this.TextItemList[i].GetComponent<TMenuItem>();
+				if (menuItem != null && i != this.TextItemList.Length - 1)
 				{
-					component2.holdEnabled = false;
+					menuItem.holdEnabled = false;
 				}
 				Transform transform = this.TextItemList[i].GetComponent<RectTransform>().Find("Child");
 				if (!(transform == null))
@@ -246,26 +246,26 @@ namespace Assets.Scripts.Common
 			{
 				return;
 			}
-			int num = this.LevelHightlightIndex();
-			Debug.Log("LevelHightlightIndex:" + num);
-			if (num >= this.m_DataRecord.Length)
+			int idx = this.LevelHightlightIndex();
+			Debug.Log("LevelHightlightIndex:" + idx);
+			if (idx >= this.m_DataRecord.Length)
 			{
 				return;
 			}
 			if (uIDelayJoystickAxisEvent.horizontal < 0f)
 			{
-				int num2 = this.m_DataRecord[num] - 1;
-				if (num2 >= 0 && num2 < 11)
+				int idx2 = this.m_DataRecord[idx] - 1;
+				if (idx2 >= 0 && idx2 < 11)
 				{
-					this.UpdateItemChild(num, num2);
+					this.UpdateItemChild(idx, idx2);
 				}
 			}
 			else if (uIDelayJoystickAxisEvent.horizontal > 0f)
 			{
-				int num3 = this.m_DataRecord[num] + 1;
-				if (num3 >= 0 && num3 < 11)
+				int idx2 = this.m_DataRecord[idx] + 1;
+				if (idx2 >= 0 && idx2 < 11)
 				{
-					this.UpdateItemChild(num, num3);
+					this.UpdateItemChild(idx, idx2);
 				}
 			}
 			else
@@ -276,26 +276,26 @@ namespace Assets.Scripts.Common
 
 		public override void UpdateItemChildWithIndex(int childIdx)
 		{
-			int num = this.LevelHightlightIndex();
-			if (num == 0)
+			int itemIdx = this.LevelHightlightIndex();
+			if (itemIdx == 0)
 			{
 				if (childIdx == 0)
 				{
 					Debug.Log("left");
 					int idx = this.m_DataRecord[0] - 1;
-					this.UpdateItemChild(num, idx);
+					this.UpdateItemChild(itemIdx, idx);
 				}
 				else
 				{
 					Debug.Log("right");
-					int idx2 = this.m_DataRecord[num] + 1;
-					this.UpdateItemChild(num, idx2);
+					int idx2 = this.m_DataRecord[itemIdx] + 1;
+					this.UpdateItemChild(itemIdx, idx2);
 				}
 			}
 			else
 			{
-				childIdx = ((num != 3) ? childIdx : (childIdx + 1));
-				this.UpdateItemChild(num, childIdx);
+				childIdx = ((itemIdx != 3) ? childIdx : (childIdx + 1));
+				this.UpdateItemChild(itemIdx, childIdx);
 			}
 		}
 
@@ -413,8 +413,8 @@ namespace Assets.Scripts.Common
 
 		protected override void TriggerAction(string parentName, string aname)
 		{
-			int num = this.TriggleIndex(aname);
-			if (num == 4)
+			int idx = this.TriggleIndex(aname);
+			if (idx == 4)
 			{
 				this.Back();
 			}

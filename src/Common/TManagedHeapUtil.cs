@@ -15,28 +15,28 @@ namespace Assets.Scripts.Common
 		public static void StartGCProfiler(string profiler)
 		{
 			TManagedHeapUtil.gcMem = GC.GetTotalMemory(false) / 1024f / 1024f;
-			float num = TManagedHeapUtil.MonoSize(true);
-			float num2 = TManagedHeapUtil.MonoSize(false);
-			Debug.Log("[" + profiler + "][StartGCProfiler]memory: " + TManagedHeapUtil.gcMem + "MB; heapSize: " + num + "MB; usedSize: " + num2 + "MB");
+			float heapSize = TManagedHeapUtil.MonoSize(true);
+			float usedSize = TManagedHeapUtil.MonoSize(false);
+			Debug.Log("[" + profiler + "][StartGCProfiler]memory: " + TManagedHeapUtil.gcMem + "MB; heapSize: " + heapSize + "MB; usedSize: " + usedSize + "MB");
 		}
 
 		public static void StopGCProfiler(string profiler)
 		{
-			float num = GC.GetTotalMemory(false) / 1024f / 1024f;
-			float num2 = TManagedHeapUtil.MonoSize(true);
-			float num3 = TManagedHeapUtil.MonoSize(false);
+			float totalMemory = GC.GetTotalMemory(false) / 1024f / 1024f;
+			float heapSize = TManagedHeapUtil.MonoSize(true);
+			float usedSize = TManagedHeapUtil.MonoSize(false);
 			Debug.Log(string.Concat(new object[]
 			{
 				"[",
 				profiler,
 				"][StopGCProfiler]total: ",
-				num,
+				totalMemory,
 				"MB; deltaMemory: ",
-				num - TManagedHeapUtil.gcMem,
+				totalMemory - TManagedHeapUtil.gcMem,
 				"MB; heapSize: ",
-				num2,
+				heapSize,
 				"MB; usedSize: ",
-				num3,
+				usedSize,
 				"MB"
 			}));
 		}

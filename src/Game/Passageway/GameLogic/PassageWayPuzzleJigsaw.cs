@@ -58,15 +58,15 @@ namespace Assets.Scripts.Game.Passageway.GameLogic
 			{
 				return;
 			}
-			float num;
-			float num2;
-			TPrefabSingleton<TInputManager>.GetInstance().GetAxisValue(out num, out num2, true);
-			if (Mathf.Abs(num) > TPrefabSingleton<TInputManager>.GetInstance().buttonShiftValue)
+			float horizontal;
+			float vertical;
+			TPrefabSingleton<TInputManager>.GetInstance().GetAxisValue(out horizontal, out vertical, true);
+			if (Mathf.Abs(horizontal) > TPrefabSingleton<TInputManager>.GetInstance().buttonShiftValue)
 			{
 				if (this.enableInput)
 				{
 					this.ShowInteractHint(this.curSelectButton, false);
-					if (num > 0f)
+					if (horizontal > 0f)
 					{
 						this.curSelectButton++;
 						if (this.curSelectButton >= 5)
@@ -261,7 +261,7 @@ namespace Assets.Scripts.Game.Passageway.GameLogic
 			}
 			if (index >= 0 && index < 4)
 			{
-				int num = this.curJigsawState[index];
+				int orgRotStep = this.curJigsawState[index];
 				this.curJigsawState[index]++;
 				if (this.curJigsawState[index] >= this.jigsawStepCount)
 				{
@@ -269,23 +269,23 @@ namespace Assets.Scripts.Game.Passageway.GameLogic
 				}
 				if (this.jigsawHexagon[index])
 				{
-					base.StartCoroutine(this.JigsawRotateProcess(index, num));
+					base.StartCoroutine(this.JigsawRotateProcess(index, orgRotStep));
 				}
 			}
 		}
 
 		public void CheckJigsawComplete()
 		{
-			bool flag = true;
+			bool completed = true;
 			for (int i = 0; i < 4; i++)
 			{
 				if (this.curJigsawState[i] != this.stageJigsawData[this.stageIndex].resultData[i])
 				{
-					flag = false;
+					completed = false;
 					break;
 				}
 			}
-			if (flag)
+			if (completed)
 			{
 				if (this.stageIndex < 2)
 				{

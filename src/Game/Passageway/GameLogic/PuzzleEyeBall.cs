@@ -76,26 +76,26 @@ namespace Assets.Scripts.Game.Passageway.GameLogic
 		private Quaternion CalcDestRotation(Vector3 lookAtDir)
 		{
 			Vector3 from = Quaternion.Inverse(this.eyeTrans.parent.rotation) * lookAtDir;
-			Quaternion quaternion = Quaternion.FromToRotation(this.initLocalEyeDir, from);
-			float num;
-			Vector3 vector;
-			quaternion.ToAngleAxis(out num, out vector);
-			Vector3 vector2 = Vector3.Cross(vector, this.initLocalEyeDir);
-			vector2.Normalize();
-			float num2 = this.maxHorzRotAngle * Vector3.Dot(this.initLocalAxisY, vector2);
-			float num3 = this.maxVertRotAngle * Vector3.Dot(this.initLocalAxisZ, vector2);
-			float num4 = Mathf.Sqrt(num2 * num2 + num3 * num3);
-			if (num > num4)
+			Quaternion rotation = Quaternion.FromToRotation(this.initLocalEyeDir, from);
+			float angle;
+			Vector3 axis;
+			rotation.ToAngleAxis(out angle, out axis);
+			Vector3 turnDir = Vector3.Cross(axis, this.initLocalEyeDir);
+			turnDir.Normalize();
+			float horzAngle = this.maxHorzRotAngle * Vector3.Dot(this.initLocalAxisY, turnDir);
+			float vertAngle = this.maxVertRotAngle * Vector3.Dot(this.initLocalAxisZ, turnDir);
+			float maxAngle = Mathf.Sqrt(horzAngle * horzAngle + vertAngle * vertAngle);
+			if (angle > maxAngle)
 			{
-				num = num4;
-				quaternion = Quaternion.AngleAxis(num, vector);
+				angle = maxAngle;
+				rotation = Quaternion.AngleAxis(angle, axis);
 			}
-			else if (num < -num4)
+			else if (angle < -maxAngle)
 			{
-				num = -num4;
-				quaternion = Quaternion.AngleAxis(num, vector);
+				angle = -maxAngle;
+				rotation = Quaternion.AngleAxis(angle, axis);
 			}
-			return quaternion;
+			return rotation;
 		}
 
 		private void AdjustAxisAngle(ref float angle, ref Vector3 axis)
@@ -125,24 +125,24 @@ namespace Assets.Scripts.Game.Passageway.GameLogic
 			{
 				Vector3 from = this.destLocalRotation * this.initLocalEyeDir;
 				Vector3 to = this.eyeTrans.localRotation * -Vector3.right;
-				float num;
+				float angle;
 				Vector3 axis;
-				Quaternion quaternion = Quaternion.FromToRotation(to, from);
-				quaternion.ToAngleAxis(out num, out axis);
-				float num2 = this.rotAngleSpeed * Time.deltaTime;
-				if (num > num2)
+				Quaternion rotation = Quaternion.FromToRotation(to, from);
+				rotation.ToAngleAxis(out angle, out axis);
+				float maxStep = this.rotAngleSpeed * Time.deltaTime;
+				if (angle > maxStep)
 				{
-					num = num2;
-					this.eyeTrans.localRotation = Quaternion.AngleAxis(num, axis) * this.eyeTrans.localRotation;
+					angle = maxStep;
+					this.eyeTrans.localRotation = Quaternion.AngleAxis(angle, axis) * this.eyeTrans.localRotation;
 				}
-				else if (num < -num2)
+				else if (angle < -maxStep)
 				{
-					num = -num2;
-					this.eyeTrans.localRotation = Quaternion.AngleAxis(num, axis) * this.eyeTrans.localRotation;
+					angle = -maxStep;
+					this.eyeTrans.localRotation = Quaternion.AngleAxis(angle, axis) * this.eyeTrans.localRotation;
 				}
 				else
 				{
-					this.eyeTrans.localRotation = quaternion * this.eyeTrans.localRotation;
+					this.eyeTrans.localRotation = rotation * this.eyeTrans.localRotation;
 					this.rotateState = false;
 					this.playSound = false;
 					if (this.resumeAnimation)
@@ -159,16 +159,16 @@ namespace Assets.Scripts.Game.Passageway.GameLogic
 			{
 				return;
 			}
-			bool flag = this.playSound;
+			bool prevPlaySound = this.playSound;
 			this.UpdateRotation();
 			if (!this.passState)
 			{
 				if (this.playerMoveCtrl.CheckMovingState())
 				{
-					Vector3 vector = this.playerMoveCtrl.transform.position - this.initEyePos;
-					if (Mathf.Abs(vector.z) < this.noticeRange)
+					Vector3 toPlayer = this.playerMoveCtrl.transform.position - this.initEyePos;
+					if (Mathf.Abs(toPlayer.z) < this.noticeRange)
 					{
-						this.destLocalRotation = this.CalcDestRotation(vector.normalized);
+						this.destLocalRotation = this.CalcDestRotation(toPlayer.normalized);
 						this.eyeAnimator.enabled = false;
 						this.rotateState = true;
 						this.playSound = true;
@@ -190,7 +190,7 @@ namespace Assets.Scripts.Game.Passageway.GameLogic
 					this.resumeAnimation = true;
 				}
 			}
-			if (this.playSound != flag)
+			if (this.playSound != prevPlaySound)
 			{
 				if (this.playSound)
 				{
