@@ -15,7 +15,7 @@ using Input = Assets.Scripts.Common.TInputManager.InputType;
 
 namespace Game.Tests
 {
-    // The Attic puzzles (jobs L1-L6), each in a scene built as the Attic scene holds it, driven by host input and the PlayMaker actions.
+    // The Attic puzzles, each in a scene built as the Attic scene holds it, driven by host input and the PlayMaker actions.
     [Collection("Engine")]
     public class AtticTests
     {
@@ -55,7 +55,7 @@ namespace Game.Tests
 
         static bool Highlighted(GameObject go) { return go.GetComponent<HighlightableObject>().constantlyHighlighted; }
 
-        // ---- L1 light path and its gamepad panel ----
+        // ---- light path and its gamepad panel ----
 
         sealed class Puzzle01
         {
@@ -138,7 +138,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L1_LightPathDiesOnTrapResetsThenWalksLitNodesToPass()
+        public void LightPathDiesOnTrapResetsThenWalksLitNodesToPass()
         {
             Puzzle01 p = null;
             TestScenes.Level("Attic", () => p = BuildPuzzle01());
@@ -176,7 +176,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L1_PanelIgnoresTheButtonWhileAnyDispatchIsInactiveAndMoveDiesOnAnUnlitStart()
+        public void PanelIgnoresTheButtonWhileAnyDispatchIsInactiveAndMoveDiesOnAnUnlitStart()
         {
             Puzzle01 p = null;
             TestScenes.Level("Attic", () => p = BuildPuzzle01());
@@ -199,7 +199,7 @@ namespace Game.Tests
         }
     
 
-        // ---- L2 photo frames ----
+        // ---- photo frames ----
 
         sealed class Photos
         {
@@ -257,7 +257,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L2_GirlWalksFrameToFrameToTheSuccessFrame()
+        public void GirlWalksFrameToFrameToTheSuccessFrame()
         {
             var p = BuildPhotos(2, 3, 4);
             Assert.Equal(-1, p.Showing());
@@ -272,7 +272,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L2_GirlWaitsForAnUncoveredFrameAndFallsBackToTheStartWhenHerFrameIsCovered()
+        public void GirlWaitsForAnUncoveredFrameAndFallsBackToTheStartWhenHerFrameIsCovered()
         {
             var p = BuildPhotos(2);
             p.effects.StartGame();
@@ -289,7 +289,7 @@ namespace Game.Tests
         }
     
 
-        // ---- L3 frame/book picker ----
+        // ---- frame/book picker ----
 
         // Three picture frames and the book, each a button with an FSM; the frame status and icon globals say which is offered.
         static GameObject[] BuildPicker()
@@ -311,7 +311,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L3_PickerSendsTheClickToTheChosenFrameOrBook()
+        public void PickerSendsTheClickToTheChosenFrameOrBook()
         {
             GameObject[] items = null;
             Globals(2, true);
@@ -336,7 +336,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L3_NoFrameStatusMeansNoPick()
+        public void NoFrameStatusMeansNoPick()
         {
             GameObject[] items = null;
             Globals(0, true);
@@ -349,7 +349,7 @@ namespace Game.Tests
         }
     
 
-        // ---- L4 three buttons in order ----
+        // ---- three buttons in order ----
 
         // Buttons A, B, C; the right order is B, C, A (orderList = the steps at which each is right).
         static AtticPuzzle02 BuildPuzzle02()
@@ -373,7 +373,7 @@ namespace Game.Tests
         static GameObject Target(AtticPuzzle02 p, int i) { return p.targets[i].gameobject; }
 
         [Fact]
-        public void L4_RightOrderPassesAndAWrongPressResets()
+        public void RightOrderPassesAndAWrongPressResets()
         {
             AtticPuzzle02 p = null;
             Globals(0, false);
@@ -405,7 +405,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L4_MouseClicksCountAndButtonsSleepWithoutTheHighlightGlobal()
+        public void MouseClicksCountAndButtonsSleepWithoutTheHighlightGlobal()
         {
             AtticPuzzle02 p = null;
             Globals(0, false);
@@ -424,7 +424,7 @@ namespace Game.Tests
         }
     
 
-        // ---- L5 girl, cat and bat moved by sticks ----
+        // ---- girl, cat and bat moved by sticks ----
 
         sealed class Puzzle03
         {
@@ -510,7 +510,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L5_SticksMoveGirlAndCatTogetherThenTheGirlToHerCell()
+        public void SticksMoveGirlAndCatTogetherThenTheGirlToHerCell()
         {
             Puzzle03 p = null;
             TestScenes.Level("Attic", () => p = BuildPuzzle03());
@@ -539,7 +539,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L5_CatInTheCornerFailsAndTheResetStartsSectionZeroAgain()
+        public void CatInTheCornerFailsAndTheResetStartsSectionZeroAgain()
         {
             Puzzle03 p = null;
             TestScenes.Level("Attic", () => p = BuildPuzzle03());
@@ -560,7 +560,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L5_TheBatAttacksWhenItMeetsTheGirlOnACellOrOnTheWay()
+        public void TheBatAttacksWhenItMeetsTheGirlOnACellOrOnTheWay()
         {
             Puzzle03 p = null;
             TestScenes.Level("Attic", () => p = BuildPuzzle03());
@@ -580,7 +580,7 @@ namespace Game.Tests
         }
     
 
-        // ---- L6 light strings ----
+        // ---- light strings ----
 
         // "Lights" holds two path groups of three bulbs; each bulb's first child renders it with the string shader (_Change_Color, _red).
         static LightsBlink BuildLights()
@@ -623,7 +623,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L6_LightStringsBreatheBlinkShineAndAGroupTogglesItsColour()
+        public void LightStringsBreatheBlinkShineAndAGroupTogglesItsColour()
         {
             var lights = BuildLights();
             Style(lights, 1);                               // breathing first, as a restored save does

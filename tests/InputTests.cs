@@ -180,7 +180,7 @@ namespace Game.Tests
         }
     }
 
-    // Input (jobs I1-I3): the host's keys, buttons, sticks and mouse through TInputManager to the game's events and the girl.
+    // Input: the host's keys, buttons, sticks and mouse through TInputManager to the game's events and the girl.
     [Collection("Engine")]
     public class InputTests
     {

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Interaction (jobs I4-I9): hints, buttons starting the nearest object, FSM-started interactions, bag, hint icons, cursor.
+    // Interaction: hints, buttons starting the nearest object, FSM-started interactions, bag, hint icons, cursor.
     [Collection("Engine")]
     public class InteractionTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Menu pages (jobs M2-M5, M7, M8) driven as a player would: clicks on the page items, gamepad through Host buttons/axes.
+    // Menu pages driven as a player would: clicks on the page items, gamepad through Host buttons/axes.
     [Collection("Engine")]
     public class MenuTests
     {
@@ -108,7 +108,7 @@ namespace Game.Tests
             Assert.False(UI.menuManager.isEntranceMenu);
         }
 
-        // Job M4: in the level that New Game reached from the title, Escape pauses and shows the pause menu; Resume closes it.
+        // In the level that New Game reached from the title, Escape pauses and shows the pause menu; Resume closes it.
         [Fact]
         public void PauseMenuPausesAndResumeClosesIt()
         {
@@ -323,7 +323,7 @@ namespace Game.Tests
             Assert.Equal(scene == "Attic", Shown("LevelAlert"));
         }
 
-        // Job M5: the video page (resolution, window mode) changes Screen and the kept options.
+        // The video page (resolution, window mode) changes Screen and the kept options.
         [Fact]
         public void VideoPageInALevelChangesTheScreenAndKeepsIt()
         {

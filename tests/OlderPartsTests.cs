@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The older TOSSystem/TOSGame parts placed in a scene as they stand (job E3).
+    // The older TOSSystem/TOSGame parts placed in a scene as they stand.
     [Collection("Engine")]
     public class OlderPartsTests
     {

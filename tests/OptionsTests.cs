@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job M6: the options file written by the settings pages is read back and applied at the next start.
+    // The options file written by the settings pages is read back and applied at the next start.
     [Collection("Engine")]
     public class OptionsTests
     {

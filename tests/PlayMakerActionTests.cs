@@ -16,7 +16,7 @@ using Input = Assets.Scripts.Common.TInputManager.InputType;
 
 namespace Game.Tests
 {
-    // The FSM actions of jobs P2 and P7-P9, run as PlayMaker runs them: fields set, OnEnter, then OnUpdate each frame until Finish.
+    // The FSM actions, run as PlayMaker runs them: fields set, OnEnter, then OnUpdate each frame until Finish.
     [Collection("Engine")]
     public class PlayMakerActionTests
     {
@@ -68,7 +68,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P2_EnterAndExitPuzzleMoveTheStageFsmInAndOut()
+        public void EnterAndExitPuzzleMoveTheStageFsmInAndOut()
         {
             StageCommon stage = null;
             var fsm = LevelWith(() =>
@@ -90,7 +90,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P7_RotateAndShakeFinishWithTheirExitEventAndTheGearDiskTurns()
+        public void RotateAndShakeFinishWithTheirExitEventAndTheGearDiskTurns()
         {
             GameObject gear = null, handle = null;
             CircleDiskController disk = null;
@@ -135,7 +135,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P8_TimelinePlaysUnderTheOverlayToItsEndOrUntilEscapeIsHeld()
+        public void TimelinePlaysUnderTheOverlayToItsEndOrUntilEscapeIsHeld()
         {
             var fsm = LevelWith();
             UseInput(Input.Keyboard);
@@ -165,7 +165,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P8_CutSceneWaitsForItsSceneToReportCompletion()
+        public void CutSceneWaitsForItsSceneToReportCompletion()
         {
             var fsm = LevelWith();
             var camera = Camera.main;
@@ -185,7 +185,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P8_MoviePlaysToItsEndWithTheTimelineHeldMeanwhile()
+        public void MoviePlaysToItsEndWithTheTimelineHeldMeanwhile()
         {
             GameObject screen = null;
             var fsm = LevelWith(() =>
@@ -206,7 +206,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P8_CameraBlendsToOrthographicOverItsTimeAndAnAlreadyOrthographicCameraFinishesAtOnce()
+        public void CameraBlendsToOrthographicOverItsTimeAndAnAlreadyOrthographicCameraFinishesAtOnce()
         {
             var fsm = LevelWith(() => GameObject.Find("Main Camera").AddComponent<CameraProjModeSwitcher>());
             var camera = Camera.main;
@@ -225,7 +225,7 @@ namespace Game.Tests
         [InlineData(true, true, 0f)]        // play and wait: nothing to wait for
         [InlineData(false, false, 0f)]
         [InlineData(false, true, 5f)]       // stop and wait: until the last particles die
-        public void P8_ParticlesPlayOrStopAndTheActionFinishes(bool play, bool sync, float seconds)
+        public void ParticlesPlayOrStopAndTheActionFinishes(bool play, bool sync, float seconds)
         {
             var fsm = LevelWith();
             var particles = fsm.gameObject.AddComponent<ParticleSystem>();
@@ -236,7 +236,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P8_ActionsWithNothingToDriveFinish()
+        public void ActionsWithNothingToDriveFinish()
         {
             var fsm = LevelWith();
             Assert.True(Act(new TSwitchCameraProjMode { orthoMode = true, blendTime = 1f }, fsm) < 0.02f);
@@ -244,7 +244,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P9_SmallActionsDoWhatTheySay()
+        public void SmallActionsDoWhatTheySay()
         {
             GameObject wall = null, buttonPrefab = null;
             UIButtonController uiButton = null;
@@ -305,7 +305,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P9_TouchOnTheColliderStartsTheFsmOnlyWhileActive()
+        public void TouchOnTheColliderStartsTheFsmOnlyWhileActive()
         {
             PlayMakerDispatch dispatch = null;
             var fsm = LevelWith(() =>

@@ -11,7 +11,7 @@ using Input = Assets.Scripts.Common.TInputManager.InputType;
 
 namespace Game.Tests
 {
-    // The puzzle framework (jobs P1-P6): progression, button panels, tabs, dragging, drag & drop, in level scenes built as the scenes hold them.
+    // The puzzle framework: progression, button panels, tabs, dragging, drag & drop, in level scenes built as the scenes hold them.
     [Collection("Engine")]
     public class PuzzleFrameworkTests
     {
@@ -93,10 +93,10 @@ namespace Game.Tests
 
         static void Mouse(bool down) { Host.SetMouseButton(0, down); Host.Run(0.1f); }
 
-        // ---- P1 progression ----
+        // ---- progression ----
 
         [Fact]
-        public void P1_StartPuzzlesRunAndEachCompletionStartsTheLinksWhoseRequirementsAreDone()
+        public void StartPuzzlesRunAndEachCompletionStartsTheLinksWhoseRequirementsAreDone()
         {
             PuzzleCommon[] p = null;
             TestScenes.Level("Attic", () =>
@@ -140,7 +140,7 @@ namespace Game.Tests
             Assert.Equal("Passageway", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
 
-        // ---- P3 button panels ----
+        // ---- button panels ----
 
         static GameObject[] Panel(GameObject root, int count)
         {
@@ -153,7 +153,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P3_PanelHighlightsAndClicksByMouseAndByStickWithWrapAround()
+        public void PanelHighlightsAndClicksByMouseAndByStickWithWrapAround()
         {
             ButtonControllerManager m = null;
             GameObject[] b = null;
@@ -191,7 +191,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P3_ExternalSlotIsSkippedWhileTheBagIsClosedAndHandsTheStickToTheOpenBag()
+        public void ExternalSlotIsSkippedWhileTheBagIsClosedAndHandsTheStickToTheOpenBag()
         {
             GameObject[] b = null;
             TestScenes.Level("Attic", () =>
@@ -222,10 +222,10 @@ namespace Game.Tests
             Assert.Empty(State(b[0]).EnteredStates);
         }
 
-        // ---- P4 tabs ----
+        // ---- tabs ----
 
         [Fact]
-        public void P4_TabsChangeByStickOrClickedHintOnePressedAtATimeAndStatesWaitForTheFsm()
+        public void TabsChangeByStickOrClickedHintOnePressedAtATimeAndStatesWaitForTheFsm()
         {
             TabControllerManager m = null;
             GameObject[] t = null;
@@ -279,10 +279,10 @@ namespace Game.Tests
             Assert.Equal(new[] { false, false, true }, Enumerable.Range(0, 3).Select(pressed));
         }
 
-        // ---- P5 dragging inside an area ----
+        // ---- dragging inside an area ----
 
         [Fact]
-        public void P5_ItemFollowsTheMouseOrTheStickCursorAndStaysInsideItsArea()
+        public void ItemFollowsTheMouseOrTheStickCursorAndStaysInsideItsArea()
         {
             DragItemControllerManager m = null;
             GameObject item = null;
@@ -332,7 +332,7 @@ namespace Game.Tests
             Assert.Equal(-1f, item.transform.position.x, 3);
         }
 
-        // ---- P6 drag and drop into slots ----
+        // ---- drag and drop into slots ----
 
         sealed class Drop
         {
@@ -417,7 +417,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P6_MouseDropsIntoAFreeSlotSwapsTheOccupantHomeAndSendsBadDropsHome()
+        public void MouseDropsIntoAFreeSlotSwapsTheOccupantHomeAndSendsBadDropsHome()
         {
             var d = BuildDrop(Input.Keyboard);
             MouseDrag(d.items[0], d.slots[2]);
@@ -439,7 +439,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P6_StickFollowsSlotLinksPicksAndDropsByInteractAndReturnPutsTheItemBack()
+        public void StickFollowsSlotLinksPicksAndDropsByInteractAndReturnPutsTheItemBack()
         {
             var d = BuildDrop(Input.Joystick);
             Assert.True(Lit(d.items[0]));
@@ -471,7 +471,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P6_FreeSelectPicksTheFilledSlotInTheStickDirection()
+        public void FreeSelectPicksTheFilledSlotInTheStickDirection()
         {
             var d = BuildDrop(Input.Joystick, true);
             Stick("JVertical", -1f);                            // nothing above slot 0

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Checkpoint save (S1) and Continue (S2): the Attic saved at a puzzle's save point, then restored by a new run's "Continue".
+    // Checkpoint save and Continue: the Attic saved at a puzzle's save point, then restored by a new run's "Continue".
     [Collection("Engine")]
     public class SaveTests
     {
@@ -123,7 +123,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void S1_SavePointWritesHeaderAndSceneData(bool byAction)
+        public void SavePointWritesHeaderAndSceneData(bool byAction)
         {
             PlayAndSave(byAction);
 
@@ -141,7 +141,7 @@ namespace Game.Tests
 
         // A new run on the same save folder: "Continue" loads the Attic at P1 and restores it instead of starting the first puzzles.
         [Fact]
-        public void S2_ContinueRestoresTheSavePoint()
+        public void ContinueRestoresTheSavePoint()
         {
             PlayAndSave(false);
             string folder = Host.PersistentDataPath;

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The shadow world (jobs W1-W4): shadow gates, switch triggers, the shadow wall and the girl's answers to global events.
+    // The shadow world: shadow gates, switch triggers, the shadow wall and the girl's answers to global events.
     [Collection("Engine")]
     public class ShadowWorldTests
     {
@@ -156,7 +156,7 @@ namespace Game.Tests
             TMonoSingleton<TEventManager>.instance.SendEvent(ev);
         }
 
-        // The W1 scene: gate "Gate" (its FSM, a path on the wall z = 2) at the origin, the girl beside it, gamepad input.
+        // The gate scene: gate "Gate" (its FSM, a path on the wall z = 2) at the origin, the girl beside it, gamepad input.
         static (PlayerMoveCommonController, NormalShadowTransGate, PlayMakerFSM) GateScene(bool initEnabled)
         {
             PlayerMoveCommonController girl = null;
@@ -173,7 +173,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W1_ShadowGateTakesHerIntoTheShadowAndBackOut()
+        public void ShadowGateTakesHerIntoTheShadowAndBackOut()
         {
             var (girl, gate, fsm) = GateScene(true);
             ShadowCasterObject caster = girl.GetComponent<ShadowCasterObject>();
@@ -220,7 +220,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W1_RetargetedTeleportGateCarriesHerOntoTheNewPairsWall()
+        public void RetargetedTeleportGateCarriesHerOntoTheNewPairsWall()
         {
             PlayerMoveCommonController girl = null;
             TeleportShadowTransGate a = null, b = null, c = null;
@@ -264,7 +264,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W1_RetargetActionsFinishWithAnEmptyGateVariable()
+        public void RetargetActionsFinishWithAnEmptyGateVariable()
         {
             TSetTeleportTransObj bind = new TSetTeleportTransObj { teleportTransGate = new HutongGames.PlayMaker.FsmGameObject(), bindTeleportObj = new HutongGames.PlayMaker.FsmGameObject() };
             TSetShadowPathForTransGate setPath = new TSetShadowPathForTransGate { shadowTransGate = new HutongGames.PlayMaker.FsmGameObject(), shadowPath = new HutongGames.PlayMaker.FsmGameObject() };
@@ -275,7 +275,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W1_TurnedOffGateIsClosedAndCannotBeUsed()
+        public void TurnedOffGateIsClosedAndCannotBeUsed()
         {
             var (girl, gate, fsm) = GateScene(false);
 
@@ -293,7 +293,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W2_SwitchTriggerTakesHerIntoTheShadowAndBackWithTheSafeZoneWalkOut()
+        public void SwitchTriggerTakesHerIntoTheShadowAndBackWithTheSafeZoneWalkOut()
         {
             PlayerMoveCommonController girl = null;
             TransferGate gate = null;
@@ -324,7 +324,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W2_TeleportSwitchCarriesHerToItsPairAndWalksOutOfIt()
+        public void TeleportSwitchCarriesHerToItsPairAndWalksOutOfIt()
         {
             PlayerMoveCommonController girl = null;
             TransferTeleportGate a = null, b = null;
@@ -354,7 +354,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(TransferType.TransToShadow, true)]
         [InlineData(TransferType.TransFromShadow, false)]
-        public void W2_SingleSwitchWorksOnlyInItsDirection(TransferType type, bool toShadow)
+        public void SingleSwitchWorksOnlyInItsDirection(TransferType type, bool toShadow)
         {
             PlayerMoveCommonController girl = null;
             PlayMakerFSM fsm = null;
@@ -373,7 +373,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W2_TriggerZoneOpensWhenSheStepsInAndClosesWhenSheLeaves()
+        public void TriggerZoneOpensWhenSheStepsInAndClosesWhenSheLeaves()
         {
             PlayerMoveCommonController girl = null;
             ZoneProbe zone = null;
@@ -411,7 +411,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W3_ShadowWallClickBecomesAWalkToTheProjectedPathPoint()
+        public void ShadowWallClickBecomesAWalkToTheProjectedPathPoint()
         {
             PlayerMoveMouseController girl = null;
             GameObject wall = null;
@@ -442,7 +442,7 @@ namespace Game.Tests
         [InlineData(1f, true, true)]
         [InlineData(5f, false, false)]
         [InlineData(-5f, true, false)]
-        public void W3_WallClickIsPassedOnOnlyInsideAPairAndAsItsProjection(float x, bool reversed, bool passed)
+        public void WallClickIsPassedOnOnlyInsideAPairAndAsItsProjection(float x, bool reversed, bool passed)
         {
             GameObject wall = null;
             PlayScene.Attic(() =>
@@ -466,7 +466,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W4_GirlAnswersTheGlobalEvents()
+        public void GirlAnswersTheGlobalEvents()
         {
             PlayerMoveCommonController girl = null;
             PickUpItemController pick = null;

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Sound keys and banks (job E1) and the small effects (job E2).
+    // Sound keys and banks and the small effects.
     [Collection("Engine")]
     public class SoundEffectsTests
     {

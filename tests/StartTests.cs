@@ -8,7 +8,7 @@ using static Game.Tests.MenuTests;
 
 namespace Game.Tests
 {
-    // M1: the start as Unity runs it - bootstrap, terms of service, saving notice, title menu.
+    // The start as Unity runs it - bootstrap, terms of service, saving notice, title menu.
     [Collection("Engine")]
     public class StartTests
     {
