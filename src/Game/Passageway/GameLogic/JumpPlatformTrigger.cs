@@ -38,14 +38,12 @@ namespace Assets.Scripts.Game.Passageway.GameLogic
         IEnumerator JumpProcess(Transform player, Vector3 jumpDir)
         {
             jumping = true;
-            NavMeshAgent agent = player.GetComponent<NavMeshAgent>();
-            bool agentEnabled = agent && agent.enabled;
-            jumpAgent = agent;
-            jumpAgentEnabled = agentEnabled;
+            jumpAgent = player.GetComponent<NavMeshAgent>();
+            jumpAgentEnabled = jumpAgent && jumpAgent.enabled;
             jumpInProgress = true;
-            if (agent)
+            if (jumpAgent)
             {
-                agent.enabled = false;
+                jumpAgent.enabled = false;
             }
             player.rotation = Quaternion.LookRotation(jumpDir);
             Vector3 startPos = player.position;
@@ -57,20 +55,19 @@ namespace Assets.Scripts.Game.Passageway.GameLogic
                 yield return null;
             }
             player.position = endPos;
-            if (agent)
-            {
-                agent.enabled = agentEnabled;
-            }
-            jumping = false;
-            jumpInProgress = false;
+            EndJump();
         }
 
         void OnDisable()
         {
-            if (!jumpInProgress)
+            if (jumpInProgress)
             {
-                return;
+                EndJump();
             }
+        }
+
+        void EndJump()
+        {
             if (jumpAgent)
             {
                 jumpAgent.enabled = jumpAgentEnabled;
