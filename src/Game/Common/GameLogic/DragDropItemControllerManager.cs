@@ -732,7 +732,7 @@ namespace Assets.Scripts.Game.Common.GameLogic
                     }
                 }
 
-                dragItemCtrl.BindDropZone(null);
+                dragItemCtrl.BindDropZone(dropSlots[mouseUpIndex]);
                 dragItemCtrl.transform.position = dropSlots[mouseUpIndex].transform.position;
                 dragItemCtrl.OnExitDragMode();
 
