@@ -49,6 +49,7 @@ namespace Assets.Scripts.Game.Book.GameLogic
 			{
 				if(CheckHitAreas(dragItemCtrl.transform.position))
 				{
+					dragItemCtrl.OnExitDragMode();
 					dragMode = false;
 					if(playMaker)
 						playMaker.SetState(succeedStateName);

@@ -171,6 +171,7 @@ namespace Assets.Scripts.Game.Common.GameLogic {
 
 				// 鼠标左键释放，结束拖拽模式
 				if (touches [0].phase == TouchPhase.Ended) {
+					dragItemCtrl.OnExitDragMode ();
 					dragMode = false;
 				}
 			}
@@ -217,6 +218,7 @@ namespace Assets.Scripts.Game.Common.GameLogic {
 						(controllerList [curSelController] as ButtonController).OnClicked ();
 					}
 				} else { // End Dragging
+					dragItemCtrl.OnExitDragMode ();
 					dragMode = false;
 				}
 			}
